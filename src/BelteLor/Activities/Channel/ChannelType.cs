@@ -1,0 +1,10 @@
+namespace BelteLor.Activities.Channel
+{
+    public enum ChannelType
+    {
+        Public,
+        Class,
+        Private,
+        Assignment
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelteLor.Data.Channel
+{
+	public enum HideMembersList
+	{
+		Yes,
+		No,
+		JustAdminsCanSee
+	}
+}

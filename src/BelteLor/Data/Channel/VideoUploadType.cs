@@ -1,0 +1,8 @@
+namespace BelteLor.Data.Channel
+{
+	public enum VideoUploadType
+	{
+		Immediate,
+		OwnerApprove
+	}
+}

@@ -1,0 +1,12 @@
+namespace BelteLor.Data
+{
+	public enum MediaListType
+	{
+		All,
+		File,
+		Video,
+		Audio,
+		Image,
+		ImageAndVideo
+	}
+}
