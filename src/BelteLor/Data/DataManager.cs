@@ -98,6 +98,7 @@ namespace BelteLor.Data
 			this.mFilePath = dbFilePath;
 			this.mPartnerName = partnerName;
 			this.mSharedKey = sharedKey;
+			Prefs.FilePath = this.mFilePath + ".prefs";
 			this.CurrentLogin = null;
 			try
 			{
@@ -1214,7 +1215,7 @@ namespace BelteLor.Data
 			mediafile.IsPublic = (string)visibility == "public";
 			Json.JsonValue json;
 
-			mediafile.MediaState = jentry.TryGetValue("converted", out json) && json != null && (int)json != 1 ? MediaState.OnlineConverting : MediaState.Online;
+			mediafile.MediaState = jentry.TryGetValue("converted", out json) && json != null && (int)json != 1 ? MediaState.UploadedPendingConvert : MediaState.Uploaded;
 
 			try
 			{

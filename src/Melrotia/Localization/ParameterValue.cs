@@ -3,6 +3,16 @@ using System.Linq;
 
 namespace Melrotia.Localization
 {
+    public class ParameterValue
+    {
+        public ParameterValue(object value)
+        {
+            Value = value;
+        }
+
+        public object Value { get; set; }
+    }
+
     /// <summary>
     ///     Creates a typed parameter value.
     /// </summary>

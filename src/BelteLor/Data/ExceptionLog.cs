@@ -1,0 +1,7 @@
+namespace BelteLor.Data
+{
+	public class ExceptionLog
+	{
+		public string Message { get; set; }
+	}
+}
