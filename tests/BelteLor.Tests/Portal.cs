@@ -1,0 +1,71 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BelteLor.Data;
+using Melrotia.Localization;
+
+namespace BelteLor.Tests
+{
+	// Starts the portal replacement on a free loopback port and points the app's web requests at it,
+	// as http_proxy does for the app's process.
+	public sealed class Portal : IDisposable
+	{
+		public static readonly string Root = FindRoot();
+		Process mServer;
+
+		public int Port { get; private set; }
+
+		public Portal() : this(null) { }
+
+		internal Portal(string androidVersion)
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			string dll = Path.Combine(Root, "stubs/PortalServer/bin/Debug/net10.0/PortalServer.dll");
+			var info = new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{Port}" + (androidVersion == null ? "" : " --android-version " + androidVersion)) { UseShellExecute = false };
+			mServer = Process.Start(info);
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
+			for (int i = 0; ; i++)
+			{
+				try
+				{
+					using (new TcpClient("127.0.0.1", Port)) break;
+				}
+				catch (SocketException) when (i < 200)
+				{
+					Thread.Sleep(100);
+				}
+			}
+		}
+
+		// The data layer as the app's start sets it up: texts, and a fresh database in a temp folder.
+		public static DataManager Data()
+		{
+			using (var texts = File.OpenRead(Path.Combine(Root, "src/BelteLor/Assets/Texts.xml")))
+				TextManager.Current = new TextManager(texts);
+			string dir = Path.Combine(Path.GetTempPath(), "beltelor-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			DataManager.Instance.InitializeAndroid(Path.Combine(dir, "beltelor.db"));
+			return DataManager.Instance;
+		}
+
+		static string FindRoot()
+		{
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "BelteLor.sln")))
+				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			return dir;
+		}
+
+		public void Dispose()
+		{
+			try { mServer.Kill(); } catch (InvalidOperationException) { }
+			mServer.WaitForExit();
+		}
+	}
+}
