@@ -2,12 +2,9 @@ using System.Collections.Generic;
 
 using Android.App;
 
-using NorleRio.Models;
 using BelteLor.Activities;
 using BelteLor.Adapters;
-using BelteLor.Api.ApiFunctions;
 using BelteLor.Data;
-using BelteLor.Models;
 using BelteLor.Data.Media;
 using BelteLor.Views;
 

@@ -10,7 +10,6 @@ using BelteLor.Classes;
 using NorleRio.Views;
 using Java.IO;
 using Android.Provider;
-using BelteLor.Data.Requests;
 
 namespace BelteLor.Activities
 {

@@ -14,6 +14,7 @@ using BelteLor.Data;
 using System;
 using System.Collections.Generic;
 using Android.Content.PM;
+using Android.Content.Res;
 using Android.Views.InputMethods;
 using Android.Graphics;
 using Android.Database;

@@ -17,7 +17,7 @@ using BelteLor.Data;
 
 namespace BelteLor.Activities
 {
-	[Activity(Label = "BelteLor", ScreenOrientation = ScreenOrientation.Portrait, NoHistory = true)]			
+	[Activity(Label = "BelteLor", MainLauncher = true, ScreenOrientation = ScreenOrientation.Portrait, NoHistory = true)]			
 	public class LoginActivity : Activity
 	{
 		private TextView mTxtWelcome, mTxtInfo;

@@ -3,7 +3,6 @@ using System.Linq;
 using BelteLor.Activities.Pick;
 using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
-using BelteLor.Data.Streaming;
 
 namespace BelteLor.AdapterShares
 {

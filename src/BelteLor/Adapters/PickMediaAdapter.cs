@@ -6,15 +6,12 @@ using Android.Provider;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using NorleRio.Extensions;
 using NorleRio.Views;
 using BelteLor.Activities.Channel;
 using BelteLor.Activities.Pick;
 using BelteLor.AdapterShares;
 using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
-using BelteLor.Data.Streaming;
-using BelteLor.Enums;
 
 namespace BelteLor.Adapters
 {

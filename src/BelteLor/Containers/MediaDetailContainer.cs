@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
-using BelteLor.Data.Streaming;
 
 namespace BelteLor.Containers
 {

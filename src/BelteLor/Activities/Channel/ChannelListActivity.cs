@@ -272,7 +272,7 @@ namespace BelteLor.Activities.Channel
 		private void OnBtnDownloadMedia()
 		{
 			var intent = new Intent(this, typeof(PickMediaActivity));
-			intent.PutExtra("PickActivityKey", (int)PickMediaActivity.PickActivity.ImportMedia);
+			intent.PutExtra("PickActivityKey", (int)Pick.Pick.PickDownloadMedia);
 			StartActivity(intent);
 		}
 

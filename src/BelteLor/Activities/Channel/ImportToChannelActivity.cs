@@ -15,9 +15,7 @@ using Android.Widget;
 
 using Newtonsoft.Json;
 
-using Melrotia.ApiConnections;
 using Melrotia.Localization;
-using MelrotiaLogic;
 using NorleRio;
 using NorleRio.Views;
 
@@ -26,8 +24,6 @@ using BelteLor.AdapterShares;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
 using BelteLor.Data.Import;
-using BelteLor.Fragments.Basket;
-using BelteLor.Fragments.General;
 
 namespace BelteLor.Activities.Channel
 {

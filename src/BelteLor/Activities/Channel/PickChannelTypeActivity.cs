@@ -6,7 +6,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using Melrotia.Localization;
 using NorleRio.Views;
-using BelteLor.Models;
 
 namespace BelteLor.Activities.Channel
 {

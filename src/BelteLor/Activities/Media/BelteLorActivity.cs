@@ -13,16 +13,13 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 
 using NorleRio;
-using NorleRio.Data;
 
 using BelteLor.Data;
 using BelteLor.Data.Media;
 using BelteLor.Data.Channel;
-using BelteLor.Data.Boxes;
 
 using BelteLor.Containers;
 using BelteLor.Adapters;
-using IPin.Helpers;
 
 namespace BelteLor.Activities.Media
 {

@@ -15,7 +15,6 @@ using System.Net;
 using NorleRio.Views;
 using System.Threading;
 using BelteLor.Data.Media;
-using NorleRio.Net;
 using Android.Util;
 using Stream = Android.Media.Stream;
 using Android.Webkit;
@@ -24,9 +23,6 @@ using BelteLor.Activities.Channel;
 using Android.Telephony;
 using Android.Provider;
 using Java.Lang;
-using Org.Apache.Http.Client.Methods;
-using Org.Apache.Http.Impl.Client;
-using Square.Picasso;
 using BelteLor.Containers;
 
 namespace BelteLor.Activities.Media

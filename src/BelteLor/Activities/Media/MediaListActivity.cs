@@ -7,7 +7,6 @@ using Android.Content;
 using BelteLor.Adapters;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
-using BelteLor.Data.Pick;
 using BelteLor.Data.Media;
 using System.Collections.Generic;
 using BelteLor.Containers;
@@ -340,7 +339,7 @@ namespace BelteLor.Activities.Media
 		private void OnBtnImportMedia()
 		{
 			Intent intent = new Intent(this, typeof(PickMediaActivity));
-			intent.PutExtra("PickActivityKey", (int)PickActivity.ImportMediaActivity);
+			intent.PutExtra("PickActivityKey", (int)Pick.Pick.PickImportMedia);
 			intent.PutExtra("PickChannelData", ChannelData.SerializeChannelData(mChannel));
 			StartActivity(intent);
 		}
@@ -348,7 +347,7 @@ namespace BelteLor.Activities.Media
 		private void OnBtnDownloadMedia()
 		{
 			Intent intent = new Intent(this, typeof(PickMediaActivity));
-			intent.PutExtra("PickActivityKey", (int)PickActivity.DownloadMediaActivity);
+			intent.PutExtra("PickActivityKey", (int)Pick.Pick.PickDownloadMedia);
 			intent.PutExtra("PickChannelData", ChannelData.SerializeChannelData(mChannel));
 			StartActivity(intent);
 		}
@@ -455,7 +454,7 @@ namespace BelteLor.Activities.Media
 			if (members.Count > 0)
 			{
 				Intent intent = new Intent(this, typeof(PickMembersActivity));
-				intent.PutExtra("PickActivityKey", (int)PickActivity.RemoveMembersFromChannelActivity);
+				intent.PutExtra("PickActivityKey", (int)Pick.Pick.PickMembers);
 				intent.PutExtra("PickMembersListKey", MediaFileResultByChannel.SerializeMembers(members));
 				intent.PutExtra("PickChannelId", mChannel.Id);
 				StartActivity(intent);
@@ -586,7 +585,7 @@ namespace BelteLor.Activities.Media
 					// a search shows online results only.
 					if (string.IsNullOrEmpty(mSearchString))
 					{
-						offlineMediasFiles = DataManager.Instance.GetOfflineMediaFileList(mSortOrder);
+						offlineMediasFiles = DataManager.Instance.GetOfflineMediaFileList(mSortOrder, false);
 						
 						if (offlineMediasFiles != null)
 						{

@@ -12,16 +12,13 @@ using Android.Runtime;
 using Android.Graphics;
 
 using NorleRio;
-using NorleRio.Data;
 
 using BelteLor.Data;
 using BelteLor.Data.Media;
 using BelteLor.Data.Channel;
-using BelteLor.Data.Boxes;
 
 using BelteLor.Containers;
 using BelteLor.Adapters;
-using IPin.Helpers;
 
 namespace BelteLor.Activities.Media
 {
@@ -209,7 +206,7 @@ namespace BelteLor.Activities.Media
 
 					// Bytes are divided by one million, so 2,500,000 bytes shows as "2.5" with one
 					// decimal.
-					mTotalSizeText = string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "MessageTotalSize"), (mTotalSize/1000000.0).ToString("N1"))+Environment.NewLine;
+					mTotalSizeText = string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "MessageTotalSize"), (mTotalSize/1000000.0).ToString("N1"))+System.Environment.NewLine;
 
 					RunOnUiThread (delegate {
 						// The timer is created once and restarted with Change on later uploads,

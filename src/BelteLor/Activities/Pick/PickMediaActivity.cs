@@ -13,16 +13,12 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
-using Melrotia.Threading;
-using NorleRio.Extensions;
 using NorleRio.Views;
 using BelteLor.AdapterShares;
 using BelteLor.Adapters;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
-using BelteLor.Data.Streaming;
-using BelteLor.Enums;
 
 namespace BelteLor.Activities.Pick
 {
@@ -396,7 +392,7 @@ namespace BelteLor.Activities.Pick
           var isOwner = mShare.ChannelData.OwnerId == DataManager.Instance.CurrentLogin.UserId;
           if (mShare.ChannelData.VideoUploadType == VideoUploadType.OwnerApprove && !isOwner)
           {
-            var alertDialog = this.ShowAlertDialog(string.Empty,
+            var alertDialog = Dialogs.ShowAlertDialog(this, string.Empty,
               MainApplication.TextManager.Get("BelteLor.App.MediaListActivity", "OwnerMustApprove"),
               "OK",
               (t, d) =>
