@@ -24,7 +24,7 @@ namespace BelteLor
 		{
 			base.OnCreate();
 			Melrotia.Localization.TextManager.Current = new Melrotia.Localization.TextManager(Assets.Open("Texts.xml"));
-			string personal = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+			string personal = FilesDir.AbsolutePath;
 			DataManager.Instance.InitializeAndroid(Path.Combine(personal, "BelteLor.db"));
 			WebImageView.InitializeDiskCache(Path.Combine(personal, "photo.cache"));
 		}

@@ -15,7 +15,6 @@ using System;
 using System.Collections.Generic;
 using Android.Content.PM;
 using Android.Content.Res;
-using Android.Views.InputMethods;
 using Android.Graphics;
 using Android.Database;
 using Android.Provider;

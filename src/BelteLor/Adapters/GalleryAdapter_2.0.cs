@@ -19,7 +19,6 @@ using BelteLor.Views;
 namespace BelteLor.Adapters
 {
     using Android.App;
-    using Android.Hardware;
 
     public partial class GalleryAdapter : BaseAdapter, CompoundButton.IOnCheckedChangeListener
     {

@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Views;
-using Android.Views.Animations;
 using Android.Widget;
 using Android.Content.PM;
 using NorleRio.Views;

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Views.InputMethods;
 using Android.Widget;
 using Melrotia.Localization;
 using NorleRio.Views;

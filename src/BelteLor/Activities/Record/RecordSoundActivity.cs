@@ -1,0 +1,10 @@
+using Android.App;
+using Android.Content.PM;
+
+namespace BelteLor.Activities.Record
+{
+	[Activity(Label = "BelteLor", ScreenOrientation = ScreenOrientation.Portrait)]
+	public class RecordSoundActivity : BaseActivity
+	{
+	}
+}

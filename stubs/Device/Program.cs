@@ -1,0 +1,61 @@
+// Stand-in for the Android platform: the device's command line. Launches the app, prints the screen, then
+// reads one command a line from standard input and prints the screen after each.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace Device
+{
+    static class Program
+    {
+        const string Usage = "usage: Device.exe [--dir DIR] [--timeout MS] [--rows N] [--loop-ms MS] APP.dll\n" +
+            "commands: type ID TEXT | tap ID | longtap ID | item ID N | longitem ID N | tapin ID N CHILDID | scroll ID N | menu [ID] |\n" +
+            "          dialog TEXT|N | back | key NAME | swipe left|right | pick [PATH] | start ACTIVITY [k=v ...] | wait MS | screen | quit";
+
+        static int Main(string[] args)
+        {
+            string dir = Environment.GetEnvironmentVariable("DEVICE_DIR") ?? "device", app = null;
+            int timeout = 15000, rows = 10, loop = 2000;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--dir" && i + 1 < args.Length) dir = args[++i];
+                else if (args[i] == "--timeout" && i + 1 < args.Length) timeout = int.Parse(args[++i]);
+                else if (args[i] == "--rows" && i + 1 < args.Length) rows = int.Parse(args[++i]);
+                else if (args[i] == "--loop-ms" && i + 1 < args.Length) loop = int.Parse(args[++i]);
+                else if (args[i].StartsWith("-")) { Console.Error.WriteLine(Usage); return 2; }
+                else app = args[i];
+            }
+            if (app == null) { Console.Error.WriteLine(Usage); return 2; }
+            dir = Path.GetFullPath(dir);
+
+            // The app's Personal folder is $HOME, which Mono reads once at start-up: run again with HOME inside the device folder.
+            var home = Path.Combine(dir, "files");
+            if (Environment.GetEnvironmentVariable("HOME") != home)
+            {
+                Directory.CreateDirectory(home);
+                var psi = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName,
+                    string.Join(" ", new[] { typeof(Program).Assembly.Location }.Concat(args).Select(a => "\"" + a.Replace("\"", "\\\"") + "\""))) { UseShellExecute = false };
+                psi.EnvironmentVariables["HOME"] = home;
+                psi.EnvironmentVariables["DEVICE_DIR"] = dir;
+                using (var p = Process.Start(psi)) { p.WaitForExit(); return p.ExitCode; }
+            }
+
+            var phone = new Phone(app, dir) { TimeoutMs = timeout, ListRows = rows, LoopMs = loop };
+            Console.Write(phone.Start());
+            string line;
+            while (!phone.Exited && (line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line == "" || line.StartsWith("#")) continue;
+                if (line == "quit") break;
+                Console.WriteLine();
+                Console.WriteLine("> " + line);
+                Console.Write(phone.Do(line));
+            }
+            Console.Out.Flush();
+            Environment.Exit(0);
+            return 0;
+        }
+    }
+}
