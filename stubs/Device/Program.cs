@@ -1,7 +1,6 @@
 // Stand-in for the Android platform: the device's command line. Launches the app, prints the screen, then
 // reads one command a line from standard input and prints the screen after each.
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
@@ -28,18 +27,6 @@ namespace Device
             }
             if (app == null) { Console.Error.WriteLine(Usage); return 2; }
             dir = Path.GetFullPath(dir);
-
-            // The app's Personal folder is $HOME, which Mono reads once at start-up: run again with HOME inside the device folder.
-            var home = Path.Combine(dir, "files");
-            if (Environment.GetEnvironmentVariable("HOME") != home)
-            {
-                Directory.CreateDirectory(home);
-                var psi = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName,
-                    string.Join(" ", new[] { typeof(Program).Assembly.Location }.Concat(args).Select(a => "\"" + a.Replace("\"", "\\\"") + "\""))) { UseShellExecute = false };
-                psi.EnvironmentVariables["HOME"] = home;
-                psi.EnvironmentVariables["DEVICE_DIR"] = dir;
-                using (var p = Process.Start(psi)) { p.WaitForExit(); return p.ExitCode; }
-            }
 
             var phone = new Phone(app, dir) { TimeoutMs = timeout, ListRows = rows, LoopMs = loop };
             Console.Write(phone.Start());

@@ -3,7 +3,6 @@ using Xunit;
 
 namespace BelteLor.Tests
 {
-	[Collection("portal")]
 	public class LoginDataTests : IClassFixture<Portal>
 	{
 		readonly DataManager mData = Portal.Data();

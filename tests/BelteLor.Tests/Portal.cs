@@ -6,12 +6,16 @@ using System.Net.Sockets;
 using System.Threading;
 using BelteLor.Data;
 using Melrotia.Localization;
+using Device;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BelteLor.Tests
 {
 	// Starts the portal replacement on a free loopback port and points the app's web requests at it,
 	// as http_proxy does for the app's process.
-	public sealed class Portal : IDisposable
+	public class Portal : IDisposable
 	{
 		public static readonly string Root = FindRoot();
 		Process mServer;
@@ -48,10 +52,37 @@ namespace BelteLor.Tests
 		{
 			using (var texts = File.OpenRead(Path.Combine(Root, "src/BelteLor/Assets/Texts.xml")))
 				TextManager.Current = new TextManager(texts);
+			DataManager.Instance.InitializeAndroid(Path.Combine(NewDir(), "beltelor.db"));
+			return DataManager.Instance;
+		}
+
+		// The app on a new device (or on the device folder of an earlier run), launched as its icon is tapped.
+		public Phone Launch(string dir = null)
+		{
+			var phone = new Phone(Path.Combine(Root, "src/BelteLor/bin/Debug/net48/BelteLor.dll"), dir ?? NewDir());
+			phone.Start();
+			return phone;
+		}
+
+		public Phone LoggedIn(string username, string password)
+		{
+			var phone = Launch();
+			phone.Do("type editUsername " + username);
+			phone.Do("type editPassword " + password);
+			phone.Do("tap btnLogin");
+			return phone;
+		}
+
+		public static string Text(string nameSpace, string key)
+		{
+			return TextManager.Current.Get(nameSpace, key);
+		}
+
+		static string NewDir()
+		{
 			string dir = Path.Combine(Path.GetTempPath(), "beltelor-test-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
-			DataManager.Instance.InitializeAndroid(Path.Combine(dir, "beltelor.db"));
-			return DataManager.Instance;
+			return dir;
 		}
 
 		static string FindRoot()
