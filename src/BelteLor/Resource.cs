@@ -910,6 +910,8 @@ namespace BelteLor {
 			
 			public const int menu_deletechannels = 2131296531;
 			
+			public const int menu_detail_add_to_channels = 2131296575;
+			
 			public const int menu_detail_copy_link = 2131296415;
 			
 			public const int menu_detail_download = 2131296414;

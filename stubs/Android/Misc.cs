@@ -114,7 +114,7 @@ namespace Android.Media
         public int VideoHeight => 360;
         public void SetDataSource(string path) => source = path;
         public void SetAudioStreamType(Stream streamtype) { }
-        public void SetDisplay(ISurfaceHolder sh) { }
+        public void SetDisplay(ISurfaceHolder sh) { if (sh is SurfaceView.SurfaceHolder h) h.view.player = this; }
         public void SetOnCompletionListener(IOnCompletionListener listener) => completion = listener;
         public void Prepare() { }
         public void PrepareAsync() => Host.Post(() => Prepared?.Invoke(this, EventArgs.Empty));

@@ -173,12 +173,14 @@ namespace Android.Views
 
     public class SurfaceView : View
     {
-        public SurfaceView(Context context) : base(context) { Holder = new SurfaceHolder(); }
-        public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { Holder = new SurfaceHolder(); }
+        internal Media.MediaPlayer player;
+        public SurfaceView(Context context) : base(context) { Holder = new SurfaceHolder { view = this }; }
+        public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { Holder = new SurfaceHolder { view = this }; }
         public ISurfaceHolder Holder { get; }
 
-        class SurfaceHolder : Java.Lang.Object, ISurfaceHolder
+        internal class SurfaceHolder : Java.Lang.Object, ISurfaceHolder
         {
+            internal SurfaceView view;
             public void AddCallback(ISurfaceHolderCallback callback) => Host.Post(() => { callback.SurfaceCreated(this); callback.SurfaceChanged(this, Format.Rgb565, 720, 480); });
         }
     }

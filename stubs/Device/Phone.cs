@@ -433,6 +433,7 @@ namespace Device
                 case ProgressBar pb: if (!pb.Indeterminate) s.Add($"{pb.Progress}/{pb.Max}"); break;
                 case WebView wv: if (wv.url != null) s.Add("url=" + wv.url); break;
                 case VideoView vv: if (vv.path != null) s.Add("video=" + Q(vv.path) + (vv.IsPlaying ? " playing" : "")); break;
+                case SurfaceView sv: if (sv.player?.source != null) s.Add("player=" + Q(sv.player.source) + (sv.player.IsPlaying ? " playing" : "")); break;
             }
         }
     }

@@ -266,6 +266,7 @@ namespace BelteLor.Activities.Media
 		{ 
 			// Any reload resets paging, since a new search or sort makes earlier pages invalid.
 			mCurrentPage = 1;
+			mGettingMoreFiles = false;
 			mProgressDialog = ProgressDialog.Show (this, MainApplication.TextManager.Get ("BelteLor.App.Dialog", "TitlePleaseWait"), MainApplication.TextManager.Get ("BelteLor.App.Dialog", "MessageGettingList"));
 			mProgressDialog.Show ();
 
@@ -333,7 +334,7 @@ namespace BelteLor.Activities.Media
 				// The detail screen gets the paging state so it can continue loading pages from
 				// where this list stopped.
 				container.mLoadedPages = mCurrentPage;
-				container.mBeltelorCommunity = false;
+				container.mBeltelorCommunity = true;
 				Intent i = new Intent (this, typeof(MediaDetailActivity));
 				i.PutExtra ("MediaDetailContainerKey", MediaDetailContainer.SerializeMediaDetailContainer (container));
 				StartActivity (i);

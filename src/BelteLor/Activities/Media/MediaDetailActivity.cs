@@ -176,6 +176,7 @@ namespace BelteLor.Activities.Media
 			UpdateMediaData ();
 
 			SetLeftRightButtons ();
+			PossiblyLoadNewMedia ();
 
 		}
 
@@ -281,12 +282,14 @@ namespace BelteLor.Activities.Media
 				menu.FindItem (Resource.Id.save_as_new_recipe).SetVisible (false);
 			}
 
-			// The edit entry is visible only to the item's owner.
+			// The edit and add-to-channels entries are visible only to the item's owner.
 			if (mContainer.mData.OwnerUserId == DataManager.Instance.CurrentLogin.UserId) {
 				menu.FindItem (Resource.Id.share).SetTitle (
 					MainApplication.TextManager.Get ("BelteLor.App.General", "btnEdit"));
+				menu.FindItem (Resource.Id.menu_detail_add_to_channels).SetTitle ("Tilføj til kanaler");
 			} else {
 				menu.FindItem (Resource.Id.share).SetVisible (false);
+				menu.FindItem (Resource.Id.menu_detail_add_to_channels).SetVisible (false);
 			}
 
 			return base.OnCreateOptionsMenu(menu);
@@ -308,6 +311,9 @@ namespace BelteLor.Activities.Media
 				return true;
 			case Resource.Id.share:
 				OnEditMediaFile ();
+				return true;
+			case Resource.Id.menu_detail_add_to_channels:
+				OnAddToChannels ();
 				return true;
 			default:
 				return base.OnOptionsItemSelected(item);
@@ -603,16 +609,34 @@ namespace BelteLor.Activities.Media
 
 		void OnSwipeLeft(bool animate)
 		{
+			ShowMediaAt (mContainer.mMediaFilesIndex + 1);
 		}
 
 		void OnSwipeRight(bool animate)
 		{
+			ShowMediaAt (mContainer.mMediaFilesIndex - 1);
+		}
+
+		void ShowMediaAt(int index)
+		{
+			if (index < 0 || index >= mContainer.mMediaFiles.Count) {
+				return;
+			}
+			if (mPlayer != null) {
+				StopMediaPlayer ();
+			}
+			mContainer.mMediaFilesIndex = index;
+			mContainer.mData = mContainer.mMediaFiles [index];
+			UpdateMediaData ();
+			SetLeftRightButtons ();
+			InvalidateOptionsMenu ();
+			PossiblyLoadNewMedia ();
 		}
 
 		void SetLeftRightButtons()
 		{
-            mBtnLeft.Visibility = ViewStates.Invisible;
-            mBtnRight.Visibility = ViewStates.Invisible;
+            mBtnLeft.Visibility = mContainer.mMediaFilesIndex > 0 ? ViewStates.Visible : ViewStates.Invisible;
+            mBtnRight.Visibility = mContainer.mMediaFilesIndex + 1 < mContainer.mMediaFiles.Count ? ViewStates.Visible : ViewStates.Invisible;
 		}
 
 		void PossiblyLoadNewMedia()

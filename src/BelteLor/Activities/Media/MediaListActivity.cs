@@ -565,6 +565,8 @@ namespace BelteLor.Activities.Media
 
 		private void ReloadList()
 		{
+			mCurrentPage = 1;
+			mGettingMoreFiles = false;
 			mProgressDialog = ProgressDialog.Show(this, MainApplication.TextManager.Get("BelteLor.App.Dialog", "TitlePleaseWait"), MainApplication.TextManager.Get("BelteLor.App.Dialog", "MessageGettingList"));
 			mProgressDialog.Show();
 
