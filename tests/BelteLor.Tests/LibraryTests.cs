@@ -1,0 +1,60 @@
+using System;
+using System.Runtime.CompilerServices;
+using Melrotia.Localization;
+using NorleRio.Shared;
+using Xunit;
+
+namespace BelteLor.Tests
+{
+	public class LibraryTests
+	{
+		[Fact]
+		public void StrongCacheKeepsTheFirstBytesOfAnIdUntilCleared()
+		{
+			var cache = new StrongMemoryDataCache();
+			byte[] first = { 1, 2 };
+			cache.Put("a", first);
+			cache.Put("a", new byte[] { 3 });
+			GC.Collect();
+			Assert.Same(first, cache.Get("a"));
+			Assert.Null(cache.Get("b"));
+			cache.Clear();
+			Assert.Null(cache.Get("a"));
+		}
+
+		[Fact]
+		public void WeakCacheKeepsBytesOnlyWhileTheyAreUsed()
+		{
+			var cache = new WeakMemoryDataCache();
+			byte[] kept = { 1, 2 };
+			cache.Put("kept", kept);
+			PutUnused(cache);
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			Assert.Same(kept, cache.Get("kept"));
+			Assert.Null(cache.Get("unused"));
+			cache.Put("unused", kept);
+			Assert.Same(kept, cache.Get("unused"));
+			cache.Clear();
+			Assert.Null(cache.Get("kept"));
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		static void PutUnused(WeakMemoryDataCache cache)
+		{
+			cache.Put("unused", new byte[1000]);
+		}
+
+		[Fact]
+		public void ParameterValueGivesItsTypedValue()
+		{
+			var pv = new ParameterValue<int>(7);
+			int value = pv;
+			Assert.Equal(7, value);
+			pv.TypedValue = 9;
+			Assert.Equal(9, pv.Value);
+			pv.Value = "ni";
+			Assert.Throws<InvalidCastException>(() => pv.TypedValue);
+		}
+	}
+}
