@@ -2156,7 +2156,7 @@ namespace BelteLor.Data
 					if (!all)
 					{
 						this.mCmd.CommandText += " AND Seen=@seen";
-						this.mCmd.Parameters.AddWithValue("@seen", seen);
+						this.mCmd.Parameters.AddWithValue("@Seen", seen);
 					}
 
 					using (SqliteDataReader sReader = this.mCmd.ExecuteReader())
@@ -3268,7 +3268,7 @@ namespace BelteLor.Data
 					if (!all)
 					{
 						this.mCmd.CommandText += " AND Seen=@seen";
-						this.mCmd.Parameters.AddWithValue("@seen", seen);
+						this.mCmd.Parameters.AddWithValue("@Seen", seen);
 					}
 
 					using (SqliteDataReader sReader = this.mCmd.ExecuteReader())
