@@ -12,6 +12,7 @@ namespace BelteLor {
 	/// <summary>
 	/// Screen that shows the notifications layout beneath the base activity's frame.
 	/// </summary>
+	[Activity(Label = "BelteLor", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class PushNotificationsActivity : BaseActivity {
 
 		public PushNotificationsActivity() : base() {

@@ -13,7 +13,7 @@ namespace Android.App
     public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
     public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }

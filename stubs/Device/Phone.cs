@@ -175,7 +175,7 @@ namespace Device
 
         void StartActivity(string name, IEnumerable<string> extras)
         {
-            var t = Host.Types(app).FirstOrDefault(x => typeof(Activity).IsAssignableFrom(x) && (x.Name == name || x.FullName == name)) ?? throw Err("no activity " + name);
+            var t = Host.Types(app).FirstOrDefault(x => typeof(Activity).IsAssignableFrom(x) && x.GetCustomAttribute<ActivityAttribute>() != null && (x.Name == name || x.FullName == name)) ?? throw Err("no activity " + name);
             var i = new Intent(Host.Top ?? (Context)Host.Application, t);
             foreach (var e in extras) { int eq = e.IndexOf('='); if (eq > 0) i.PutExtra(e.Substring(0, eq), e.Substring(eq + 1)); }
             Host.Start(Host.Top ?? (Context)Host.Application, i, -1);
