@@ -157,6 +157,12 @@ namespace Android.Media
 
         public interface IOnScanCompletedListener { void OnScanCompleted(string path, Android.Net.Uri uri); }
     }
+
+    public class ThumbnailUtils : Java.Lang.Object
+    {
+        // A frame of an existing video: nothing is drawn, so the bitmap holds no picture.
+        public static Graphics.Bitmap CreateVideoThumbnail(string filePath, Provider.ThumbnailKind kind) => File.Exists(filePath) ? new Graphics.Bitmap(new byte[0]) : null;
+    }
 }
 
 namespace Android.Net
@@ -190,6 +196,8 @@ namespace Android.OS
 
 namespace Android.Provider
 {
+    public enum ThumbnailKind { MiniKind = 1 }
+
     public sealed class MediaStore : Java.Lang.Object
     {
         public const string ActionVideoCapture = "android.media.action.VIDEO_CAPTURE", ActionImageCapture = "android.media.action.IMAGE_CAPTURE";

@@ -92,6 +92,9 @@ namespace Device
             return Screen(LastError);
         }
 
+        /// <summary>Runs what the UI queue holds (the phone between commands).</summary>
+        public void Pump() => Host.Pump();
+
         /// <summary>Runs the UI queue until it is empty and no app work runs on the thread pool (bounded by TimeoutMs).</summary>
         public void Idle()
         {
@@ -122,7 +125,7 @@ namespace Device
             switch (cmd)
             {
                 case "": case "screen": return;
-                case "wait": Thread.Sleep(int.TryParse(a1, out var ms) ? ms : 1000); return;
+                case "wait": for (var end = DateTime.UtcNow.AddMilliseconds(int.TryParse(a1, out var ms) ? ms : 1000); DateTime.UtcNow < end; Thread.Sleep(10)) Host.Pump(); return;
                 case "start": StartActivity(a1, line.Split(' ').Skip(2)); return;
                 case "pick": Pick(line.Substring(4).Trim().Trim('"')); return;
                 case "dialog": PressDialog(line.Substring(6).Trim().Trim('"')); return;

@@ -31,7 +31,10 @@ namespace Device
             var phone = new Phone(app, dir) { TimeoutMs = timeout, ListRows = rows, LoopMs = loop };
             Console.Write(phone.Start());
             string line;
-            while (!phone.Exited && (line = Console.ReadLine()) != null)
+            // Lines are read on their own thread, so the phone's UI queue keeps running while no command comes.
+            var lines = new System.Collections.Concurrent.BlockingCollection<string>();
+            new System.Threading.Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+            while (!phone.Exited && (line = Next(phone, lines)) != null)
             {
                 line = line.Trim();
                 if (line == "" || line.StartsWith("#")) continue;
@@ -43,6 +46,13 @@ namespace Device
             Console.Out.Flush();
             Environment.Exit(0);
             return 0;
+        }
+
+        static string Next(Phone phone, System.Collections.Concurrent.BlockingCollection<string> lines)
+        {
+            string line;
+            while (!lines.TryTake(out line, 20)) { if (lines.IsCompleted) return null; phone.Pump(); }
+            return line;
         }
     }
 }

@@ -323,7 +323,9 @@ class Portal
 		else
 		{
 			if (r.File == null) throw new Refuse("videoupload", "Der blev ikke modtaget nogen fil");
-			m = new Media { Vid = ++lastVid, Owner = u.Uid, AddTime = Now, MediaType = r["mediatype"] ?? (movieCut ? "video" : "image") };
+			// MovieCut material is sent as "video" whatever it is, so its pictures are told by their name.
+			bool picture = movieCut && Regex.IsMatch(r.File.FileName ?? "", @"\.(jpe?g|png|gif)$", RegexOptions.IgnoreCase);
+			m = new Media { Vid = ++lastVid, Owner = u.Uid, AddTime = Now, MediaType = picture ? "image" : r["mediatype"] ?? (movieCut ? "video" : "image") };
 			m.File = Save(r.File, m.Vid.ToString());
 			m.Title = string.IsNullOrEmpty(r["video_title"]) ? Path.GetFileNameWithoutExtension(m.File[(m.File.IndexOf('_') + 1)..]) : r["video_title"];
 			S.Media.Add(m);

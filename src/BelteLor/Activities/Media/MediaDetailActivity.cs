@@ -401,7 +401,7 @@ namespace BelteLor.Activities.Media
 			var intent = new Intent (this, typeof(MediaPublishActivity));
 			intent.PutExtra ("MediaFileData", MediaFileData.SerializeMediaFileData(mContainer.mData));
 			intent.PutExtra ("MediaEditMode", true);
-			StartActivity (intent);
+			StartActivityForResult (intent, REQUEST_CODE_GET_CHANNEL_IDS);
 		}
 
 		void OnWebClientDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
