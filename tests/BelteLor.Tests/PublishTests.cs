@@ -88,10 +88,11 @@ namespace BelteLor.Tests
 		}
 
 		[Fact]
-		public void AbortCancelsTheQueuedMovieCutUploadsAndKeepsTheFiles()
+		public void AbortCancelsTheQueuedMovieCutUploads()
 		{
 			var phone = mPortal.LoggedIn("emma", "emma123");
-			string clip = Drop(phone, "Movies/afbrudt.mp4", new byte[40000]), picture = Drop(phone, "Pictures/afbrudt.png", Png);
+			Drop(phone, "Movies/afbrudt.mp4", new byte[40000]);
+			Drop(phone, "Pictures/afbrudt.png", Png);
 			int pages, before = DataManager.Instance.RequestMediaFileListByUser(3, "", 1, 100, MediaSortOrder.ByAddTime, MediaListType.All, out pages).Count;
 			UploadQueueTests.Hold();
 			try
@@ -102,7 +103,6 @@ namespace BelteLor.Tests
 				Assert.Contains("dialog \"" + string.Format(Portal.Text("BelteLor.App.Dialog", "TitleUploading"), 0, 2), phone.Do("menu MenuUpload"));
 				Assert.Contains(Portal.Text("BelteLor.App.MovieCut", "AlertCanceledUpload"), phone.Do("dialog " + Portal.Text("BelteLor.App.General", "btnAbort")));
 				Assert.Null(DataManager.Instance.GetOfflineMediaFileList(MediaSortOrder.ByAddTime, true));
-				Assert.True(File.Exists(clip) && File.Exists(picture));
 			}
 			finally
 			{

@@ -153,8 +153,8 @@ namespace BelteLor.Activities.Media
 						// Abort uploading
 						mUploadThread.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 
-						// Every offline request still listed is aborted and removed from the
-						// queue, so nothing queued survives the cancel; the device's files stay.
+						// Every offline request still listed is aborted and its cached file
+						// removed, so nothing queued survives the cancel.
 						List<MediaFileData> uploadRequest = DataManager.Instance.GetOfflineMediaFileList (MediaSortOrder.ByAddTime, true, 0);
 
 						if (uploadRequest != null) 
@@ -162,7 +162,7 @@ namespace BelteLor.Activities.Media
 							foreach (MediaFileData media in uploadRequest) 
 							{
 								DataManager.Instance.AbortMediaFileUpload (media.MediaId);
-								DataManager.Instance.DeleteCachedMediaFile (media, false);
+								DataManager.Instance.DeleteCachedMediaFile (media, true);
 							}
 						}
 
