@@ -524,8 +524,6 @@ namespace BelteLor {
 			
 			public const int btnCategory = 2131296347;
 			
-			public const int btnCheck = 2131296428;
-			
 			public const int btnClassGroup = 2131296360;
 			
 			public const int btnDelete = 2131296429;

@@ -112,7 +112,7 @@ class Portal
 				json = JsonSerializer.Serialize(new { errors = new Dictionary<string, string> { [e.Field] = e.Message } }, Out);
 			}
 		}
-		Console.WriteLine($"POST {op} {r["method"] ?? r["action"]} -> {status}{(status == 200 && !json.Contains("\"errors\":{") ? "" : " " + json)}");
+		Console.WriteLine($"POST {op} {r["method"] ?? r["action"]}{(r["order"] == null ? "" : $" {r["order"]} {r["sort"]}")} -> {status}{(status == 200 && !json.Contains("\"errors\":{") ? "" : " " + json)}");
 		await Send(ctx, status, json);
 	}
 
@@ -378,16 +378,19 @@ class Portal
 		isolatemem = c.Isolate, hidememlist = c.HideMembers
 	};
 
-	object Groups(User u, bool upload) => new
+	// In the order asked for: by name, or by add time (the gid grows with each new channel).
+	object Groups(User u, bool upload, Req r = null)
 	{
-		errors = (object)null,
-		group_list = new { groups = S.Channels.Where(c => upload ? CanUpload(u, c) : InChannel(u, c)).ToDictionary(c => c.Gid.ToString(), ChO) }
-	};
+		var l = S.Channels.Where(c => upload ? CanUpload(u, c) : InChannel(u, c));
+		l = r?["order"] == "name" ? l.OrderBy(c => c.Name, StringComparer.OrdinalIgnoreCase) : l.OrderBy(c => c.Gid);
+		if (r?["sort"] == "desc") l = l.Reverse();
+		return new { errors = (object)null, group_list = new { groups = l.ToDictionary(c => c.Gid.ToString(), ChO) } };
+	}
 
 	object ListGroup(Req r)
 	{
 		var u = Auth(r);
-		if (r["action"] == null && r["gid"] == null) return Groups(u, r["allowuplist"] == "true");
+		if (r["action"] == null && r["gid"] == null) return Groups(u, r["allowuplist"] == "true", r);
 		var c = Chan(r.Int("gid"));
 		var ids = (r["vidlist"] ?? r["memlist"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => int.TryParse(s, out var i) ? i : 0);
 		switch (r["action"])

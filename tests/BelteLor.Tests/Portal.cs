@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -22,6 +23,9 @@ namespace BelteLor.Tests
 
 		public int Port { get; private set; }
 
+		// The replacement's console lines ("POST list/group name asc -> 200", ...).
+		public readonly List<string> Log = new List<string>();
+
 		public Portal() : this(null) { }
 
 		internal Portal(string androidVersion)
@@ -31,8 +35,10 @@ namespace BelteLor.Tests
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
 			string dll = Path.Combine(Root, "stubs/PortalServer/bin/Debug/net10.0/PortalServer.dll");
-			var info = new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{Port}" + (androidVersion == null ? "" : " --android-version " + androidVersion)) { UseShellExecute = false };
+			var info = new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{Port}" + (androidVersion == null ? "" : " --android-version " + androidVersion)) { UseShellExecute = false, RedirectStandardOutput = true };
 			mServer = Process.Start(info);
+			mServer.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Log) Log.Add(e.Data); };
+			mServer.BeginOutputReadLine();
 			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
 			for (int i = 0; ; i++)
 			{

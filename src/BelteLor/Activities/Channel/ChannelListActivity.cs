@@ -345,7 +345,7 @@ namespace BelteLor.Activities.Channel
 					var view = (ViewGroup)this.mListView.GetChildAt(e.Position - this.mListView.FirstVisiblePosition);
 
 					if (view != null) {
-						var toggle = view.FindViewById<ToggleButton>(Resource.Id.btnCheck);
+						var toggle = view.FindViewById<ToggleButton>(Resource.Id.btnSelected);
 						toggle.SetBackgroundResource(Resource.Drawable.CircleCheckBox);
 						RelativeLayout.LayoutParams lp = new RelativeLayout.LayoutParams(26, 26);
 						lp.AddRule(LayoutRules.AlignParentRight);
