@@ -92,6 +92,9 @@ namespace Device
             return Screen(LastError);
         }
 
+        /// <summary>Runs what the UI queue holds (the phone between commands).</summary>
+        public void Pump() => Host.Pump();
+
         /// <summary>Runs the UI queue until it is empty and no app work runs on the thread pool (bounded by TimeoutMs).</summary>
         public void Idle()
         {
@@ -122,7 +125,7 @@ namespace Device
             switch (cmd)
             {
                 case "": case "screen": return;
-                case "wait": Thread.Sleep(int.TryParse(a1, out var ms) ? ms : 1000); return;
+                case "wait": for (var end = DateTime.UtcNow.AddMilliseconds(int.TryParse(a1, out var ms) ? ms : 1000); DateTime.UtcNow < end; Thread.Sleep(10)) Host.Pump(); return;
                 case "start": StartActivity(a1, line.Split(' ').Skip(2)); return;
                 case "pick": Pick(line.Substring(4).Trim().Trim('"')); return;
                 case "dialog": PressDialog(line.Substring(6).Trim().Trim('"')); return;
@@ -175,7 +178,7 @@ namespace Device
 
         void StartActivity(string name, IEnumerable<string> extras)
         {
-            var t = Host.Types(app).FirstOrDefault(x => typeof(Activity).IsAssignableFrom(x) && (x.Name == name || x.FullName == name)) ?? throw Err("no activity " + name);
+            var t = Host.Types(app).FirstOrDefault(x => typeof(Activity).IsAssignableFrom(x) && x.GetCustomAttribute<ActivityAttribute>() != null && (x.Name == name || x.FullName == name)) ?? throw Err("no activity " + name);
             var i = new Intent(Host.Top ?? (Context)Host.Application, t);
             foreach (var e in extras) { int eq = e.IndexOf('='); if (eq > 0) i.PutExtra(e.Substring(0, eq), e.Substring(eq + 1)); }
             Host.Start(Host.Top ?? (Context)Host.Application, i, -1);

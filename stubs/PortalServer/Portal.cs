@@ -112,7 +112,7 @@ class Portal
 				json = JsonSerializer.Serialize(new { errors = new Dictionary<string, string> { [e.Field] = e.Message } }, Out);
 			}
 		}
-		Console.WriteLine($"POST {op} {r["method"] ?? r["action"]} -> {status}{(status == 200 && !json.Contains("\"errors\":{") ? "" : " " + json)}");
+		Console.WriteLine($"POST {op} {r["method"] ?? r["action"]}{(r["order"] == null ? "" : $" {r["order"]} {r["sort"]}")} -> {status}{(status == 200 && !json.Contains("\"errors\":{") ? "" : " " + json)}");
 		await Send(ctx, status, json);
 	}
 
@@ -323,7 +323,9 @@ class Portal
 		else
 		{
 			if (r.File == null) throw new Refuse("videoupload", "Der blev ikke modtaget nogen fil");
-			m = new Media { Vid = ++lastVid, Owner = u.Uid, AddTime = Now, MediaType = r["mediatype"] ?? (movieCut ? "video" : "image") };
+			// MovieCut material is sent as "video" whatever it is, so its pictures are told by their name.
+			bool picture = movieCut && Regex.IsMatch(r.File.FileName ?? "", @"\.(jpe?g|png|gif)$", RegexOptions.IgnoreCase);
+			m = new Media { Vid = ++lastVid, Owner = u.Uid, AddTime = Now, MediaType = picture ? "image" : r["mediatype"] ?? (movieCut ? "video" : "image") };
 			m.File = Save(r.File, m.Vid.ToString());
 			m.Title = string.IsNullOrEmpty(r["video_title"]) ? Path.GetFileNameWithoutExtension(m.File[(m.File.IndexOf('_') + 1)..]) : r["video_title"];
 			S.Media.Add(m);
@@ -378,16 +380,19 @@ class Portal
 		isolatemem = c.Isolate, hidememlist = c.HideMembers
 	};
 
-	object Groups(User u, bool upload) => new
+	// In the order asked for: by name, or by add time (the gid grows with each new channel).
+	object Groups(User u, bool upload, Req r = null)
 	{
-		errors = (object)null,
-		group_list = new { groups = S.Channels.Where(c => upload ? CanUpload(u, c) : InChannel(u, c)).ToDictionary(c => c.Gid.ToString(), ChO) }
-	};
+		var l = S.Channels.Where(c => upload ? CanUpload(u, c) : InChannel(u, c));
+		l = r?["order"] == "name" ? l.OrderBy(c => c.Name, StringComparer.OrdinalIgnoreCase) : l.OrderBy(c => c.Gid);
+		if (r?["sort"] == "desc") l = l.Reverse();
+		return new { errors = (object)null, group_list = new { groups = l.ToDictionary(c => c.Gid.ToString(), ChO) } };
+	}
 
 	object ListGroup(Req r)
 	{
 		var u = Auth(r);
-		if (r["action"] == null && r["gid"] == null) return Groups(u, r["allowuplist"] == "true");
+		if (r["action"] == null && r["gid"] == null) return Groups(u, r["allowuplist"] == "true", r);
 		var c = Chan(r.Int("gid"));
 		var ids = (r["vidlist"] ?? r["memlist"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => int.TryParse(s, out var i) ? i : 0);
 		switch (r["action"])
