@@ -176,7 +176,6 @@ namespace BelteLor.Activities.Media
 			UpdateMediaData ();
 
 			SetLeftRightButtons ();
-			PossiblyLoadNewMedia ();
 
 		}
 
@@ -217,6 +216,7 @@ namespace BelteLor.Activities.Media
 					// The edited item replaces the shown one and the edit request is sent with the
 					// new data.
 					mContainer.mData = MediaFileData.DeserializeMediaFileData(data.GetStringExtra("MediaFileData"));
+					mContainer.mMediaFiles[mContainer.mMediaFilesIndex] = mContainer.mData;
 					DataManager.Instance.RequestMediaFileEdit(mContainer.mData);
 				}
 			}
