@@ -420,7 +420,7 @@ namespace BelteLor.Activities
 			}
 		}
 
-		private void ShowSoundOptions()
+		protected void ShowSoundOptions()
 		{
 			AlertDialog.Builder builde = new AlertDialog.Builder(this);
 			ArrayAdapter<string> arrAdapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleListItem1, new string[] { MainApplication.TextManager.Get("BelteLor.App.Menu", "btnPickSound"), MainApplication.TextManager.Get("BelteLor.App.Menu", "btnRecordSound") });
