@@ -147,7 +147,7 @@ namespace BelteLor.Tests
 		[Theory]
 		[InlineData("Pictures/art.png", MediaType.Image)]
 		[InlineData("Movies/art.mp4", MediaType.Video)]
-		[InlineData("BelteLor/art.mp4", MediaType.Audio)]
+		[InlineData("BelteLor/art.3gp", MediaType.Audio)]
 		[InlineData("Music/art.m4a", MediaType.Audio)]
 		public void AFileIsPublishedAsItsKindOfMedia(string file, MediaType type)
 		{

@@ -137,7 +137,7 @@ namespace BelteLor.Activities.Media
 		}
 
 		/// <summary>
-		/// Pictures are images; sound files, and the recorder's .3gp/.mp4 files in the app's storage folder, are
+		/// Pictures are images; sound files, and the sound recorder's .3gp files in the app's storage folder, are
 		/// audio; everything else is a video.
 		/// </summary>
 		MediaType GetMediaType(string path)
@@ -147,7 +147,7 @@ namespace BelteLor.Activities.Media
 			{
 				return MediaType.Image;
 			}
-			if (ext == ".m4a" || ext == ".wav" || ext == ".mp3" || ((ext == ".3gp" || ext == ".mp4") && path.StartsWith(StoragePath + "/")))
+			if (ext == ".m4a" || ext == ".wav" || ext == ".mp3" || (ext == ".3gp" && path.StartsWith(StoragePath + "/")))
 			{
 				return MediaType.Audio;
 			}
