@@ -45,11 +45,11 @@ namespace BelteLor.Adapters
 				switch(mShare.Mode)
 				{
 				case Activities.Channel.ImportToChannelMode.Initial:
-					// A login whose function is "elev" sees a single row in the initial list,
-					// whatever the length of Initial.
+					// A login whose function is "elev" sees a single row in the initial list, none
+					// while Initial is still loading.
 					if (DataManager.Instance.CurrentLogin.Function.ToLower() == "elev")
 					{
-						count = 1;
+						count = Math.Min(1, mShare.Initial.Count);
 					}
 					else
 					{

@@ -130,7 +130,7 @@ namespace BelteLor.Adapters
       {
         alert.Dispose();
       });
-      alert.SetMessage("Du kan max downloade 20 medier af gangen. Fjern en eller flere medier for at vælge andre.");
+      alert.SetMessage("Du kan max downloade 5 medier af gangen. Fjern en eller flere medier for at vælge andre.");
       alert.Show();
 
     }
@@ -168,7 +168,7 @@ namespace BelteLor.Adapters
             var removeFile = mShare.CurrentMediaFiles[position];
             if (mShare.ContainsMediaFile(removeFile) > -1)
             {
-              mShare.Selected.Remove(removeFile);
+              mShare.RemoveMediaFile(removeFile);
             }
             else
             {
@@ -196,7 +196,7 @@ namespace BelteLor.Adapters
 
         if (mShare.ContainsMediaFile(mediaFile) > -1)
         {
-          mShare.Selected.Remove(mediaFile);
+          mShare.RemoveMediaFile(mediaFile);
         }
         else
         {

@@ -55,6 +55,7 @@ namespace BelteLor.Activities.Pick
       mPick =
         (Pick)
           Intent.GetIntExtra("PickActivityKey", (int)Pick.PickImportMedia);
+      this.mShare.DownloadMode = mPick == Pick.PickDownloadMedia;
       this.mShare.ChannelData = ChannelData.DeserializeChannelData(Intent.GetStringExtra("PickChannelData"));
 
       switch (mPick)

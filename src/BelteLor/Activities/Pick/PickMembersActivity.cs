@@ -40,6 +40,7 @@ namespace BelteLor.Activities.Pick
 			mAdapter = new PickMembersAdapter(this, mMembers);
 
 			mListView.Adapter = mAdapter;
+			ShowList();
 		}
 		
 		protected override void OnResume ()
