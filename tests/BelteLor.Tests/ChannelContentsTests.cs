@@ -1,0 +1,249 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using BelteLor.Data;
+using BelteLor.Data.Channel;
+using BelteLor.Data.Media;
+using Device;
+using Xunit;
+
+namespace BelteLor.Tests
+{
+	// Issue 7: importing and downloading a channel's media, removing members, importing users.
+	public class ChannelContentsTests : IClassFixture<Portal>
+	{
+		readonly Portal mPortal;
+		static bool sMetteHasSix;
+
+		public ChannelContentsTests(Portal portal)
+		{
+			mPortal = portal;
+		}
+
+		// The row of a list on the screen that shows the text.
+		static int Row(string screen, string text)
+		{
+			var m = Regex.Match(screen, @"\[(\d+)\][^\n]*""" + Regex.Escape(text) + @"""");
+			Assert.True(m.Success, text + " is not on the screen:\n" + screen);
+			return int.Parse(m.Groups[1].Value);
+		}
+
+		Phone InChannel(string user, string channel)
+		{
+			var phone = mPortal.LoggedIn(user, user + "123");
+			phone.Do("item listVideos " + Row(phone.Screen(), channel));
+			return phone;
+		}
+
+		static void Mark(Phone phone, string list, string text, string toggle = "btnSelected")
+		{
+			phone.Do($"tapin {list} {Row(phone.Screen(), text)} {toggle}");
+		}
+
+		[Theory]
+		[InlineData("lars", "Klassebillede 5a", false)]
+		[InlineData("emma", "Min tegning", true)]
+		public void ImportedMediaShowInTheChannelAndANonOwnerIsToldTheOwnerMustApprove(string user, string title, bool told)
+		{
+			mPortal.LoggedIn("lars", "lars123");
+			string name = "Godkendes " + user;
+			int gid = DataManager.Instance.RequestCreateChannel(new CreateChannel { GroupName = name, Description = "Ejeren godkender medier", VideoUploadType = VideoUploadType.OwnerApprove }).ChannelId;
+			DataManager.Instance.RequestAddPupil(gid, "emma");
+
+			var phone = InChannel(user, name);
+			Assert.DoesNotContain(title, phone.Screen());
+			phone.Do("menu menuImportMedia");
+			if (user == "lars")
+				phone.Do("item listView " + Row(phone.Screen(), "Mine medier"));
+			Mark(phone, "listView", title);
+			phone.Do("menu itemPickForImport");
+			string screen = phone.Do("dialog 0");
+			Assert.Equal(told, screen.Contains(Portal.Text("BelteLor.App.MediaListActivity", "OwnerMustApprove")));
+			if (told)
+				screen = phone.Do("dialog 0");
+			Assert.StartsWith("=== MediaListActivity: " + name, screen);
+			Assert.Contains(title, screen);
+		}
+
+		[Fact]
+		public void DownloadSavesTheMarkedFilesIntoStorage()
+		{
+			var phone = InChannel("lars", "5a Dansk");
+			phone.Do("menu menuDownloadMedia");
+			phone.Do("item listView 0");
+			Mark(phone, "listView", "Ugeplan uge 12");
+			phone.Do("back");
+			phone.Do("item listView 0");
+			Mark(phone, "listView", "Ugeplan uge 12");
+			Mark(phone, "listView", "Oplæsning af digt");
+			Mark(phone, "listView", "Klassebillede 5a");
+			phone.Do("menu itemPickForImport");
+			Assert.Contains("dialog \"Download færdig\"", phone.Do("dialog 0"));
+			string dir = Path.Combine(phone.Dir, "sdcard/BelteLor");
+			var files = Array.ConvertAll(Directory.GetFiles(dir), Path.GetFileName);
+			Array.Sort(files);
+			Assert.Equal(new[] { "1_seed.png", "2_seed.wav" }, files);
+			Assert.Equal("RIFF", File.ReadAllText(Path.Combine(dir, "2_seed.wav")).Substring(0, 4));
+		}
+
+		// A proxy that passes on the start of the portal's answer and holds the rest back, as a stalled network does.
+		static WebProxy Stalling(int port, WaitHandle release)
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			new Thread(() =>
+			{
+				using (var client = listener.AcceptTcpClient())
+				using (var portal = new TcpClient("127.0.0.1", port))
+				{
+					var buf = new byte[65536];
+					portal.GetStream().Write(buf, 0, client.GetStream().Read(buf, 0, buf.Length));
+					client.GetStream().Write(buf, 0, portal.GetStream().Read(buf, 0, 400));
+					release.WaitOne();
+				}
+			}) { IsBackground = true }.Start();
+			return new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+		}
+
+		[Fact]
+		public void CancellingADownloadRemovesThePartialFile()
+		{
+			var phone = InChannel("lars", "5a Dansk");
+			phone.Do("menu menuDownloadMedia");
+			phone.Do("item listView 0");
+			Mark(phone, "listView", "Oplæsning af digt");
+			phone.Do("menu itemPickForImport");
+			var proxy = WebRequest.DefaultWebProxy;
+			using (var release = new ManualResetEvent(false))
+				try
+				{
+					WebRequest.DefaultWebProxy = Stalling(mPortal.Port, release);
+					Assert.Contains("Downloader medier - 1/1", phone.Do("dialog 0"));
+					string file = Path.Combine(phone.Dir, "sdcard/BelteLor/2_seed.wav");
+					Assert.True(File.Exists(file));
+					Assert.DoesNotContain("progress dialog", phone.Do("back"));
+					Assert.False(File.Exists(file));
+				}
+				finally
+				{
+					WebRequest.DefaultWebProxy = proxy;
+					release.Set();
+				}
+		}
+
+		[Theory]
+		[InlineData("menuDownloadMedia", true)]
+		[InlineData("menuImportMedia", false)]
+		public void OnlyADownloadIsLimitedToFiveItems(string menu, bool limited)
+		{
+			var phone = InChannel("mette", "Lærerværelset");
+			if (!sMetteHasSix)
+			{
+				// Five more of her own, uploaded by the app's upload queue.
+				for (int i = 1; i <= 5; i++)
+				{
+					string file = Path.Combine(phone.Dir, "sdcard", "foto" + i + ".png");
+					File.WriteAllBytes(file, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="));
+					DataManager.Instance.AddNewOfflineMediaFile(new MediaFileData { Title = "Foto " + i, Filename = file, MediaType = MediaType.Image, MediaState = MediaState.OfflinePendingBelteLorUpload, AddTime = DateTime.Now });
+				}
+				for (int i = 0; i < 300 && DataManager.Instance.GetOfflineMediaFileList(MediaSortOrder.ByAddTime, true) != null; i++)
+					Thread.Sleep(100);
+				sMetteHasSix = true;
+			}
+			phone.Do("menu " + menu);
+			phone.Do("item listView 0");
+			for (int row = 1; row <= 5; row++)
+				phone.Do("tapin listView " + row + " btnSelected");
+			string screen = phone.Do("tapin listView 6 btnSelected");
+			Assert.Equal(limited, screen.Contains("Du kan max downloade 5 medier af gangen"));
+			Assert.Matches(@"\[6\][^\n]*ToggleButton \[" + (limited ? " " : "x") + @"\]", screen);
+		}
+
+		[Fact]
+		public void TheOwnerRemovesTheMarkedMembers()
+		{
+			var phone = InChannel("lars", "Lærerværelset");
+			string screen = phone.Do("menu menuRemoveUsersFromChannel");
+			Assert.DoesNotContain("Indlæser", screen);
+			Mark(phone, "listView", "Birgit Skov");
+			phone.Do("menu menuItemPick");
+			Assert.StartsWith("=== MediaListActivity", phone.Do("dialog 0"));
+			screen = phone.Do("menu menuRemoveUsersFromChannel");
+			Assert.Contains("Mette Kjær", screen);
+			Assert.DoesNotContain("Birgit Skov", screen);
+		}
+
+		[Fact]
+		public void AMemberRemovesHimselfFromTheChannel()
+		{
+			var phone = InChannel("emma", "5a Dansk");
+			phone.Do("menu menuRemoveSelfFromChannel");
+			string screen = phone.Do("dialog 0");
+			Assert.StartsWith("=== ChannelListActivity", screen);
+			Assert.DoesNotContain("5a Dansk", screen);
+		}
+
+		[Fact]
+		public void ImportUsersAddsMarkedStaffAndAWholeClass()
+		{
+			var phone = InChannel("lars", "Natur og teknologi");
+			Assert.Contains("ListViewImport ListView 3 rows", phone.Do("menu menuImportToChannel"));
+			phone.Do("item ListViewImport 0");
+			Mark(phone, "ListViewImport", "Birgit Skov", "btnPickForImport");
+			phone.Do("back");
+			phone.Do("item ListViewImport 1");
+			phone.Do("item ListViewImport " + Row(phone.Screen(), "5b"));
+			Mark(phone, "ListViewImport", "Tilføj alle", "btnPickForImport");
+			Assert.Contains("Brugere er tilføjet til din kanal.", phone.Do("menu edit"));
+			phone.Do("dialog Gå til kanalen");
+			string screen = phone.Do("menu menuRemoveUsersFromChannel");
+			Assert.Contains("Birgit Skov", screen);
+			Assert.Contains("Sofie Dahl", screen);
+			Assert.DoesNotContain("Mette Kjær", screen);
+		}
+
+		[Theory]
+		[InlineData(0, 1)]
+		[InlineData(1, 0)]
+		public void AWholeClassAndSinglePupilsExcludeEachOther(int first, int last)
+		{
+			var phone = InChannel("lars", "5a Dansk");
+			phone.Do("menu menuImportToChannel");
+			phone.Do("item ListViewImport 1");
+			phone.Do("item ListViewImport " + Row(phone.Screen(), "5a"));
+			phone.Do($"tapin ListViewImport {first} btnPickForImport");
+			string screen = phone.Do($"tapin ListViewImport {last} btnPickForImport");
+			Assert.Contains($"\"Tilføj alle\" | btnPickForImport ToggleButton [{(last == 0 ? "x" : " ")}]", screen);
+			Assert.Contains($"\"Emma Berg\" | btnPickForImport ToggleButton [{(last == 1 ? "x" : " ")}]", screen);
+		}
+
+		[Theory]
+		[InlineData("oliver", true)]
+		[InlineData("ukendt", false)]
+		public void APupilImportsByUserNameOnly(string userName, bool known)
+		{
+			var phone = mPortal.LoggedIn("emma", "emma123");
+			phone.Do("menu menu_createchannel");
+			phone.Do("tap img_btn_class");
+			phone.Do("type edt_create_channel_name Emmas kanal");
+			phone.Do("menu menu_create_channel_create");
+			string screen = phone.Do("dialog " + Portal.Text("BelteLor.App.CreateChannel", "FinishedOkBtn"));
+			Assert.Contains("ListViewImport ListView 1 rows", screen);
+			Assert.Contains(Portal.Text("BelteLor.App.ImportToChannel", "InitialImportKnownName"), screen);
+			Assert.Empty(phone.Errors);
+			phone.Do("item ListViewImport 0");
+			phone.Do("type EditText " + userName);
+			screen = phone.Do("dialog Tilføj");
+			Assert.Contains(known ? "Bruger fundet og tilføjet til importlisten" : "Kunne ikke finde nogen bruger med brugernavn: " + userName, screen);
+			if (!known)
+				return;
+			phone.Do("dialog 0");
+			phone.Do("tap ButtonImport");
+			phone.Do("dialog Gå til kanalen");
+			Assert.Contains("Oliver Lund", phone.Do("menu menuRemoveUsersFromChannel"));
+		}
+	}
+}
