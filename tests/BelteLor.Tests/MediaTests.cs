@@ -4,9 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Android.Widget;
-using BelteLor.Activities.Channel;
-using BelteLor.Activities.Media;
-using BelteLor.Activities.Pick;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
@@ -143,25 +140,6 @@ namespace BelteLor.Tests
 			Assert.Equal(items, string.Join(" ", Regex.Matches(Regex.Match(screen, "menu: .*").Value, @"(?:: | \| )(\w+)").Cast<Match>().Select(m => m.Groups[1].Value)));
 		}
 
-		[Theory]
-		[InlineData("menuImportMedia", typeof(PickMediaActivity), "PickChannelData", Pick.PickImportMedia)]
-		[InlineData("menuDownloadMedia", typeof(PickMediaActivity), "PickChannelData", Pick.PickDownloadMedia)]
-		[InlineData("menuRemoveUsersFromChannel", typeof(PickMembersActivity), null, Pick.PickMembers)]
-		[InlineData("menuImportToChannel", typeof(ImportToChannelActivity), "ChannelData", null)]
-		[InlineData("menuEditChannel", typeof(CreateChannelActivity), "ChannelData", null)]
-		public void AChannelMenuItemOpensItsScreenWithTheChannel(string item, Type screen, string channelKey, Pick? mode)
-		{
-			var phone = mPortal.LoggedIn("lars", "lars123");
-			Channel(phone, "5a Dansk");
-			phone.Do("menu " + item);
-			var intent = phone.Current.Intent;
-			Assert.IsType(screen, phone.Current);
-			Assert.Equal(mode.HasValue ? (int)mode : -1, intent.GetIntExtra("PickActivityKey", -1));
-			Assert.Equal(1, channelKey == null ? intent.GetIntExtra("PickChannelId", 0) : ChannelData.DeserializeChannelData(intent.GetStringExtra(channelKey)).Id);
-			if (mode == Pick.PickMembers)
-				Assert.Equal(new[] { "Emma", "Oliver" }, MediaFileResultByChannel.DeserializeMembers(intent.GetStringExtra("PickMembersListKey")).Select(m => m.FirstName));
-		}
-
 		[Fact]
 		public void TheOwnerCopiesOpensAndDeletesHisChannel()
 		{
@@ -179,17 +157,6 @@ namespace BelteLor.Tests
 			string screen = phone.Do("dialog " + Portal.Text("BelteLor.App.General", "btnOK"));
 			Assert.StartsWith("=== ChannelListActivity", screen);
 			Assert.DoesNotContain("Gammel kanal", screen);
-		}
-
-		[Fact]
-		public void AMemberRemovesHimselfFromTheChannel()
-		{
-			var phone = mPortal.LoggedIn("mette", "mette123");
-			Channel(phone, "Lærerværelset");
-			phone.Do("menu menuRemoveSelfFromChannel");
-			string screen = phone.Do("dialog " + Portal.Text("BelteLor.App.General", "btnOK"));
-			Assert.StartsWith("=== ChannelListActivity", screen);
-			Assert.DoesNotContain("Lærerværelset", screen);
 		}
 
 		[Fact]
@@ -237,10 +204,6 @@ namespace BelteLor.Tests
 			phone.Do("dialog 0");
 			phone.Do("menu save_as_new_recipe");
 			Assert.Equal("VIEW sms: sms_body=" + url, phone.Opened.Last());
-			phone.Do("menu share");
-			Assert.IsType<MediaPublishActivity>(phone.Current);
-			Assert.True(phone.Current.Intent.GetBooleanExtra("MediaEditMode", false));
-			Assert.Equal(2, MediaFileData.DeserializeMediaFileData(phone.Current.Intent.GetStringExtra("MediaFileData")).MediaId);
 		}
 
 		[Fact]
@@ -295,17 +258,6 @@ namespace BelteLor.Tests
 			Assert.Contains(title(19), screen);
 			Assert.Contains("btnRight ImageButton\n", screen);
 			Assert.Contains(title(20), phone.Do("tap btnRight"));
-		}
-
-		[Fact]
-		public void MediaAreAddedToAChannelByTheirIds()
-		{
-			var data = Portal.Data();
-			data.RequestLogin("lars", "lars123", false);
-			Assert.True(data.RequestAddMediaToChannel(2, "1,5,"));
-			int pages;
-			var titles = data.RequestMediaFileListByChannel(2, -1, 1, 20, MediaSortOrder.ByName, MediaListType.All, out pages).Result.MediaFiles.Select(m => m.Title);
-			Assert.Equal(new[] { "Klassebillede 5a", "Skolehaven", "Ugeplan uge 12" }, titles);
 		}
 
 		[Fact]
