@@ -10,16 +10,13 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
+    public enum ProgressDialogStyle { Horizontal = 1 }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Name { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
@@ -29,16 +26,12 @@ namespace Android.App
     public sealed class ApplicationAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Name { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
     }
 
     public class Application : ContextWrapper
     {
         public Application() { }
         protected Application(IntPtr javaReference, JniHandleOwnership transfer) { }
-        public static Context Context => Host.Application;
         public virtual void OnCreate() { }
     }
 
@@ -54,13 +47,13 @@ namespace Android.App
         public void SetHomeButtonEnabled(bool enabled) { }
     }
 
-    public class Activity : ContextThemeWrapper
+    public class Activity : ContextWrapper
     {
         internal Activity caller; internal int requestCode = -1; internal Result resultCode = Result.Canceled; internal Intent resultData;
         internal readonly FrameLayout content;
         internal readonly List<Dialog> dialogs = new List<Dialog>();
         internal PopupMenu popup; internal ActionMode mode; internal MenuImpl menu; internal bool menuShown, backTracked;
-        internal bool started, resumed, finishing, destroyed;
+        internal bool resumed, finishing, destroyed;
         ActionBar actionBar;
 
         public Activity() { content = new FrameLayout(this); }
@@ -74,12 +67,9 @@ namespace Android.App
 
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public void SetContentView(int layoutResID) { content.RemoveAllViews(); Inflater.Inflate(this, layoutResID, content, true); }
-        public void SetContentView(View view) { content.RemoveAllViews(); content.AddView(view); }
-        public View FindViewById(int id) => content.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
+        public T FindViewById<T>(int id) where T : View => (T)content.FindViewById(id);
         public void RunOnUiThread(Action action) => Host.RunOnUi(action);
         public void StartActivityForResult(Intent intent, int requestCode) => Host.Start(this, intent, requestCode);
-        public void SetResult(Result resultCode) => SetResult(resultCode, null);
         public void SetResult(Result resultCode, Intent data) { this.resultCode = resultCode; resultData = data; }
         public void Finish() { if (finishing) return; finishing = true; Host.Post(() => Host.Finished(this)); }
         public void InvalidateOptionsMenu() => Host.Post(BuildMenu);
@@ -94,11 +84,8 @@ namespace Android.App
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnBackPressed() => Finish();
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
@@ -115,14 +102,13 @@ namespace Android.App
         internal void Create() { OnCreate(null); Resume(); }
         internal void Resume()
         {
-            if (!started) { started = true; OnStart(); }
             if (resumed) return;
             resumed = true;
             OnResume();
             if (menu == null) Host.Post(BuildMenu);
         }
         internal void Pause() { if (!resumed) return; resumed = false; OnPause(); }
-        internal void Stop() { Pause(); if (!started) return; started = false; OnStop(); }
+        internal void Stop() => Pause();
         internal void Destroy()
         {
             Stop();
@@ -130,7 +116,6 @@ namespace Android.App
             if (destroyed) return;
             destroyed = finishing = true;
             dialogs.Clear(); popup = null; mode = null;
-            OnDestroy();
             content.Detach();
         }
         internal void DeliverResult(int code, Result result, Intent data) => OnActivityResult(code, result, data);
@@ -147,7 +132,6 @@ namespace Android.App
         internal readonly Context context; internal Activity owner; internal bool cancelable = true, showing; internal string title;
         public Dialog(Context context) { this.context = context; }
         public event EventHandler CancelEvent;
-        public bool IsShowing => showing;
         public void SetTitle(string title) => this.title = title;
         public void SetCancelable(bool flag) => cancelable = flag;
         public void Show()

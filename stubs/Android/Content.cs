@@ -13,7 +13,7 @@ using Android.Views;
 namespace Android.Content
 {
     [Flags]
-    public enum ActivityFlags { ClearTask = 0x8000, NoHistory = 0x40000000, SingleTop = 0x20000000, NewTask = 0x10000000, ClearTop = 0x4000000 }
+    public enum ActivityFlags { ClearTask = 0x8000, NewTask = 0x10000000, ClearTop = 0x4000000 }
     public enum FileCreationMode { Private = 0 }
 
     public abstract class Context : Java.Lang.Object
@@ -24,13 +24,11 @@ namespace Android.Content
         public Resources Resources => new Resources();
         public AssetManager Assets => new AssetManager();
         public string PackageName => Host.Package;
-        public Context ApplicationContext => Host.Application;
         public Java.IO.File FilesDir => new Java.IO.File(Path.Combine(Host.Dir, "files"));
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => Prefs.Get(name);
         public Java.Lang.Object GetSystemService(string name) =>
             name == ClipboardService ? Host.Clipboard : name == LayoutInflaterService ? new LayoutInflater(this) : name == TelephonyService ? new Telephony.TelephonyManager() : (Java.Lang.Object)null;
         public void StartActivity(Intent intent) => Host.Start(this, intent, -1);
-        public void StartActivity(Type type) => StartActivity(new Intent(this, type));
     }
 
     public class ContextWrapper : Context
@@ -108,34 +106,27 @@ namespace Android.Content
         Intent Put(string name, object value) { extras[name] = value; return this; }
         public Intent PutExtra(string name, bool value) => Put(name, value);
         public Intent PutExtra(string name, int value) => Put(name, value);
-        public Intent PutExtra(string name, long value) => Put(name, value);
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, string[] value) => Put(name, value);
-        public Intent PutExtra(string name, int[] value) => Put(name, value);
 
-        public bool HasExtra(string name) => extras.ContainsKey(name);
         public string GetStringExtra(string name) => extras.TryGetValue(name, out var v) ? v as string : null;
         public string[] GetStringArrayExtra(string name) => extras.TryGetValue(name, out var v) ? v as string[] : null;
-        public int[] GetIntArrayExtra(string name) => extras.TryGetValue(name, out var v) ? v as int[] : null;
         public bool GetBooleanExtra(string name, bool defaultValue) =>
             !extras.TryGetValue(name, out var v) ? defaultValue : v is bool b ? b : v is string s && bool.TryParse(s, out b) ? b : defaultValue;
         public int GetIntExtra(string name, int defaultValue) =>
             !extras.TryGetValue(name, out var v) ? defaultValue : v is int i ? i : v is string s && int.TryParse(s, out i) ? i : defaultValue;
-        public long GetLongExtra(string name, long defaultValue) =>
-            !extras.TryGetValue(name, out var v) ? defaultValue : v is long l ? l : v is int i ? i : v is string s && long.TryParse(s, out l) ? l : defaultValue;
     }
 }
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
-    [Flags] public enum PackageInfoFlags { Activities = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
+    [Flags] public enum PackageInfoFlags { }
 
     public class PackageInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }
         public string VersionName { get; set; }
-        public int VersionCode { get; set; }
     }
 
     public class PackageManager : Java.Lang.Object
@@ -145,14 +136,14 @@ namespace Android.Content.PM
         public Intent GetLaunchIntentForPackage(string packageName) =>
             packageName == Host.Package && Host.Launcher != null ? new Intent(Intent.ActionMain).SetClass(null, Host.Launcher) : null;
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
-            packageName == Host.Package ? new PackageInfo { PackageName = Host.Package, VersionName = Host.VersionName, VersionCode = Host.VersionCode }
+            packageName == Host.Package ? new PackageInfo { PackageName = Host.Package, VersionName = Host.VersionName }
             : throw new Exception("NameNotFoundException: " + packageName);
     }
 }
 
 namespace Android.Content.Res
 {
-    public enum ScreenLayout { SizeMask = 15, SizeSmall = 1, SizeNormal = 2, SizeLarge = 3, SizeXlarge = 4 }
+    public enum ScreenLayout { SizeMask = 15, SizeNormal = 2, SizeLarge = 3 }
 
     public class Configuration : Java.Lang.Object
     {

@@ -19,7 +19,7 @@ namespace Android.Runtime
 {
     public static class ResourceIdManager { public static void UpdateIdValues() { } }
 
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
 
     internal class ExitException : Exception { }
 
@@ -29,7 +29,7 @@ namespace Android.Runtime
     {
         internal static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
         internal static string Dir = Path.GetFullPath("device"), AppDir = ".", Package = "", VersionName = "1.0", AppLabel;
-        internal static int VersionCode = 1, Window = 10;
+        internal static int Window = 10;
         internal static Type Launcher, Res;
         internal static Application Application;
         internal static readonly List<Activity> Stack = new List<Activity>();
@@ -70,7 +70,6 @@ namespace Android.Runtime
             var m = Load(Path.Combine(AppDir, "Properties", "AndroidManifest.xml"));
             Package = (string)m?.Attribute("package") ?? app.GetName().Name.ToLowerInvariant();
             VersionName = (string)m?.Attribute(A + "versionName") ?? "1.0";
-            VersionCode = int.TryParse((string)m?.Attribute(A + "versionCode"), out var vc) ? vc : 1;
             AppLabel = Str((string)m?.Element("application")?.Attribute(A + "label"));
         }
 

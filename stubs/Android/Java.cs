@@ -39,7 +39,6 @@ namespace Java.Lang
 
     public class IllegalStateException : Exception
     {
-        public IllegalStateException() { }
         public IllegalStateException(string message) : base(message) { }
     }
 
@@ -71,7 +70,6 @@ namespace Java.IO
         public string AbsolutePath => System.IO.Path.IsPathRooted(path) ? path : System.IO.Path.Combine(Directory.GetCurrentDirectory(), path);
         public string CanonicalPath => System.IO.Path.GetFullPath(AbsolutePath);
         public string Name => System.IO.Path.GetFileName(path);
-        public bool IsDirectory => Directory.Exists(path);
         public bool Exists() => System.IO.File.Exists(path) || Directory.Exists(path);
         public bool Mkdirs() { if (Exists()) return false; Directory.CreateDirectory(path); return true; }
         public long Length() => System.IO.File.Exists(path) ? new FileInfo(path).Length : 0;

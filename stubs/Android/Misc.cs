@@ -36,23 +36,18 @@ namespace Android.Database
 
 namespace Android.Graphics
 {
-    public enum Format { Opaque = -1, Transparent = -2, Translucent = -3, Rgb565 = 4 }
+    public enum Format { Rgb565 = 4 }
 
     public struct Color
     {
-        readonly int argb;
-        public Color(int argb) { this.argb = argb; }
-        public static Color Transparent => new Color(0);
-        public static Color White => new Color(-1);
-        public static Color Black => new Color(unchecked((int)0xff000000));
-        public static implicit operator int(Color c) => c.argb;
+        public static Color Transparent => new Color();
+        public static Color White => new Color();
     }
 
     public class Point : Java.Lang.Object
     {
         public Point() { }
         public int X { get; set; }
-        public int Y { get; set; }
     }
 
     public sealed class Bitmap : Java.Lang.Object
@@ -94,10 +89,10 @@ namespace Android.Graphics.Drawables
 
 namespace Android.Media
 {
-    public enum Stream { VoiceCall = 0, System = 1, Ring = 2, Music = 3, Alarm = 4, Notification = 5 }
-    public enum AudioSource { Default = 0, Mic = 1 }
-    public enum OutputFormat { Default = 0, ThreeGpp = 1, Mpeg4 = 2, AmrNb = 3, AacAdts = 6 }
-    public enum AudioEncoder { Default = 0, AmrNb = 1, Aac = 3 }
+    public enum Stream { Music = 3 }
+    public enum AudioSource { Mic = 1 }
+    public enum OutputFormat { ThreeGpp = 1 }
+    public enum AudioEncoder { AmrNb = 1 }
 
     public class MediaPlayer : Java.Lang.Object
     {
@@ -126,8 +121,8 @@ namespace Android.Media
         public void Release() => Reset();
 
         public interface IOnCompletionListener { void OnCompletion(MediaPlayer mp); }
-        public class BufferingUpdateEventArgs : EventArgs { public int Percent { get; set; } }
-        public class ErrorEventArgs : EventArgs { public bool Handled { get; set; } }
+        public class BufferingUpdateEventArgs : EventArgs { }
+        public class ErrorEventArgs : EventArgs { }
     }
 
     public class MediaRecorder : Java.Lang.Object
@@ -144,7 +139,6 @@ namespace Android.Media
             var ms = (int)(DateTime.Now - started).TotalMilliseconds;
             File.WriteAllText(file, "stand-in recording, " + ms + " ms");
         }
-        public void Reset() { file = null; }
         public void Release() { file = null; }
     }
 
@@ -172,7 +166,6 @@ namespace Android.Net
         readonly string s;
         Uri(string s) { this.s = s; }
         public static Uri Parse(string uriString) => new Uri(uriString);
-        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
         public override string ToString() => s;
     }
 }
@@ -223,7 +216,7 @@ namespace Android.Provider
 
 namespace Android.Telephony
 {
-    public enum PhoneType { None = 0, Gsm = 1, Cdma = 2, Sip = 3 }
+    public enum PhoneType { None = 0, Gsm = 1 }
     public class TelephonyManager : Java.Lang.Object { public PhoneType PhoneType => PhoneType.Gsm; }
 }
 

@@ -14,10 +14,9 @@ namespace Android.Views
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
     public enum WindowFeatures { NoTitle = 1 }
     public enum Keycode { Back = 4, Menu = 82 }
-    public enum KeyEventActions { Down = 0, Up = 1 }
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
+    public enum MotionEventActions { Down = 0, Up = 1 }
     [Flags] public enum GravityFlags { Center = 17 }
-    [Flags] public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
+    [Flags] public enum ShowAsAction { IfRoom = 1, Always = 2, WithText = 4 }
 
     public interface IViewParent { }
     public interface IWindowManager { Display DefaultDisplay { get; } }
@@ -29,11 +28,9 @@ namespace Android.Views
         void SurfaceDestroyed(ISurfaceHolder holder);
     }
 
-    public class ContextThemeWrapper : ContextWrapper { }
-
     public class Display : Java.Lang.Object
     {
-        public void GetSize(Point outSize) { outSize.X = 720; outSize.Y = 1280; }
+        public void GetSize(Point outSize) { outSize.X = 720; }
     }
 
     internal class WindowManagerImpl : Java.Lang.Object, IWindowManager { public Display DefaultDisplay => new Display(); }
@@ -45,8 +42,7 @@ namespace Android.Views
 
     public class KeyEvent : Java.Lang.Object
     {
-        public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
-        public KeyEventActions Action { get; }
+        public KeyEvent(Keycode code) { KeyCode = code; }
         public Keycode KeyCode { get; }
     }
 
@@ -113,7 +109,7 @@ namespace Android.Views
         internal virtual IEnumerable<View> Kids() => Enumerable.Empty<View>();
         internal bool HasTouch => Touch != null;
         internal bool RaiseTouch(MotionEventActions action) { var e = new TouchEventArgs(true, new MotionEvent(action, 0)); Touch?.Invoke(this, e); return e.Handled; }
-        internal bool RaiseLongClick() { var e = new LongClickEventArgs(true); LongClick?.Invoke(this, e); return LongClick != null; }
+        internal bool RaiseLongClick() { var e = new LongClickEventArgs(); LongClick?.Invoke(this, e); return LongClick != null; }
         internal void Detach() { OnDetachedFromWindow(); foreach (var c in Kids().ToList()) c.Detach(); }
 
         public interface IOnClickListener { void OnClick(View v); }
@@ -125,11 +121,7 @@ namespace Android.Views
             public MotionEvent Event { get; }
         }
 
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
-        }
+        public class LongClickEventArgs : EventArgs { }
     }
 
     public abstract class ViewGroup : View, IViewParent
@@ -138,7 +130,6 @@ namespace Android.Views
         protected ViewGroup(Context context) : base(context) { }
         protected ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public int ChildCount => children.Count;
         public View GetChildAt(int index) { index += (this as AdapterView)?.first ?? 0; return index >= 0 && index < children.Count ? children[index] : null; }
         public void AddView(View child) => AddView(child, -1, child.LayoutParameters);
         public void AddView(View child, int index, LayoutParams @params)
@@ -164,17 +155,14 @@ namespace Android.Views
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
             public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
             public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
-            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
+            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; RightMargin = right; }
         }
     }
 
     public class SurfaceView : View
     {
         internal Media.MediaPlayer player;
-        public SurfaceView(Context context) : base(context) { Holder = new SurfaceHolder { view = this }; }
         public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { Holder = new SurfaceHolder { view = this }; }
         public ISurfaceHolder Holder { get; }
 
@@ -241,7 +229,6 @@ namespace Android.Views
     {
         internal readonly Activity activity; internal readonly ICallback callback; internal readonly MenuImpl menu;
         internal ActionMode(Activity a, ICallback cb) { activity = a; callback = cb; menu = new MenuImpl(a); }
-        public string Title { get; set; }
         public void Finish()
         {
             if (activity.mode != this) return;

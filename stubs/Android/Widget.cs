@@ -13,9 +13,9 @@ using Android.Views;
 
 namespace Android.Widget
 {
-    public enum ToastLength { Short = 0, Long = 1 }
-    public enum Orientation { Horizontal = 0, Vertical = 1 }
-    public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
+    public enum ToastLength { Short = 0 }
+    public enum Orientation { }
+    public enum ScrollState { Idle = 0, TouchScroll = 1 }
     public enum LayoutRules { AlignParentTop = 10, AlignParentRight = 11, CenterHorizontal = 14 }
 
     public interface IListAdapter
@@ -61,7 +61,6 @@ namespace Android.Widget
 
     public abstract class AdapterView : ViewGroup
     {
-        protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
@@ -69,32 +68,28 @@ namespace Android.Widget
         public int LastVisiblePosition => Math.Min(first + Host.Window, children.Count) - 1;
         internal int first;
 
-        internal bool RaiseItemClick(int pos, View row, long id)
+        internal bool RaiseItemClick(int pos)
         {
             if (ItemClick == null) return false;
-            ItemClick(this, new ItemClickEventArgs(this, row, pos, id));
+            ItemClick(this, new ItemClickEventArgs(pos));
             return true;
         }
-        internal bool RaiseItemLongClick(int pos, View row, long id)
+        internal bool RaiseItemLongClick(int pos)
         {
-            var e = new ItemLongClickEventArgs(true, this, row, pos, id);
+            var e = new ItemLongClickEventArgs(pos);
             ItemLongClick?.Invoke(this, e);
             return ItemLongClick != null;
         }
 
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; }
-            public View View { get; }
+            public ItemClickEventArgs(int position) { Position = position; }
             public int Position { get; }
-            public long Id { get; }
         }
 
         public class ItemLongClickEventArgs : ItemClickEventArgs
         {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { Handled = handled; }
-            public bool Handled { get; set; }
+            public ItemLongClickEventArgs(int position) : base(position) { }
         }
     }
 
@@ -103,7 +98,6 @@ namespace Android.Widget
         internal readonly List<View> headers = new List<View>(), rows = new List<View>();
         internal bool dirty;
         IListAdapter adapter; IOnScrollListener scroll;
-        protected AbsListView(Context context) : base(context) { }
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public Color CacheColorHint { get; set; }
@@ -147,7 +141,6 @@ namespace Android.Widget
             scroll?.OnScrollStateChanged(this, ScrollState.Idle);
         }
         void Scrolled() => scroll?.OnScroll(this, first, Math.Max(0, Math.Min(Host.Window, children.Count - first)), headers.Count + (adapter?.Count ?? 0));
-        internal long ItemId(int pos) => pos >= headers.Count && adapter != null && pos - headers.Count < adapter.Count ? adapter.GetItemId(pos - headers.Count) : -1;
 
         public interface IOnScrollListener
         {
@@ -158,7 +151,6 @@ namespace Android.Widget
 
     public class ListView : AbsListView
     {
-        public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Drawable Divider { get; set; }
         public int DividerHeight { get; set; }
@@ -169,7 +161,6 @@ namespace Android.Widget
 
     public class GridView : AbsListView
     {
-        public GridView(Context context) : base(context) { }
         public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -189,9 +180,7 @@ namespace Android.Widget
 
         public sealed class BufferType : Java.Lang.Object
         {
-            public static BufferType Normal { get; } = new BufferType();
             public static BufferType Spannable { get; } = new BufferType();
-            public static BufferType Editable { get; } = new BufferType();
         }
     }
 
@@ -210,9 +199,7 @@ namespace Android.Widget
     public abstract class CompoundButton : Button
     {
         bool isChecked; IOnCheckedChangeListener listener;
-        protected CompoundButton(Context context) : base(context) { }
         protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { if (attrs is XmlAttrs a) isChecked = a["checked"] == "true"; }
-        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
         public bool Checked
         {
             get => isChecked;
@@ -221,7 +208,6 @@ namespace Android.Widget
                 if (isChecked == value) return;
                 isChecked = value;
                 Changed();
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
                 listener?.OnCheckedChanged(this, value);
             }
         }
@@ -230,17 +216,10 @@ namespace Android.Widget
         public override bool PerformClick() { Checked = !Checked; return base.PerformClick(); }
 
         public interface IOnCheckedChangeListener { void OnCheckedChanged(CompoundButton buttonView, bool isChecked); }
-
-        public class CheckedChangeEventArgs : EventArgs
-        {
-            public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
-            public bool IsChecked { get; }
-        }
     }
 
     public class ToggleButton : CompoundButton
     {
-        public ToggleButton(Context context) : base(context) { }
         public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             if (attrs is XmlAttrs a) { TextOn = a.Str("textOn"); TextOff = a.Str("textOff"); Changed(); }
@@ -252,14 +231,7 @@ namespace Android.Widget
 
     public class Switch : CompoundButton
     {
-        public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class CheckBox : CompoundButton
-    {
-        public CheckBox(Context context) : base(context) { }
-        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ImageView : View
@@ -274,17 +246,13 @@ namespace Android.Widget
 
         public sealed class ScaleType : Java.Lang.Object
         {
-            public static ScaleType Center { get; } = new ScaleType();
             public static ScaleType CenterCrop { get; } = new ScaleType();
-            public static ScaleType CenterInside { get; } = new ScaleType();
             public static ScaleType FitCenter { get; } = new ScaleType();
-            public static ScaleType FitXy { get; } = new ScaleType();
         }
     }
 
     public class ImageButton : ImageView
     {
-        public ImageButton(Context context) : base(context) { }
         public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -319,7 +287,6 @@ namespace Android.Widget
 
     public class RelativeLayout : ViewGroup
     {
-        public RelativeLayout(Context context) : base(context) { }
         public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public new class LayoutParams : MarginLayoutParams
@@ -331,21 +298,18 @@ namespace Android.Widget
 
     public class ScrollView : FrameLayout
     {
-        public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ViewAnimator : FrameLayout
     {
         int shown;
-        public ViewAnimator(Context context) : base(context) { }
         public ViewAnimator(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int DisplayedChild { get => shown; set => shown = value >= children.Count ? 0 : value < 0 ? Math.Max(0, children.Count - 1) : value; }
     }
 
     public class ViewSwitcher : ViewAnimator
     {
-        public ViewSwitcher(Context context) : base(context) { }
         public ViewSwitcher(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public virtual void Reset() { }
     }
@@ -378,28 +342,10 @@ namespace Android.Widget
         }
     }
 
-    public class VideoView : SurfaceView
-    {
-        internal string path;
-        public VideoView(Context context) : base(context) { }
-        public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public bool IsPlaying { get; private set; }
-        public int Duration => 0;
-        public int CurrentPosition { get; private set; }
-        public void SetVideoPath(string path) { this.path = path; CurrentPosition = 0; }
-        public void SetVideoURI(Android.Net.Uri uri) => SetVideoPath(uri?.ToString());
-        public void SetMediaController(MediaController controller) { }
-        public void Start() => IsPlaying = true;
-        public void Pause() => IsPlaying = false;
-        public void StopPlayback() { IsPlaying = false; CurrentPosition = 0; }
-        public void SeekTo(int msec) => CurrentPosition = msec;
-    }
-
     public class SearchView : LinearLayout
     {
         internal string query = "", hint; internal IOnQueryTextListener onQuery; internal IOnCloseListener onClose;
         public SearchView(Context context) : base(context) { }
-        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void SetQueryHint(string hint) => this.hint = hint;
         public void SetOnQueryTextListener(IOnQueryTextListener listener) => onQuery = listener;
         public void SetOnCloseListener(IOnCloseListener listener) => onClose = listener;
@@ -440,22 +386,17 @@ namespace Android.Widget
             var a = Host.ActivityOf(context);
             if (a?.popup != this) return;
             a.popup = null;
-            DismissEvent?.Invoke(this, new DismissEventArgs(this));
+            DismissEvent?.Invoke(this, new DismissEventArgs());
         }
-        internal void Choose(IMenuItem item) { MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(true, item)); Dismiss(); }
+        internal void Choose(IMenuItem item) { MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(item)); Dismiss(); }
 
         public class MenuItemClickEventArgs : EventArgs
         {
-            public MenuItemClickEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; }
-            public bool Handled { get; set; }
+            public MenuItemClickEventArgs(IMenuItem item) { Item = item; }
             public IMenuItem Item { get; }
         }
 
-        public class DismissEventArgs : EventArgs
-        {
-            public DismissEventArgs(PopupMenu menu) { Menu = menu; }
-            public PopupMenu Menu { get; }
-        }
+        public class DismissEventArgs : EventArgs { }
     }
 }
 
@@ -472,15 +413,12 @@ namespace Android.Webkit
         public sealed class ZoomDensity : Java.Lang.Object
         {
             public static ZoomDensity Far { get; } = new ZoomDensity();
-            public static ZoomDensity Medium { get; } = new ZoomDensity();
-            public static ZoomDensity Close { get; } = new ZoomDensity();
         }
     }
 
     public class WebView : ViewGroup
     {
         internal string url;
-        public WebView(Context context) : base(context) { }
         public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public WebSettings Settings { get; } = new WebSettings();
         public void LoadUrl(string url) => this.url = url;
@@ -492,7 +430,6 @@ namespace Android.Support.V4.Widget
     public class DrawerLayout : ViewGroup
     {
         internal readonly HashSet<View> open = new HashSet<View>(); IDrawerListener listener;
-        public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public bool IsDrawerOpen(View drawerView) => open.Contains(drawerView);
         public void OpenDrawer(View drawerView) { if (open.Add(drawerView)) listener?.OnDrawerOpened(drawerView); }

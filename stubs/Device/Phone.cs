@@ -38,8 +38,6 @@ namespace Device
         public string Dir => dir;
         public string LastError { get; private set; }
         public Activity Current => Host.Top;
-        public IList<Activity> Activities => Host.Stack.ToList();
-        public IList<string> Toasts { get { lock (Host.Toasts) return Host.Toasts.ToList(); } }
         public IList<string> Opened { get { lock (Host.Opened) return Host.Opened.ToList(); } }
         public IList<Exception> Errors { get { lock (Host.Errors) return Host.Errors.ToList(); } }
         public string Clipboard => Host.Clipboard.Text;
@@ -110,7 +108,6 @@ namespace Device
             Host.Pump();
         }
 
-        public View Find(string id) => Lookup(id, false);
         public T Find<T>(string id) where T : View => (T)Lookup(id, false);
 
         class CommandException : Exception { public CommandException(string m) : base(m) { } }
@@ -166,7 +163,7 @@ namespace Device
                     }
                 case "key":
                     if (!Enum.TryParse<Keycode>(a1, true, out var key)) throw Err("unknown key " + a1);
-                    act.OnKeyDown(key, new KeyEvent(KeyEventActions.Down, key));
+                    act.OnKeyDown(key, new KeyEvent(key));
                     return;
                 case "scroll":
                     if (!(Need(a1, false) is AbsListView l)) throw Err(a1 + " is not a list");
@@ -210,7 +207,7 @@ namespace Device
             var row = Row(listId, n);
             var l = (AbsListView)row.parent;
             int pos = l.children.IndexOf(row);
-            bool handled = longPress ? l.RaiseItemLongClick(pos, row, l.ItemId(pos)) : l.RaiseItemClick(pos, row, l.ItemId(pos));
+            bool handled = longPress ? l.RaiseItemLongClick(pos) : l.RaiseItemClick(pos);
             if (!handled) LastError = $"nothing handles {(longPress ? "a long press" : "a tap")} on {listId} rows";
         }
 
@@ -255,7 +252,7 @@ namespace Device
             var drawer = All(act.content).OfType<DrawerLayout>().FirstOrDefault(x => x.open.Count > 0);
             if (drawer != null) { drawer.CloseDrawer(drawer.open.First()); return; }
             act.backTracked = false;
-            act.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
+            act.OnKeyDown(Keycode.Back, new KeyEvent(Keycode.Back));
             if (act.backTracked) act.OnBackPressed();
         }
 
@@ -435,7 +432,6 @@ namespace Device
                 case ImageView iv: if (iv.bitmap != null) s.Add("bitmap"); else if (iv.src != 0) s.Add("src=" + (Host.Name("Drawable", iv.src) ?? iv.src.ToString())); break;
                 case ProgressBar pb: if (!pb.Indeterminate) s.Add($"{pb.Progress}/{pb.Max}"); break;
                 case WebView wv: if (wv.url != null) s.Add("url=" + wv.url); break;
-                case VideoView vv: if (vv.path != null) s.Add("video=" + Q(vv.path) + (vv.IsPlaying ? " playing" : "")); break;
                 case SurfaceView sv: if (sv.player?.source != null) s.Add("player=" + Q(sv.player.source) + (sv.player.IsPlaying ? " playing" : "")); break;
             }
         }
