@@ -143,6 +143,8 @@ namespace BelteLor.Tests
 			if (!sMetteHasSix)
 			{
 				// Five more of her own, uploaded by the app's upload queue.
+				UploadQueueTests.Hold();
+				DataManager.Instance.StartUploadThread();
 				for (int i = 1; i <= 5; i++)
 				{
 					string file = Path.Combine(phone.Dir, "sdcard", "foto" + i + ".png");

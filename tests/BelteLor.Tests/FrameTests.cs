@@ -130,7 +130,7 @@ namespace BelteLor.Tests
 		{
 			var phone = Lars();
 			phone.Do("start OpenActivity");
-			DataManager.Instance.StopUploadThread();
+			UploadQueueTests.Hold();
 			DataManager.Instance.AddNewOfflineMediaFile(new MediaFileData { Title = "Klip", MediaState = state, Filename = Path.Combine(phone.Dir, "klip.mp4") });
 			string screen = phone.Do("item gridView_open 0");
 			Assert.Equal(refused, screen.Contains(Portal.Text("BelteLor.App.MovieCut", "ErrUploadInProgress")));

@@ -100,7 +100,8 @@ namespace BelteLor.Tests
 				OpenMovieCut(phone);
 				phone.Do("tapin GridView 0 toggleImg");
 				phone.Do("tapin GridView 1 toggleImg");
-				Assert.Contains("dialog \"" + string.Format(Portal.Text("BelteLor.App.Dialog", "TitleUploading"), 0, 2), phone.Do("menu MenuUpload"));
+				// The first timer tick may already count the first file as the one being sent.
+				Assert.Matches("dialog \"" + string.Format(Portal.Text("BelteLor.App.Dialog", "TitleUploading"), "[01]", 2), phone.Do("menu MenuUpload"));
 				Assert.Contains(Portal.Text("BelteLor.App.MovieCut", "AlertCanceledUpload"), phone.Do("dialog " + Portal.Text("BelteLor.App.General", "btnAbort")));
 				Assert.Null(DataManager.Instance.GetOfflineMediaFileList(MediaSortOrder.ByAddTime, true));
 			}
