@@ -10,6 +10,7 @@ using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
 using Device;
 using Xunit;
+using static BelteLor.Tests.Portal;
 
 namespace BelteLor.Tests
 {
@@ -42,11 +43,6 @@ namespace BelteLor.Tests
 		}
 
 		static string Title(string key) => Portal.Text("BelteLor.App.CreateChannel", key);
-
-		static int Row(string screen, string name) =>
-			int.Parse(Regex.Match(screen, @"\[(\d+)\][^\n]*txtTopicTitle TextView """ + Regex.Escape(name) + "\"").Groups[1].Value);
-
-		static string RowOf(string screen, int n) => Regex.Match(screen, @"\[" + n + @"\] [^\n]*").Value;
 
 		// A channel of the logged-in user, made through the data layer, and the list showing it.
 		static string Own(Phone phone, string name)

@@ -10,6 +10,7 @@ using BelteLor.Data.Media;
 using Device;
 using NorleRio.Shared;
 using Xunit;
+using static BelteLor.Tests.Portal;
 
 namespace BelteLor.Tests
 {
@@ -39,11 +40,6 @@ namespace BelteLor.Tests
 		{
 			mPortal = portal;
 		}
-
-		static int Row(string screen, string title) =>
-			int.Parse(Regex.Match(screen, @"\[(\d+)\][^\n]*txtTopicTitle TextView """ + Regex.Escape(title) + "\"").Groups[1].Value);
-
-		static string RowOf(string screen, int n) => Regex.Match(screen, @"\[" + n + @"\] [^\n]*").Value;
 
 		static string[] Titles(string screen) => Regex.Matches(screen, @"txtTopicTitle TextView ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using BelteLor.Data;
 using Melrotia.Localization;
@@ -78,6 +79,12 @@ namespace BelteLor.Tests
 			phone.Do("tap btnLogin");
 			return phone;
 		}
+
+		// The row of a list on the screen whose title is that, and the whole printed row N.
+		public static int Row(string screen, string title) =>
+			int.Parse(Regex.Match(screen, @"\[(\d+)\][^\n]*txtTopicTitle TextView """ + Regex.Escape(title) + "\"").Groups[1].Value);
+
+		public static string RowOf(string screen, int n) => Regex.Match(screen, @"\[" + n + @"\] [^\n]*").Value;
 
 		public static string Text(string nameSpace, string key)
 		{
