@@ -73,7 +73,11 @@ namespace Android.Views
         public Context Context { get; }
         public int Id { get; set; }
         public IViewParent Parent => parent;
-        public ViewStates Visibility { get; set; }
+        ViewStates visibility;
+        public ViewStates Visibility { get => visibility; set { visibility = value; if (value != ViewStates.Gone) Relayout(); } }
+        // Android lays out only what is shown (not Gone, nor inside a Gone view), and what waited when it is shown again.
+        internal bool Shown => visibility != ViewStates.Gone && (parent?.Shown ?? true);
+        internal virtual void Relayout() { foreach (var c in Kids().ToList()) if (c.visibility != ViewStates.Gone) c.Relayout(); }
         public bool Enabled { get; set; } = true;
         public bool Clickable { get; set; }
         public bool Focusable { get; set; }

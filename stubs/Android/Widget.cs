@@ -116,8 +116,10 @@ namespace Android.Widget
         public void SetSelection(int position) => ScrollTo(position, true);
 
         internal void Invalidate() { if (dirty) return; dirty = true; Host.Post(Layout); }
+        internal override void Relayout() { if (dirty) Host.Post(Layout); base.Relayout(); }
         internal void Layout()
         {
+            if (!Shown) return;
             dirty = false;
             var old = rows.ToList(); rows.Clear();
             int n = adapter?.Count ?? 0;

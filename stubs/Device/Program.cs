@@ -44,9 +44,14 @@ namespace Device
                 Console.Write(phone.Do(line));
             }
             Console.Out.Flush();
-            Environment.Exit(0);
+            // Android ends an app's process without running finalizers; Mono's exit would wait 40 s for the finalizer
+            // thread, which the web-image loader's finalizer blocks by joining its thread (still waiting for work).
+            _exit(0);
             return 0;
         }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        static extern void _exit(int status);
 
         static string Next(Phone phone, System.Collections.Concurrent.BlockingCollection<string> lines)
         {

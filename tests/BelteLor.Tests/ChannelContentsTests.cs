@@ -89,6 +89,22 @@ namespace BelteLor.Tests
 			Assert.Equal("RIFF", File.ReadAllText(Path.Combine(dir, "2_seed.wav")).Substring(0, 4));
 		}
 
+		[Theory]
+		[InlineData("menuImportMedia")]
+		[InlineData("menuDownloadMedia")]
+		public void GoingIntoAFolderAndBackShowsTheFoldersAgain(string menu)
+		{
+			var phone = InChannel("lars", "5a Dansk");
+			phone.Do("menu " + menu);
+			for (int i = 0; i < 20; i++)
+			{
+				Assert.Contains("Oplæsning af digt", phone.Do("item listView 0"));
+				string screen = phone.Do("back");
+				Assert.DoesNotContain("crash:", screen);
+				Assert.Contains("\"Mine medier\"", screen);
+			}
+		}
+
 		// A proxy that passes on the start of the portal's answer and holds the rest back, as a stalled network does.
 		static WebProxy Stalling(int port, WaitHandle release)
 		{

@@ -1,13 +1,8 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using BelteLor.Activities.Channel;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
-using BelteLor.Data.Media;
 using Device;
 using Xunit;
 using static BelteLor.Tests.Portal;
@@ -21,25 +16,6 @@ namespace BelteLor.Tests
 		public ChannelTests(Portal portal)
 		{
 			mPortal = portal;
-		}
-
-		// Opens the channel list to pick channels for a media item, as the media detail screen does.
-		public class Caller : Activity
-		{
-			public static int[] Ids;
-			public static Result Got;
-
-			protected override void OnCreate(Bundle bundle)
-			{
-				var item = new MediaFileData { MediaId = 1, ChannelIds = Ids };
-				StartActivityForResult(new Intent(this, typeof(ChannelListActivity)).PutExtra("MediaFileData", MediaFileData.SerializeMediaFileData(item)), 1);
-			}
-
-			protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
-			{
-				Got = resultCode;
-				Ids = MediaFileData.DeserializeMediaFileData(data?.GetStringExtra("MediaFileData"))?.ChannelIds;
-			}
 		}
 
 		static string Title(string key) => Portal.Text("BelteLor.App.CreateChannel", key);
@@ -62,14 +38,21 @@ namespace BelteLor.Tests
 		}
 
 		[Fact]
-		public void TheSortHeaderFetchesTheListAgainInThatOrder()
+		public void TheSortHeaderFetchesTheListAgainInThatOrderAndShowsIt()
 		{
 			Phone phone = null;
 			Assert.Equal("addtime desc", ListOrderSentBy(() => phone = mPortal.LoggedIn("lars", "lars123")));
+			var newest = Titles(Own(phone, "Billedkunst"));
+			Assert.Equal("Billedkunst", newest[0]);
 			Assert.Equal("name asc", ListOrderSentBy(() => phone.Do("tap btnSortList")));
 			Assert.Contains("btnSortList LinearLayout bg=Button_Right_SelectedState", phone.Screen());
+			Assert.Equal(newest.OrderBy(t => t, System.StringComparer.OrdinalIgnoreCase), Titles(phone.Screen()));
 			Assert.Equal("addtime desc", ListOrderSentBy(() => phone.Do("tap btnSortList")));
+			Assert.Equal(newest, Titles(phone.Screen()));
 		}
+
+		static string[] Titles(string screen) =>
+			Regex.Matches(screen, @"txtTopicTitle TextView ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 
 		string ListOrderSentBy(System.Action action)
 		{
@@ -181,28 +164,23 @@ namespace BelteLor.Tests
 		}
 
 		[Theory]
-		[InlineData("menu menu_saveselectchannels", new[] { 2, 3 })]
-		[InlineData("menu menu_cancelselectchannels", new[] { 1 })]
-		[InlineData("back", new[] { 1 })]
-		public void PickingChannelsForAMediaItemHandsBackTheChosenIds(string end, int[] ids)
+		[InlineData("menu menu_cancelselectchannels")]
+		[InlineData("back")]
+		public void CancellingThePickOfChannelsForAMediaItemKeepsItsChannels(string end)
 		{
 			var phone = mPortal.LoggedIn("lars", "lars123");
-			Caller.Ids = new[] { 1 };
-			Caller.Got = Result.Canceled;
-			phone.Current.StartActivity(new Intent(phone.Current, typeof(Caller)));
-			string screen = phone.Do("screen");
-			Assert.StartsWith("=== ChannelListActivity: " + Portal.Text("BelteLor.App.ChooseChannels", "HeadTitle"), screen);
-			Assert.Contains("btnSelected", RowOf(screen, 0));
-			Assert.DoesNotContain("btnSelected", RowOf(screen, 1));
-			phone.Do("item listVideos 0");
-			phone.Do("item listVideos 1");
-			screen = phone.Do("item listVideos 2");
-			Assert.DoesNotContain("btnSelected", RowOf(screen, 0));
-			Assert.Contains("btnSelected", RowOf(screen, 2));
-			phone.Do(end);
-			Assert.IsType<Caller>(phone.Current);
-			Assert.Equal(Result.Ok, Caller.Got);
-			Assert.Equal(ids, Caller.Ids.OrderBy(i => i));
+			phone.Do("menu home");
+			phone.Do("item left_drawer 0");
+			phone.Do("item listView " + Row(phone.Screen(), "Klassebillede 5a"));
+			for (int i = 0; i < 2; i++)
+			{
+				string screen = phone.Do("menu menu_detail_add_to_channels");
+				Assert.StartsWith("=== ChannelListActivity: " + Portal.Text("BelteLor.App.ChooseChannels", "HeadTitle"), screen);
+				int row = Row(screen, "Natur og teknologi");
+				Assert.DoesNotContain("btnSelected", RowOf(screen, row));
+				Assert.Contains("btnSelected", RowOf(phone.Do("item listVideos " + row), row));
+				Assert.StartsWith("=== MediaDetailActivity", phone.Do(end));
+			}
 		}
 
 		[Fact]

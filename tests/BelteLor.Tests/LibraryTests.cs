@@ -28,21 +28,22 @@ namespace BelteLor.Tests
 			var cache = new WeakMemoryDataCache();
 			byte[] kept = { 1, 2 };
 			cache.Put("kept", kept);
-			PutUnused(cache);
+			PutUnused(cache, "unused");
+			PutUnused(cache, "again");
 			GC.Collect();
 			GC.WaitForPendingFinalizers();
 			Assert.Same(kept, cache.Get("kept"));
 			Assert.Null(cache.Get("unused"));
-			cache.Put("unused", kept);
-			Assert.Same(kept, cache.Get("unused"));
+			cache.Put("again", kept);
+			Assert.Same(kept, cache.Get("again"));
 			cache.Clear();
 			Assert.Null(cache.Get("kept"));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		static void PutUnused(WeakMemoryDataCache cache)
+		static void PutUnused(WeakMemoryDataCache cache, string id)
 		{
-			cache.Put("unused", new byte[1000]);
+			cache.Put(id, new byte[1000]);
 		}
 
 		[Fact]

@@ -2512,7 +2512,8 @@ namespace BelteLor.Data
 						{
 							using (StreamReader reader = new StreamReader(response.GetResponseStream()))
 							{
-								var jsonResult = Json.JsonValue.Load(reader);
+								string text = reader.ReadToEnd();
+								var jsonResult = Json.JsonValue.Parse(text);
 								this.DebugMessage("RequestChannelList - " + jsonResult.ToString());
 
 								if (jsonResult.ContainsKey("group_list"))
@@ -2690,6 +2691,9 @@ namespace BelteLor.Data
 												}
 												this.CurrentLogin.ChannelList.Add(channel);
 											}
+											// System.Json orders the groups by key; show them in the order the portal sent them.
+											var sent = ((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.Linq.JObject.Parse(text)["group_list"]["groups"]).Properties().Select(p => int.Parse(p.Name)).ToList();
+											this.CurrentLogin.ChannelList = this.CurrentLogin.ChannelList.OrderBy(c => sent.IndexOf(c.Id)).ToList();
 										}
 									}
 								}

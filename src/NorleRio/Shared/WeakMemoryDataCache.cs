@@ -47,11 +47,11 @@ namespace NorleRio.Shared
 
         public void Put(string id, byte[] bytes)
         {
-            // An id whose target was collected but not yet read stays in the map and blocks a new
-            // Put for that id.
-            if (!(this.mDict.ContainsKey(id)))
+            // An id whose target was collected is stored again.
+            WeakReference wref;
+            if (!(this.mDict.TryGetValue(id, out wref)) || wref.Target == null)
             {
-                this.mDict.Add(id, new WeakReference(bytes));
+                this.mDict[id] = new WeakReference(bytes);
             }
         }
         #endregion
