@@ -365,7 +365,6 @@ namespace Android.Runtime
         internal Cursor(string[] cols, List<Dictionary<string, object>> rows) { this.cols = cols; this.rows = rows; }
         public int Count => rows.Count;
         public bool MoveToFirst() => MoveToPosition(0);
-        public bool MoveToNext() => MoveToPosition(pos + 1);
         public bool MoveToPosition(int position) { pos = Math.Max(-1, Math.Min(position, rows.Count)); return pos >= 0 && pos < rows.Count; }
         public int GetColumnIndex(string name) => Array.IndexOf(cols, name);
         public int GetColumnIndexOrThrow(string name) { int i = GetColumnIndex(name); if (i < 0) throw new ArgumentException("column '" + name + "' does not exist"); return i; }

@@ -23,7 +23,6 @@ namespace Android.Database
     {
         int Count { get; }
         bool MoveToFirst();
-        bool MoveToNext();
         bool MoveToPosition(int position);
         int GetColumnIndex(string columnName);
         int GetColumnIndexOrThrow(string columnName);

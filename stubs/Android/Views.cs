@@ -88,7 +88,6 @@ namespace Android.Views
         public Java.Lang.Object Tag { get; set; }
 
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
 
         public Java.Lang.Object GetTag(int key) => tags != null && tags.TryGetValue(key, out var v) ? v : null;
@@ -112,20 +111,16 @@ namespace Android.Views
 
         internal virtual IEnumerable<View> Kids() => Enumerable.Empty<View>();
         internal bool HasTouch => Touch != null;
-        internal bool RaiseTouch(MotionEventActions action) { var e = new TouchEventArgs(true, new MotionEvent(action, 0)); Touch?.Invoke(this, e); return e.Handled; }
-        internal bool RaiseLongClick() { var e = new LongClickEventArgs(); LongClick?.Invoke(this, e); return LongClick != null; }
+        internal void RaiseTouch(MotionEventActions action) => Touch?.Invoke(this, new TouchEventArgs(new MotionEvent(action, 0)));
         internal void Detach() { OnDetachedFromWindow(); foreach (var c in Kids().ToList()) c.Detach(); }
 
         public interface IOnClickListener { void OnClick(View v); }
 
         public class TouchEventArgs : EventArgs
         {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
-            public bool Handled { get; set; }
+            public TouchEventArgs(MotionEvent e) { Event = e; }
             public MotionEvent Event { get; }
         }
-
-        public class LongClickEventArgs : EventArgs { }
     }
 
     public abstract class ViewGroup : View, IViewParent

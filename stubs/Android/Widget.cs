@@ -63,7 +63,6 @@ namespace Android.Widget
     {
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public int FirstVisiblePosition => first;
         public int LastVisiblePosition => Math.Min(first + Host.Window, children.Count) - 1;
         internal int first;
@@ -74,22 +73,11 @@ namespace Android.Widget
             ItemClick(this, new ItemClickEventArgs(pos));
             return true;
         }
-        internal bool RaiseItemLongClick(int pos)
-        {
-            var e = new ItemLongClickEventArgs(pos);
-            ItemLongClick?.Invoke(this, e);
-            return ItemLongClick != null;
-        }
 
         public class ItemClickEventArgs : EventArgs
         {
             public ItemClickEventArgs(int position) { Position = position; }
             public int Position { get; }
-        }
-
-        public class ItemLongClickEventArgs : ItemClickEventArgs
-        {
-            public ItemLongClickEventArgs(int position) : base(position) { }
         }
     }
 
@@ -442,8 +430,6 @@ namespace Android.Support.V4.Widget
         {
             void OnDrawerClosed(View drawerView);
             void OnDrawerOpened(View drawerView);
-            void OnDrawerSlide(View drawerView, float slideOffset);
-            void OnDrawerStateChanged(int newState);
         }
     }
 }
@@ -456,7 +442,5 @@ namespace Android.Support.V4.App
         public void SyncState() { }
         public virtual void OnDrawerClosed(View drawerView) { }
         public virtual void OnDrawerOpened(View drawerView) { }
-        public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }
-        public virtual void OnDrawerStateChanged(int newState) { }
     }
 }

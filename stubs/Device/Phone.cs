@@ -143,14 +143,13 @@ namespace Device
                         else throw Err(a1 + " is not a text field");
                         return;
                     }
-                case "tap": Tap(Need(a1, act.dialogs.Count > 0), false); return;
-                case "longtap": Tap(Need(a1, false), true); return;
-                case "item": case "longitem": Item(a1, rest, cmd == "longitem"); return;
+                case "tap": Tap(Need(a1, act.dialogs.Count > 0)); return;
+                case "item": Item(a1, rest); return;
                 case "tapin":
                     {
                         var p = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
                         var row = Row(a1, p.Length > 0 ? p[0] : null);
-                        Tap((p.Length > 1 ? Search(row, p[1]) : null) ?? throw Err($"no visible {(p.Length > 1 ? p[1] : "view")} in row {p[0]} of {a1}"), false);
+                        Tap((p.Length > 1 ? Search(row, p[1]) : null) ?? throw Err($"no visible {(p.Length > 1 ? p[1] : "view")} in row {p[0]} of {a1}"));
                         return;
                     }
                 case "menu": Menu(act, line.Substring(4).Trim().Trim('"')); return;
@@ -181,14 +180,14 @@ namespace Device
             Host.Start(Host.Top ?? (Context)Host.Application, i, -1);
         }
 
-        void Tap(View v, bool longPress)
+        void Tap(View v)
         {
             if (!v.Enabled) throw Err((v.idName ?? v.GetType().Name) + " is disabled");
-            if (longPress) { if (!v.RaiseLongClick()) throw Err("nothing handles a long tap there"); return; }
             if (v.HasTouch)
             {
-                bool down = v.RaiseTouch(MotionEventActions.Down), up = v.RaiseTouch(MotionEventActions.Up);
-                if (down || up) return;
+                v.RaiseTouch(MotionEventActions.Down);
+                v.RaiseTouch(MotionEventActions.Up);
+                return;
             }
             if (!v.PerformClick() && !(v is CompoundButton)) LastError = "tapped " + (v.idName ?? v.GetType().Name) + " (nothing handles the tap)";
         }
@@ -202,13 +201,11 @@ namespace Device
             return l.children[pos];
         }
 
-        void Item(string listId, string n, bool longPress)
+        void Item(string listId, string n)
         {
             var row = Row(listId, n);
             var l = (AbsListView)row.parent;
-            int pos = l.children.IndexOf(row);
-            bool handled = longPress ? l.RaiseItemLongClick(pos) : l.RaiseItemClick(pos);
-            if (!handled) LastError = $"nothing handles {(longPress ? "a long press" : "a tap")} on {listId} rows";
+            if (!l.RaiseItemClick(l.children.IndexOf(row))) LastError = $"nothing handles a tap on {listId} rows";
         }
 
         void Menu(Activity act, string arg)

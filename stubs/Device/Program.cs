@@ -9,7 +9,7 @@ namespace Device
     static class Program
     {
         const string Usage = "usage: Device.exe [--dir DIR] [--timeout MS] [--rows N] [--loop-ms MS] APP.dll\n" +
-            "commands: type ID TEXT | tap ID | longtap ID | item ID N | longitem ID N | tapin ID N CHILDID | scroll ID N | menu [ID] |\n" +
+            "commands: type ID TEXT | tap ID | item ID N | tapin ID N CHILDID | scroll ID N | menu [ID] |\n" +
             "          dialog TEXT|N | back | key NAME | swipe left|right | pick [PATH] | start ACTIVITY [k=v ...] | wait MS | screen | quit";
 
         static int Main(string[] args)

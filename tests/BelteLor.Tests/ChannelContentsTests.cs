@@ -2,13 +2,13 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using System.Threading;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
 using Device;
 using Xunit;
+using static BelteLor.Tests.Portal;
 
 namespace BelteLor.Tests
 {
@@ -21,14 +21,6 @@ namespace BelteLor.Tests
 		public ChannelContentsTests(Portal portal)
 		{
 			mPortal = portal;
-		}
-
-		// The row of a list on the screen that shows the text.
-		static int Row(string screen, string text)
-		{
-			var m = Regex.Match(screen, @"\[(\d+)\][^\n]*""" + Regex.Escape(text) + @"""");
-			Assert.True(m.Success, text + " is not on the screen:\n" + screen);
-			return int.Parse(m.Groups[1].Value);
 		}
 
 		Phone InChannel(string user, string channel)
@@ -164,7 +156,7 @@ namespace BelteLor.Tests
 				for (int i = 1; i <= 5; i++)
 				{
 					string file = Path.Combine(phone.Dir, "sdcard", "foto" + i + ".png");
-					File.WriteAllBytes(file, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="));
+					File.WriteAllBytes(file, PublishTests.Png);
 					DataManager.Instance.AddNewOfflineMediaFile(new MediaFileData { Title = "Foto " + i, Filename = file, MediaType = MediaType.Image, MediaState = MediaState.OfflinePendingBelteLorUpload, AddTime = DateTime.Now });
 				}
 				for (int i = 0; i < 300 && DataManager.Instance.GetOfflineMediaFileList(MediaSortOrder.ByAddTime, true) != null; i++)

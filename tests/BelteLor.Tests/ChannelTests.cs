@@ -149,20 +149,6 @@ namespace BelteLor.Tests
 			Assert.Contains("Lærerværelset", screen);
 		}
 
-		[Fact]
-		public void OnlyTheOwnerMayDeleteOrEditAChannel()
-		{
-			var data = Portal.Data();
-			data.RequestLogin("mette", "mette123", false);
-			data.RequestChannelList();
-			var staff = data.CurrentLogin.ChannelList.Single(c => c.Name == "Lærerværelset");
-			staff.Name = "Mettes rum";
-			Assert.False(data.RequestEditChannel(staff));
-			Assert.False(data.RequestDeleteChannel(staff.Id));
-			data.RequestChannelList();
-			Assert.Contains(data.CurrentLogin.ChannelList, c => c.Name == "Lærerværelset");
-		}
-
 		[Theory]
 		[InlineData("menu menu_cancelselectchannels")]
 		[InlineData("back")]

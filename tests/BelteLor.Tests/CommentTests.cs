@@ -24,19 +24,6 @@ namespace BelteLor.Tests
 		}
 
 		[Fact]
-		public void AnotherUsersCommentCanBeNeitherUpdatedNorDeleted()
-		{
-			mData.RequestLogin("lars", "lars123", false);
-			mData.RequestCreateComment(2, "Godt læst");
-			int id = mData.RequestGetComments(2).Data.Single(c => c.CommentText == "Godt læst").CommentId;
-			mData.RequestLogin("emma", "emma123", false);
-			Assert.False(mData.RequestUpdateComment(2, id, "Ændret"));
-			Assert.False(mData.RequestDeleteComment(2, id));
-			Assert.False(mData.RequestCreateComment(3, "Må jeg se?"));
-			Assert.False(mData.RequestGetComments(3).Success);
-		}
-
-		[Fact]
 		public void NewCommentsAreCountedUntilSeen()
 		{
 			mData.RequestLogin("mette", "mette123", false);

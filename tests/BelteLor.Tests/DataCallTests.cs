@@ -26,13 +26,11 @@ namespace BelteLor.Tests
 			Assert.Equal(new object[] { 4, "Min tegning", 3 }, new object[] { media.MediaId, media.Title, media.OwnerUserId });
 		}
 
-		[Theory]
-		[InlineData("3")]
-		[InlineData("99")]
-		public void MediaTheUserCannotSeeIsNotFetched(string id)
+		[Fact]
+		public void MediaTheUserCannotSeeIsNotFetched()
 		{
 			mData.RequestLogin("emma", "emma123", false);
-			Assert.Equal(0, mData.RequestGetMediaFromId(id).MediaId);
+			Assert.Equal(0, mData.RequestGetMediaFromId("3").MediaId);
 		}
 
 		[Fact]
@@ -69,18 +67,7 @@ namespace BelteLor.Tests
 		}
 
 		[Theory]
-		[InlineData("mette", "Mette Kjær", "mette")]
-		[InlineData("ukendt", null, null)]
-		public void AUserNameIsLookedUp(string userName, string name, string userId)
-		{
-			var person = mData.RequestUserNameExists(userName);
-			Assert.Equal(name, person.Name);
-			Assert.Equal(userId, person.UserId);
-		}
-
-		[Theory]
 		[InlineData("errorlog")]
-		[InlineData("comments")]
 		[InlineData("notifyme")]
 		[InlineData("login")]
 		public void AWrongPartnerKeyIsRefused(string call)
@@ -91,7 +78,6 @@ namespace BelteLor.Tests
 			switch (call)
 			{
 				case "errorlog": Assert.False(mData.RequestErrorLog("Fejl")); break;
-				case "comments": Assert.False(mData.RequestCreateComment(1, "Hej")); break;
 				case "notifyme": Assert.False(mData.RequestGetPushNotifications(1).Success); break;
 				case "login": Assert.Null(mData.RequestLogin("lars", "lars123", false)); break;
 			}

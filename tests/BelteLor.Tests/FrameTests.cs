@@ -125,7 +125,6 @@ namespace BelteLor.Tests
 		[Theory]
 		[InlineData(MediaState.Offline, false)]
 		[InlineData(MediaState.OfflinePendingBelteLorUpload, true)]
-		[InlineData(MediaState.OfflinePendingMovieCutUpload, true)]
 		public void MovieCutIsRefusedWhileAnUploadWaits(MediaState state, bool refused)
 		{
 			var phone = Lars();

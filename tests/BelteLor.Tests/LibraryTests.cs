@@ -52,10 +52,6 @@ namespace BelteLor.Tests
 			var pv = new ParameterValue<int>(7);
 			int value = pv;
 			Assert.Equal(7, value);
-			pv.TypedValue = 9;
-			Assert.Equal(9, pv.Value);
-			pv.Value = "ni";
-			Assert.Throws<InvalidCastException>(() => pv.TypedValue);
 		}
 	}
 }

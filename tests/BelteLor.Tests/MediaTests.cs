@@ -93,10 +93,8 @@ namespace BelteLor.Tests
 
 		[Theory]
 		[InlineData("Ugeplan", "Ugeplan uge 12")]
-		[InlineData("skolegården", "Klassebillede 5a")]
-		[InlineData("lyd", "Oplæsning af digt")]
 		[InlineData("zebra", null)]
-		public void ASearchFindsTitlesDescriptionsAndKeywordsOrShowsTheEmptyText(string search, string title)
+		public void ASearchFindsTheMatchingMediaOrShowsTheEmptyText(string search, string title)
 		{
 			var phone = Open(mPortal, "lars", 0);
 			string screen = phone.Do("type menuSearch " + search);

@@ -80,9 +80,13 @@ namespace BelteLor.Tests
 			return phone;
 		}
 
-		// The row of a list on the screen whose title is that, and the whole printed row N.
-		public static int Row(string screen, string title) =>
-			int.Parse(Regex.Match(screen, @"\[(\d+)\][^\n]*txtTopicTitle TextView """ + Regex.Escape(title) + "\"").Groups[1].Value);
+		// The row of a list on the screen that shows the text, and the whole printed row N.
+		public static int Row(string screen, string text)
+		{
+			var m = Regex.Match(screen, @"\[(\d+)\][^\n]*""" + Regex.Escape(text) + @"""");
+			Assert.True(m.Success, text + " is not on the screen:\n" + screen);
+			return int.Parse(m.Groups[1].Value);
+		}
 
 		public static string RowOf(string screen, int n) => Regex.Match(screen, @"\[" + n + @"\] [^\n]*").Value;
 

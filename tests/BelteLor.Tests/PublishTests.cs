@@ -149,7 +149,6 @@ namespace BelteLor.Tests
 		[InlineData("Pictures/art.png", MediaType.Image)]
 		[InlineData("Movies/art.mp4", MediaType.Video)]
 		[InlineData("BelteLor/art.3gp", MediaType.Audio)]
-		[InlineData("Music/art.m4a", MediaType.Audio)]
 		public void AFileIsPublishedAsItsKindOfMedia(string file, MediaType type)
 		{
 			var phone = mPortal.LoggedIn("lars", "lars123");

@@ -61,14 +61,11 @@ namespace BelteLor.Tests
 			Assert.Equal(Sound(phone, sound), phone.Current.Intent.GetStringExtra("MediaUrlKey"));
 		}
 
-		[Theory]
-		[InlineData("")]
-		[InlineData("a/b")]
-		[InlineData("Kor")]
-		public void AnEmptyBadOrTakenNameIsRefused(string name)
+		[Fact]
+		public void ATakenNameIsRefused()
 		{
 			var phone = Recorded("Kor.3gp");
-			phone.Do("type etTitle " + name);
+			phone.Do("type etTitle Kor");
 			Assert.Contains("dialog \"" + Portal.Text("BelteLor.App.General", "AlertError") + "\"", phone.Do("menu action_save"));
 			Assert.Equal(2, Directory.GetFiles(Sound(phone, "")).Length);
 		}

@@ -62,6 +62,7 @@ namespace BelteLor.Activities.Record
 		public override bool OnCreateOptionsMenu(IMenu menu)
 		{
 			MenuInflater.Inflate(mEditTitle == null ? Resource.Menu.RecordSoundMenu : Resource.Menu.SaveRecordedAudioMenu, menu);
+			menu.FindItem(Resource.Id.action_save)?.SetTitle(MainApplication.TextManager.Get("BelteLor.App.General", "btnSave"));
 			return base.OnCreateOptionsMenu(menu);
 		}
 

@@ -70,6 +70,7 @@ namespace BelteLor.Activities.Record
 		public override bool OnCreateOptionsMenu(IMenu menu)
 		{
 			MenuInflater.Inflate(Resource.Menu.sound_media_library_menu, menu);
+			menu.FindItem(Resource.Id.menu_sound_media_edit).SetTitle(MainApplication.TextManager.Get("BelteLor.App.General", "btnEdit"));
 			return base.OnCreateOptionsMenu(menu);
 		}
 
@@ -86,6 +87,7 @@ namespace BelteLor.Activities.Record
 		public bool OnCreateActionMode(ActionMode mode, IMenu menu)
 		{
 			MenuInflater.Inflate(Resource.Menu.sound_media_library_action_menu, menu);
+			menu.FindItem(Resource.Id.menu_sound_media_action_delete).SetTitle(MainApplication.TextManager.Get("BelteLor.App.General", "btnDelete"));
 			mAdapter.HideDeleteButton(false);
 			return true;
 		}
