@@ -74,7 +74,7 @@ namespace Android.Views
         public int Id { get; set; }
         public IViewParent Parent => parent;
         ViewStates visibility;
-        public ViewStates Visibility { get => visibility; set { visibility = value; if (value != ViewStates.Gone) Relayout(); } }
+        public ViewStates Visibility { get => visibility; set { bool wasGone = visibility == ViewStates.Gone; visibility = value; if (wasGone && value != ViewStates.Gone) Relayout(); } }
         // Android lays out only what is shown (not Gone, nor inside a Gone view), and what waited when it is shown again.
         internal bool Shown => visibility != ViewStates.Gone && (parent?.Shown ?? true);
         internal virtual void Relayout() { foreach (var c in Kids().ToList()) if (c.visibility != ViewStates.Gone) c.Relayout(); }

@@ -51,9 +51,6 @@ namespace BelteLor.Tests
 			Assert.Equal(newest, Titles(phone.Screen()));
 		}
 
-		static string[] Titles(string screen) =>
-			Regex.Matches(screen, @"txtTopicTitle TextView ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-
 		string ListOrderSentBy(System.Action action)
 		{
 			int Count() { lock (mPortal.Log) return mPortal.Log.Count(l => l.StartsWith("POST list/group ")); }

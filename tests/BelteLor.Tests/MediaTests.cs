@@ -41,8 +41,6 @@ namespace BelteLor.Tests
 			mPortal = portal;
 		}
 
-		static string[] Titles(string screen) => Regex.Matches(screen, @"txtTopicTitle TextView ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-
 		static Phone Open(Portal portal, string user, int entry)
 		{
 			var phone = portal.LoggedIn(user, user + "123");

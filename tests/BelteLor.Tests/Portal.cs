@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -89,6 +90,9 @@ namespace BelteLor.Tests
 		}
 
 		public static string RowOf(string screen, int n) => Regex.Match(screen, @"\[" + n + @"\] [^\n]*").Value;
+
+		// The titles of a channel or media list's rows, top to bottom.
+		public static string[] Titles(string screen) => Regex.Matches(screen, @"txtTopicTitle TextView ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 
 		public static string Text(string nameSpace, string key)
 		{

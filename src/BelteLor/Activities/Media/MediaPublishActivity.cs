@@ -8,6 +8,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using BelteLor.Activities.Record;
 using BelteLor.Adapters;
 using BelteLor.Data;
 using BelteLor.Data.Media;
@@ -147,7 +148,7 @@ namespace BelteLor.Activities.Media
 			{
 				return MediaType.Image;
 			}
-			if (ext == ".m4a" || ext == ".wav" || ext == ".mp3" || (ext == ".3gp" && path.StartsWith(StoragePath + "/")))
+			if (SoundMediaLibraryActivity.SoundTypes.Contains(ext) && (ext != ".3gp" || path.StartsWith(StoragePath + "/")))
 			{
 				return MediaType.Audio;
 			}

@@ -19,7 +19,7 @@ namespace BelteLor.Activities.Record
 	[Activity(Label = "BelteLor", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class SoundMediaLibraryActivity : BaseActivity, ActionMode.ICallback
 	{
-		static readonly string[] SoundTypes = { ".3gp", ".m4a", ".mp3", ".wav" };
+		internal static readonly string[] SoundTypes = { ".3gp", ".m4a", ".mp3", ".wav" };
 
 		SoundMediaAdapter mAdapter;
 		List<SoundItem> mItems;
