@@ -2522,7 +2522,7 @@ namespace BelteLor.Data
 									if (groupList != null)
 									{
 										var groupss = groupList["groups"];
-										if (groupss != null)
+										if (groupss != null) lock (this)
 										{
 											this.CurrentLogin.ChannelList = new List<ChannelData>();
 											foreach (var group in (Json.JsonObject)groupss)

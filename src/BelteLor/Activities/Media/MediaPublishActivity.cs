@@ -11,6 +11,7 @@ using Android.Widget;
 using BelteLor.Activities.Record;
 using BelteLor.Adapters;
 using BelteLor.Data;
+using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
 
 namespace BelteLor.Activities.Media
@@ -69,13 +70,19 @@ namespace BelteLor.Activities.Media
 			listChannels.Adapter = mChannelAdapter;
 			listChannels.ItemClick += OnChannelClicked;
 
-			// Only the channels the user may upload into are offered.
+			// Only the channels the user may upload into are offered. The channel list below this screen
+			// reloads the shared list at the same time, so this request's list is taken under the lock.
 			ThreadPool.QueueUserWorkItem(delegate
 			{
-				DataManager.Instance.RequestChannelList(MediaSortOrder.ByName, true);
+				List<ChannelData> channels;
+				lock (DataManager.Instance)
+				{
+					DataManager.Instance.RequestChannelList(MediaSortOrder.ByName, true);
+					channels = DataManager.Instance.CurrentLogin.ChannelList;
+				}
 				RunOnUiThread(delegate
 				{
-					mChannelAdapter.SetChannelDatas(DataManager.Instance.CurrentLogin.ChannelList, mCheckedIds);
+					mChannelAdapter.SetChannelDatas(channels, mCheckedIds);
 				});
 			});
 		}
