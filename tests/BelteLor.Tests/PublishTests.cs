@@ -38,7 +38,7 @@ namespace BelteLor.Tests
 			phone.Do("tap btnLicense");
 			phone.Do("dialog CC BY");
 			phone.Do("tap btnPrivate");
-			phone.Do("item listChannelSelect " + Portal.Row(phone.Screen(), "5a Dansk"));
+			phone.Do("item listChannelSelect " + Portal.Row(Until(phone, "5a Dansk"), "5a Dansk"));
 			string screen = phone.Do("menu menu_publish_media");
 			Assert.StartsWith("=== MediaListActivity", screen);
 			Assert.Contains("txtTopicTitle TextView \"Gården\"", screen);
