@@ -79,6 +79,14 @@ namespace BelteLor.Tests
 			Array.Sort(files);
 			Assert.Equal(new[] { "1_seed.png", "2_seed.wav" }, files);
 			Assert.Equal("RIFF", File.ReadAllText(Path.Combine(dir, "2_seed.wav")).Substring(0, 4));
+
+			// A download that fails stops there, says so and leaves no file.
+			phone.Do("dialog OK");
+			phone.Do("item listView 0");
+			Mark(phone, "listView", "Ugeplan uge 12");
+			phone.Do("menu itemPickForImport");
+			Offline(() => Assert.Contains("Kunne ikke downloade alle medier", phone.Do("dialog 0")));
+			Assert.False(File.Exists(Path.Combine(dir, "3_seed.pdf")));
 		}
 
 		[Theory]
@@ -97,25 +105,6 @@ namespace BelteLor.Tests
 			}
 		}
 
-		// A proxy that passes on the start of the portal's answer and holds the rest back, as a stalled network does.
-		static WebProxy Stalling(int port, WaitHandle release)
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			new Thread(() =>
-			{
-				using (var client = listener.AcceptTcpClient())
-				using (var portal = new TcpClient("127.0.0.1", port))
-				{
-					var buf = new byte[65536];
-					portal.GetStream().Write(buf, 0, client.GetStream().Read(buf, 0, buf.Length));
-					client.GetStream().Write(buf, 0, portal.GetStream().Read(buf, 0, 400));
-					release.WaitOne();
-				}
-			}) { IsBackground = true }.Start();
-			return new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
-		}
-
 		[Fact]
 		public void CancellingADownloadRemovesThePartialFile()
 		{
@@ -128,7 +117,7 @@ namespace BelteLor.Tests
 			using (var release = new ManualResetEvent(false))
 				try
 				{
-					WebRequest.DefaultWebProxy = Stalling(mPortal.Port, release);
+					WebRequest.DefaultWebProxy = Stalling(mPortal.Port, release, 400);
 					Assert.Contains("Downloader medier - 1/1", phone.Do("dialog 0"));
 					string file = Path.Combine(phone.Dir, "sdcard/BelteLor/2_seed.wav");
 					Assert.True(File.Exists(file));
@@ -215,6 +204,22 @@ namespace BelteLor.Tests
 			Assert.DoesNotContain("Mette Kjær", screen);
 		}
 
+		[Fact]
+		public void WithSeveralInstitutionsBackFromAClassFetchesTheClassesBehindTheProgressDialog()
+		{
+			var phone = mPortal.LoggedIn("mette", "mette123");
+			DataManager.Instance.RequestCreateChannel(new CreateChannel { GroupName = "Musik 7x", Description = "Sang og spil" });
+			phone.Do("item listVideos " + Row(phone.Do("start ChannelListActivity"), "Musik 7x"));
+			phone.Do("menu menuImportToChannel");
+			phone.Do("item ListViewImport 1");
+			phone.Do("item ListViewImport " + Row(phone.Screen(), "Sydskolen"));
+			Assert.Contains("Noah Friis", phone.Do("item ListViewImport " + Row(phone.Screen(), "7x")));
+			mPortal.Stalled(() => Assert.Contains("progress dialog", phone.Do("back")));
+			string screen = Until(phone, "ListViewImport ListView 1 rows");
+			Assert.Contains("txtTitle TextView \"7x\"", screen);
+			Assert.DoesNotContain("progress dialog", screen);
+		}
+
 		[Theory]
 		[InlineData(0, 1)]
 		[InlineData(1, 0)]
@@ -246,7 +251,9 @@ namespace BelteLor.Tests
 			Assert.Empty(phone.Errors);
 			phone.Do("item ListViewImport 0");
 			phone.Do("type EditText " + userName);
-			screen = phone.Do("dialog Tilføj");
+			// The lookup waits for the portal off the UI thread, so the screen answers before the portal does.
+			mPortal.Stalled(() => Assert.DoesNotContain("\"Tilføj bruger\"", phone.Do("dialog Tilføj")));
+			screen = Until(phone, "\"Tilføj bruger\"");
 			Assert.Contains(known ? "Bruger fundet og tilføjet til importlisten" : "Kunne ikke finde nogen bruger med brugernavn: " + userName, screen);
 			if (!known)
 				return;

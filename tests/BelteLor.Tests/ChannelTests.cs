@@ -69,6 +69,11 @@ namespace BelteLor.Tests
 			Assert.StartsWith("=== CreateChannelActivity: " + Title("HeadTitle"), screen);
 			phone.Do("type edt_create_channel_name 6c Historie");
 			phone.Do("type edt_create_channel_description Vi læser om vikingerne");
+			// Leaving the form and coming back keeps what was typed.
+			phone.Do("start AboutActivity");
+			screen = phone.Do("back");
+			Assert.Contains("edt_create_channel_name EditText \"6c Historie\"", screen);
+			Assert.Contains("edt_create_channel_description EditText \"Vi læser om vikingerne\"", screen);
 			screen = phone.Do("menu menu_create_channel_create");
 			Assert.Contains(Title("FinishedMessage"), screen);
 			Assert.StartsWith("=== ImportToChannelActivity", phone.Do("dialog " + Title("FinishedOkBtn")));
@@ -124,6 +129,13 @@ namespace BelteLor.Tests
 			Assert.Contains("edt_create_channel_description EditText \"Til prøve\"", screen);
 			phone.Do("type edt_create_channel_name Skolekor");
 			phone.Do("type edt_create_channel_description Vi synger");
+			phone.Do("tap btn_create_channel_forum");
+			phone.Do("menu 1");
+			// Leaving the form and coming back keeps the changes, not the stored values.
+			phone.Do("start AboutActivity");
+			screen = phone.Do("back");
+			Assert.Contains("edt_create_channel_name EditText \"Skolekor\"", screen);
+			Assert.Contains("btn_create_channel_forum Button \"" + Title("ForumUploadTypeName2") + "\"", screen);
 			Assert.StartsWith("=== MediaListActivity: Skolekor", phone.Do("menu menu_create_channel_create"));
 			screen = phone.Do("back");
 			Assert.Contains("txtTopicTitle TextView \"Skolekor\" | txtTopicDescription TextView \"Vi synger\"", screen);
@@ -134,6 +146,14 @@ namespace BelteLor.Tests
 		public void MarkedOwnChannelsAreDeletedAndOthersAreNotOffered()
 		{
 			var phone = mPortal.LoggedIn("mette", "mette123");
+			// A new login whose list request fails shows no list, and delete finds nothing marked.
+			DataManager.Instance.RequestLogin("mette", "mette123", false);
+			Offline(() =>
+			{
+				phone.Do("start ChannelListActivity");
+				phone.Do("menu menu_editchannels");
+				Assert.DoesNotContain("crash:", phone.Do("menu menu_deletechannels"));
+			});
 			Own(phone, "Gammel kanal");
 			string screen = phone.Do("menu menu_editchannels");
 			int row = Row(screen, "Gammel kanal");

@@ -89,6 +89,24 @@ namespace BelteLor.Tests
 			Assert.Equal(new[] { "Gammel sang", "Tur 23" }, new[] { Titles(screen).First(), Titles(screen).Last() });
 		}
 
+		[Fact]
+		public void ThePickerDropsAFoldersPagesOnBackAndOnASortWhileAPageIsOnItsWay()
+		{
+			var phone = mPortal.LoggedIn("mette", "mette123");
+			phone.Do("menu menu_downloadmedia");
+			Assert.Contains("listView ListView 21 rows", phone.Do("item listView 0"));
+			string screen = phone.Do("back");
+			Assert.Contains("\"Mine medier\"", screen);
+			Assert.DoesNotContain("Tur ", screen);
+			phone.Do("item listView 0");
+			mPortal.Stalled(() => phone.Do("scroll listView 20"), () => phone.Do("tap btnSortList"));
+			Thread.Sleep(300);
+			screen = phone.Do("screen");
+			int pages;
+			var byName = DataManager.Instance.RequestMediaFileListByUser(DataManager.Instance.CurrentLogin.UserId, "", 1, 40, MediaSortOrder.ByName, MediaListType.All, out pages).Select(m => m.Title);
+			Assert.Equal(byName, Regex.Matches(screen, @"txtTitle TextView ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value));
+		}
+
 		[Theory]
 		[InlineData("Ugeplan", "Ugeplan uge 12")]
 		[InlineData("zebra", null)]

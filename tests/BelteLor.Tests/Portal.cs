@@ -32,10 +32,7 @@ namespace BelteLor.Tests
 
 		internal Portal(string androidVersion)
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			Port = FreePort();
 			string dll = Path.Combine(Root, "stubs/PortalServer/bin/Debug/net10.0/PortalServer.dll");
 			var info = new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{Port}" + (androidVersion == null ? "" : " --android-version " + androidVersion)) { UseShellExecute = false, RedirectStandardOutput = true };
 			mServer = Process.Start(info);
@@ -81,6 +78,83 @@ namespace BelteLor.Tests
 			return phone;
 		}
 
+		static int FreePort()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		// Runs the action with the network down: requests go to a loopback port where nothing listens.
+		public static void Offline(Action action)
+		{
+			var proxy = WebRequest.DefaultWebProxy;
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + FreePort());
+			try
+			{
+				action();
+			}
+			finally
+			{
+				WebRequest.DefaultWebProxy = proxy;
+			}
+		}
+
+		// A proxy in front of the portal that passes on each request but holds its answer back after the first
+		// `pass` bytes until `release` is set (or ten seconds have passed), as a stalled network does.
+		public static WebProxy Stalling(int port, WaitHandle release, int pass = 0)
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			void Pipe(Stream from, Stream to) { try { from.CopyTo(to); } catch (Exception) { } }
+			new Thread(() =>
+			{
+				for (; ; )
+				{
+					var client = listener.AcceptTcpClient();
+					new Thread(() =>
+					{
+						try
+						{
+							using (client)
+							using (var portal = new TcpClient("127.0.0.1", port))
+							{
+								new Thread(() => Pipe(client.GetStream(), portal.GetStream())) { IsBackground = true }.Start();
+								var buf = new byte[pass];
+								client.GetStream().Write(buf, 0, pass == 0 ? 0 : portal.GetStream().Read(buf, 0, pass));
+								release.WaitOne(10000);
+								Pipe(portal.GetStream(), client.GetStream());
+							}
+						}
+						catch (Exception) { }
+					}) { IsBackground = true }.Start();
+				}
+			}) { IsBackground = true }.Start();
+			return new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+		}
+
+		// Runs `held` with the portal's answers held back, then `meanwhile` with new requests going straight to
+		// the portal while the held answers still wait, and then lets them through.
+		public void Stalled(Action held, Action meanwhile = null)
+		{
+			var proxy = WebRequest.DefaultWebProxy;
+			var release = new ManualResetEvent(false);
+			try
+			{
+				WebRequest.DefaultWebProxy = Stalling(Port, release);
+				held();
+				WebRequest.DefaultWebProxy = proxy;
+				meanwhile?.Invoke();
+			}
+			finally
+			{
+				WebRequest.DefaultWebProxy = proxy;
+				release.Set();
+			}
+		}
+
 		// The row of a list on the screen that shows the text, and the whole printed row N.
 		public static int Row(string screen, string text)
 		{
@@ -90,6 +164,17 @@ namespace BelteLor.Tests
 		}
 
 		public static string RowOf(string screen, int n) => Regex.Match(screen, @"\[" + n + @"\] [^\n]*").Value;
+
+		// The screen once it shows the text, or after 15 seconds.
+		public static string Until(Phone phone, string text)
+		{
+			string screen = phone.Screen();
+			for (int i = 0; i < 150 && !screen.Contains(text); i++)
+			{
+				screen = phone.Do("wait 100");
+			}
+			return screen;
+		}
 
 		// The titles of a channel or media list's rows, top to bottom.
 		public static string[] Titles(string screen) => Regex.Matches(screen, @"txtTopicTitle TextView ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();

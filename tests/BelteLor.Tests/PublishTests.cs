@@ -38,12 +38,12 @@ namespace BelteLor.Tests
 			phone.Do("tap btnLicense");
 			phone.Do("dialog CC BY");
 			phone.Do("tap btnPrivate");
-			phone.Do("item listChannelSelect " + Portal.Row(Until(phone, "5a Dansk"), "5a Dansk"));
+			phone.Do("item listChannelSelect " + Portal.Row(Portal.Until(phone, "5a Dansk"), "5a Dansk"));
 			string screen = phone.Do("menu menu_publish_media");
 			Assert.StartsWith("=== MediaListActivity", screen);
 			Assert.Contains("txtTopicTitle TextView \"Gården\"", screen);
 
-			Assert.Contains("TextView \"" + Portal.Text("BelteLor.App.MediaListActivity", "WaitConverting"), Until(phone, Portal.Text("BelteLor.App.MediaListActivity", "WaitConverting")));
+			Assert.Contains("TextView \"" + Portal.Text("BelteLor.App.MediaListActivity", "WaitConverting"), Portal.Until(phone, Portal.Text("BelteLor.App.MediaListActivity", "WaitConverting")));
 			int pages;
 			var item = DataManager.Instance.RequestMediaFileListByChannel(1, -1, 1, 20, MediaSortOrder.ByAddTime, MediaListType.All, out pages).Result.MediaFiles.Single(m => m.Title == "Gården");
 			Assert.Equal(new object[] { "Set fra vinduet", "skole forår", "Musik", LicenseType.BY, true, MediaType.Image },
@@ -81,7 +81,7 @@ namespace BelteLor.Tests
 			phone.Do("tapin GridView 0 toggleImg");
 			phone.Do("tapin GridView 1 toggleImg");
 			phone.Do("menu MenuUpload");
-			screen = Until(phone, Portal.Text("BelteLor.App.Alerts", "MoviecutAlertSuccess"));
+			screen = Portal.Until(phone, Portal.Text("BelteLor.App.Alerts", "MoviecutAlertSuccess"));
 			Assert.Contains("dialog \"" + Portal.Text("BelteLor.App.MovieCut", "TitleUpload") + "\": \"" + Portal.Text("BelteLor.App.Alerts", "MoviecutAlertSuccess"), screen);
 			Assert.Equal(MediaType.Video, Uploaded("klip", 1)[0].MediaType);
 			Assert.Equal(MediaType.Image, Uploaded("tegning", 1)[0].MediaType);
@@ -171,16 +171,6 @@ namespace BelteLor.Tests
 			phone.Do("menu home");
 			phone.Do("item left_drawer 2");
 			return phone.Do("item gridView_open 0");
-		}
-
-		static string Until(Phone phone, string text)
-		{
-			string screen = phone.Screen();
-			for (int i = 0; i < 150 && !screen.Contains(text); i++)
-			{
-				screen = phone.Do("wait 100");
-			}
-			return screen;
 		}
 
 		// The user's items of that title at the replacement, once it holds as many.

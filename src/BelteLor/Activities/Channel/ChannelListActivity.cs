@@ -223,7 +223,8 @@ namespace BelteLor.Activities.Channel
 		private void OnDeleteChannels()
 		{
 			bool atLeastThingSelected = false;
-			foreach (ChannelData data in this.mListChannels) {
+			// mListChannels is null until the list has loaded; nothing is marked then.
+			foreach (ChannelData data in this.mListChannels ?? new List<ChannelData>()) {
 				if (data.IsSelected) {
 					atLeastThingSelected = true;
 					break;

@@ -319,10 +319,11 @@ namespace BelteLor.Activities.Channel
 			mBtnForum.Click += OnBtnForum;
 			mBtnHideSharing.Click += OnBtnHideSharing;
 
-			// This runs on every resume, so the stored channel's values overwrite mChannel each
-			// time the screen comes back. The type presets from OnCreate therefore apply only when
-			// creating a new channel.
-			if (mEditChannel != null)
+			// The stored channel's values fill mChannel on the first resume only, while GroupName is
+			// still unset; later resumes keep what the user changed, which OnPause saved into
+			// mChannel. The type presets from OnCreate therefore apply only when creating a new
+			// channel.
+			if (mEditChannel != null && mChannel.GroupName == null)
 			{
 				mChannel.AllowPodcast = mEditChannel.AllowPodcast;
 				mChannel.Description = mEditChannel.Description;
@@ -353,6 +354,11 @@ namespace BelteLor.Activities.Channel
 
 			mBtnForum.Click -= OnBtnForum;
 			mBtnHideSharing.Click -= OnBtnHideSharing;
+
+			// The typed texts are kept in mChannel, so that OnResume puts them back into the form.
+			mChannel.GroupName = mEditChannelName.Text;
+			mChannel.Description = mEditChannelDescription.Text;
+			mChannel.Password = mEditChannelPassword.Text;
 		}
 
 		public override bool OnCreateOptionsMenu(IMenu menu)
@@ -594,7 +600,7 @@ namespace BelteLor.Activities.Channel
 
 		void OnBtnIsolateMember(object sender, System.EventArgs e)
 		{
-			PopupMenu popup = new PopupMenu(this, mBtnGroupType);
+			PopupMenu popup = new PopupMenu(this, mBtnIsolateMember);
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mIsolateMember[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mIsolateMember[1]));			
 
@@ -618,7 +624,7 @@ namespace BelteLor.Activities.Channel
 
 		void OnBtnVideoUploadType(object sender, System.EventArgs e)
 		{
-			PopupMenu popup = new PopupMenu(this, mBtnGroupType);
+			PopupMenu popup = new PopupMenu(this, mBtnVideoUploadType);
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mVideoUploadTypeNames[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mVideoUploadTypeNames[1]));
 			popup.Menu.Add(0, 2, 0, new Java.Lang.String(mVideoUploadTypeNames[2]));
@@ -646,7 +652,7 @@ namespace BelteLor.Activities.Channel
 
 		void OnBtnHideMembersList(object sender, System.EventArgs e)
 		{
-			PopupMenu popup = new PopupMenu(this, mBtnGroupType);
+			PopupMenu popup = new PopupMenu(this, mBtnHideMembersList);
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mHideMembersList[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mHideMembersList[1]));
 			popup.Menu.Add(0, 2, 0, new Java.Lang.String(mHideMembersList[2]));
@@ -674,7 +680,7 @@ namespace BelteLor.Activities.Channel
 
 		void OnBtnHideSharing(object sender, System.EventArgs e)
 		{
-			PopupMenu popup = new PopupMenu(this, mBtnGroupType);
+			PopupMenu popup = new PopupMenu(this, mBtnHideSharing);
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mHideSharing[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mHideSharing[1]));
 		
@@ -698,7 +704,7 @@ namespace BelteLor.Activities.Channel
 
 		void OnBtnForum(object sender, System.EventArgs e)
 		{
-			PopupMenu popup = new PopupMenu(this, mBtnGroupType);
+			PopupMenu popup = new PopupMenu(this, mBtnForum);
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mForumUploadTypeNames[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mForumUploadTypeNames[1]));
 

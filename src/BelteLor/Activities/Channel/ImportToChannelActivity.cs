@@ -110,11 +110,11 @@ namespace BelteLor.Activities.Channel
 			switch (mShare.Mode) {
 			case ImportToChannelMode.Basket:
 				mShare.Mode = ImportToChannelMode.Initial;
-				UpdateList ();
+				UpdateListShowingDialog ();
 				break;
 			case ImportToChannelMode.Classes:
 				mShare.Mode = ImportToChannelMode.Initial;
-				UpdateList ();
+				UpdateListShowingDialog ();
 				break;
 			case ImportToChannelMode.Initial:
 			default:
@@ -131,15 +131,15 @@ namespace BelteLor.Activities.Channel
 				break;
 			case ImportToChannelMode.Institutions:
 				mShare.Mode = ImportToChannelMode.Initial;
-				UpdateList ();
+				UpdateListShowingDialog ();
 				break;
 			case ImportToChannelMode.Personnel:
 				mShare.Mode = ImportToChannelMode.Initial;
-				UpdateList ();
+				UpdateListShowingDialog ();
 				break;
 			case ImportToChannelMode.Pupils:
 				mShare.Mode = ImportToChannelMode.Classes;
-				UpdateList ();
+				UpdateListShowingDialog ();
 				break;
 			}
 		}
@@ -201,7 +201,7 @@ namespace BelteLor.Activities.Channel
 				mLayoutBottom.SetBackgroundResource (Resource.Drawable.ButtonBottomUp);
 
 				mShare.Mode = ImportToChannelMode.Initial;
-				UpdateList ();
+				UpdateListShowingDialog ();
 			}
 		}
 
@@ -354,7 +354,7 @@ namespace BelteLor.Activities.Channel
 
             builder.SetNegativeButton("Tilføj flere brugere", (sender, e) =>
 				{
-					UpdateList();
+					UpdateListShowingDialog();
 					dialog.Cancel();
 				});
 
@@ -397,25 +397,31 @@ namespace BelteLor.Activities.Channel
 				{
 					string userName = input.Text;
 
-					// The lookup runs on the UI thread inside the button handler.
-					Person person = DataManager.Instance.RequestUserNameExists (userName);
+					// The lookup runs on a pool thread; its answer is shown on the UI thread.
+					ThreadPool.QueueUserWorkItem(a =>
+					{
+						Person person = DataManager.Instance.RequestUserNameExists (userName);
 
-					if (String.IsNullOrEmpty (person.UserId) && String.IsNullOrEmpty (person.Name)) {
-						var db = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Kunne ikke finde nogen bruger med brugernavn: " + userName, "OK");
-						db.Show ();
-					}
-					else {
-						var db = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Bruger fundet og tilføjet til importlisten", "OK");
-						db.Show ();
+						RunOnUiThread(() =>
+						{
+							if (String.IsNullOrEmpty (person.UserId) && String.IsNullOrEmpty (person.Name)) {
+								var db = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Kunne ikke finde nogen bruger med brugernavn: " + userName, "OK");
+								db.Show ();
+							}
+							else {
+								var db = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Bruger fundet og tilføjet til importlisten", "OK");
+								db.Show ();
 
-						// A found user is flagged Selected and added to FoundUsers without a
-						// duplicate check, so adding the same username twice queues and imports it
-						// twice. The screen then switches to the import list.
-						person.Selected = true;
-						mShare.FoundUsers.Add (person);
-						mShare.Mode = ImportToChannelMode.Basket;
-						UpdateList ();
-					}
+								// A found user is flagged Selected and added to FoundUsers without a
+								// duplicate check, so adding the same username twice queues and imports
+								// it twice. The screen then switches to the import list.
+								person.Selected = true;
+								mShare.FoundUsers.Add (person);
+								mShare.Mode = ImportToChannelMode.Basket;
+								UpdateList ();
+							}
+						});
+					});
 				});
 			builder.SetNegativeButton(MainApplication.TextManager.Get("BelteLor.App.General", "btnCancel"), (sender, e) =>
 				{
@@ -444,8 +450,8 @@ namespace BelteLor.Activities.Channel
 
 		/// <summary>
 		/// UpdateList makes blocking data requests, so it is meant to run on a worker thread, as
-		/// UpdateListShowingDialog does. View changes are posted with RunOnUiThread. It is also
-		/// called directly from UI handlers, and in that case the fetches run on the UI thread.
+		/// UpdateListShowingDialog does. View changes are posted with RunOnUiThread. UI handlers
+		/// call it directly only for the import list, which fetches nothing.
 		/// </summary>
 		void UpdateList ()
 		{
@@ -594,7 +600,7 @@ namespace BelteLor.Activities.Channel
                     // once, before the dialog is answered.
                     if (DataManager.Instance.CurrentLogin.Function.ToLower() == "elev") {
 						OnRowImportByUserName ();
-						UpdateList ();
+						UpdateListShowingDialog ();
 					}
 					else {
 						switch (e.Position) {
@@ -622,8 +628,8 @@ namespace BelteLor.Activities.Channel
 					default:
 						break;
 					}
-					// UpdateList runs here on the UI thread, and it may block while fetching.
-					UpdateList ();
+					// The fetches of the next list run on a pool thread behind the progress dialog.
+					UpdateListShowingDialog ();
 					}
 				break;
 			case ImportToChannelMode.Institutions:

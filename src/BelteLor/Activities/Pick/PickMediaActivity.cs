@@ -137,6 +137,10 @@ namespace BelteLor.Activities.Pick
         if (this.mShare.MediaMode == PickMediaMode.Files)
         {
           this.mShare.MediaMode = PickMediaMode.Folders;
+          // The folder's pages are dropped as a sort drops them, so no scroll or page still on its
+          // way loads them into the folder list.
+          this.mShare.LoadedPages = 0;
+          this.mShare.CurrentMediaFiles = null;
           SetTableWithFolders();
         }
         else
@@ -295,12 +299,23 @@ namespace BelteLor.Activities.Pick
     }
 
     /// <summary>
-    /// A cancelled download stops the chain here; no later file is started.
+    /// A cancelled or failed download stops the chain here; no later file is started. The client
+    /// is disposed when the chain ends.
     /// </summary>
     private void OnWebClientDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
     {
       if (e.Cancelled)
       {
+        mWebClient.Dispose();
+        return;
+      }
+
+      if (e.Error != null)
+      {
+        mWebClient.Dispose();
+        mProgressDialog.Dismiss();
+        System.IO.File.Delete(mDownloadFile.Path);
+        ShowAlertDialog(MainApplication.TextManager.Get("BelteLor.App.General", "AlertError"), "Kunne ikke downloade alle medier. Prøv igen senere.");
         return;
       }
 
@@ -310,6 +325,7 @@ namespace BelteLor.Activities.Pick
       // becomes 3, 3 + 1 > 3.
       if (mSelectedIndex + 1 > mSelected.Count)
       {
+        mWebClient.Dispose();
         mProgressDialog.Dismiss();
         // Only the last downloaded file is passed to the media scanner.
         MediaScannerConnection.ScanFile(this, new[] { mDownloadFile.Path }, null, this);
@@ -533,14 +549,18 @@ namespace BelteLor.Activities.Pick
     }
 
     /// <summary>
-    /// Loads the next page of 20 items (page = LoadedPages + 1) and adds it to the current list;
-    /// mTotalPages is filled through the out argument.
+    /// Loads the next page of 20 items (page = LoadedPages + 1) and adds it to the current list on
+    /// the UI thread; mTotalPages is filled from the out argument. A page whose list was reloaded
+    /// in the meantime (sort, back to the folders) is dropped.
     /// </summary>
     private void SetTable()
     {
+      var page = 1 + mShare.LoadedPages;
+      var sortOrder = mShare.SortOrder;
       System.Threading.ThreadPool.QueueUserWorkItem(a =>
       {
         List<MediaFileData> mediaFileList = null;
+        int totalPages;
         var noOfRows = 20;
         var type = MediaListType.All;
         switch (mShare.MediaType)
@@ -559,31 +579,37 @@ namespace BelteLor.Activities.Pick
         if (mShare.CurrentChannel == null)
         {
           mediaFileList = DataManager.Instance.RequestMediaFileListByUser(DataManager.Instance.CurrentLogin.UserId,
-            string.Empty, 1 + mShare.LoadedPages, noOfRows, mShare.SortOrder, type, out mShare.mTotalPages);
+            string.Empty, page, noOfRows, sortOrder, type, out totalPages);
         }
         else
         {
           var result = DataManager.Instance.RequestMediaFileListByChannel(mShare.CurrentChannel.Id, -1,
-            1 + mShare.LoadedPages, noOfRows, mShare.SortOrder, type, out mShare.mTotalPages);
+            page, noOfRows, sortOrder, type, out totalPages);
           mediaFileList = result.Result.MediaFiles;
-        }
-
-        // deps
-        mShare.LoadedPages++;
-
-        // handle
-        if (mShare.CurrentMediaFiles != null)
-        {
-          mShare.CurrentMediaFiles.AddRange(mediaFileList);
-        }
-        else
-        {
-          mShare.CurrentMediaFiles = mediaFileList;
         }
 
         // ui
         RunOnUiThread(() =>
         {
+          if (page != 1 + mShare.LoadedPages || sortOrder != mShare.SortOrder)
+          {
+            return;
+          }
+          mShare.mTotalPages = totalPages;
+
+          // deps
+          mShare.LoadedPages++;
+
+          // handle
+          if (mShare.CurrentMediaFiles != null)
+          {
+            mShare.CurrentMediaFiles.AddRange(mediaFileList);
+          }
+          else
+          {
+            mShare.CurrentMediaFiles = mediaFileList;
+          }
+
           if (mShare.CurrentMediaFiles.Count == 0)
           {
             NoFiles();
