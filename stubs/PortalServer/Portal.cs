@@ -82,14 +82,9 @@ class Portal
 		if (!HttpMethods.IsPost(q.Method)) { ctx.Response.StatusCode = 405; return; }
 
 		var r = new Req();
-		if (q.ContentType?.StartsWith("multipart/") == true)
-		{
-			var form = await q.ReadFormAsync();
-			r.F = form.ToDictionary(x => x.Key, x => x.Value.ToString());
-			r.File = form.Files.FirstOrDefault();
-		}
-		else
-			r.F = ParseForm(await new StreamReader(q.Body, Encoding.UTF8).ReadToEndAsync());
+		var form = await q.ReadFormAsync();
+		r.F = form.ToDictionary(x => x.Key, x => x.Value.ToString());
+		r.File = form.Files.FirstOrDefault();
 
 		var op = path.StartsWith("api/") ? path[4..] : path;
 		// Where the client reads "errors" from a 200 reply, a refusal is such a reply; elsewhere only a
@@ -121,22 +116,6 @@ class Portal
 		ctx.Response.StatusCode = status;
 		ctx.Response.ContentType = type;
 		return ctx.Response.WriteAsync(body);
-	}
-
-	// The client writes "k=v&k=v" in sorted key order without URL-encoding; a piece that is not a
-	// following key belongs to the previous value (user text holding '&').
-	static Dictionary<string, string> ParseForm(string body)
-	{
-		var d = new Dictionary<string, string>();
-		string last = null;
-		foreach (var p in body.Split('&'))
-		{
-			int i = p.IndexOf('=');
-			var k = i > 0 ? p[..i] : "";
-			if (Regex.IsMatch(k, "^[a-z_]+$") && (last == null || string.CompareOrdinal(k, last) > 0)) d[last = k] = p[(i + 1)..];
-			else if (last != null) d[last] += "&" + p;
-		}
-		return d;
 	}
 
 	object Api(string op, Req r)

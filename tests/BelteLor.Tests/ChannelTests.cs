@@ -128,7 +128,7 @@ namespace BelteLor.Tests
 			Assert.Contains("edt_create_channel_name EditText \"Kor\"", screen);
 			Assert.Contains("edt_create_channel_description EditText \"Til prøve\"", screen);
 			phone.Do("type edt_create_channel_name Skolekor");
-			phone.Do("type edt_create_channel_description Vi synger");
+			phone.Do("type edt_create_channel_description Vi synger & spiller 1+1=2");
 			phone.Do("tap btn_create_channel_forum");
 			phone.Do("menu 1");
 			// Leaving the form and coming back keeps the changes, not the stored values.
@@ -138,7 +138,7 @@ namespace BelteLor.Tests
 			Assert.Contains("btn_create_channel_forum Button \"" + Title("ForumUploadTypeName2") + "\"", screen);
 			Assert.StartsWith("=== MediaListActivity: Skolekor", phone.Do("menu menu_create_channel_create"));
 			screen = phone.Do("back");
-			Assert.Contains("txtTopicTitle TextView \"Skolekor\" | txtTopicDescription TextView \"Vi synger\"", screen);
+			Assert.Contains("txtTopicTitle TextView \"Skolekor\" | txtTopicDescription TextView \"Vi synger & spiller 1+1=2\"", screen);
 			Assert.DoesNotContain("\"Kor\"", screen);
 		}
 

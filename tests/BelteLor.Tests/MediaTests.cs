@@ -9,6 +9,7 @@ using BelteLor.Data.Channel;
 using BelteLor.Data.Media;
 using Device;
 using NorleRio.Shared;
+using NorleRio.Views;
 using Xunit;
 using static BelteLor.Tests.Portal;
 
@@ -268,6 +269,27 @@ namespace BelteLor.Tests
 			Assert.Contains(title(19), screen);
 			Assert.Contains("btnRight ImageButton\n", screen);
 			Assert.Contains(title(20), phone.Do("tap btnRight"));
+		}
+
+		[Fact]
+		public void AThumbnailWhoseRowWasDetachedWhileItWaitedLoadsWhenBoundAgain()
+		{
+			var phone = Open(mPortal, "emma", 0);
+			var row = new FrameLayout(phone.Current);
+			WebImageView first = new WebImageView(phone.Current), thumbnail = new WebImageView(phone.Current);
+			row.AddView(thumbnail);
+			string url = "http://www.videoportal.example/images/" + Guid.NewGuid().ToString("N");
+			mPortal.Stalled(() =>
+			{
+				// The loader waits for the first image, so the thumbnail's job waits in its queue.
+				first.LoadAsync(url + "-a.png", false);
+				Thread.Sleep(300);
+				thumbnail.LoadAsync(url + "-b.png", false);
+				row.RemoveView(thumbnail);
+				row.AddView(thumbnail);
+				thumbnail.LoadAsync(url + "-b.png", false);
+			});
+			Assert.True(SpinWait.SpinUntil(() => { phone.Pump(); return thumbnail.DisplayedChild == 1; }, 10000));
 		}
 
 		[Fact]

@@ -67,6 +67,8 @@ namespace BelteLor.Tests
 			Assert.StartsWith("=== MediaDetailActivity", screen);
 			Assert.Contains("mediadetail_txtTitle TextView \"Skolehaven i juni\"", screen);
 			Assert.Equal("Bedene i maj", Uploaded("Skolehaven i juni", 1)[0].Description);
+			// An edit the portal refuses (another user's item) is reported as failed.
+			Assert.False(DataManager.Instance.RequestMediaFileEdit(new MediaFileData { MediaId = 1, Title = "Ikke min", MediaState = MediaState.Uploaded }));
 		}
 
 		[Fact]
@@ -117,17 +119,21 @@ namespace BelteLor.Tests
 		public void MultiUploadPublishesTheMarkedPhotosTogether()
 		{
 			var phone = mPortal.LoggedIn("lars", "lars123");
-			Drop(phone, "Pictures/tavle1.png", Png);
-			Drop(phone, "Pictures/tavle2.png", Png);
+			File.SetLastWriteTime(Drop(phone, "Pictures/tavle1.png", Png), DateTime.Now.AddMinutes(-3));
+			File.SetLastWriteTime(Drop(phone, "Pictures/tavle2.png", Png), DateTime.Now.AddMinutes(-2));
 			Drop(phone, "Movies/film.mp4", new byte[100]);
 			phone.Do("menu home");
 			Assert.Contains("gridview GridView 2 rows", phone.Do("item left_drawer 6"));
 			phone.Do("tapin gridview 0 toggleImg");
 			phone.Do("tapin gridview 1 toggleImg");
+			// A newer photo taken meanwhile comes first when the screen is back; the marks stay on their photos.
+			File.SetLastWriteTime(Drop(phone, "Pictures/tavle3.png", Png), DateTime.Now.AddMinutes(-1));
+			phone.Do("start AboutActivity");
+			Assert.Contains("gridview GridView 3 rows", phone.Do("back"));
 			Assert.StartsWith("=== MediaPublishActivity", phone.Do("menu pick_finish"));
 			phone.Do("type editTitle Tavlebilleder");
 			Assert.StartsWith("=== MediaListActivity", phone.Do("menu menu_publish_media"));
-			Assert.Equal(2, Uploaded("Tavlebilleder", 2).Count);
+			Assert.Equal(new[] { "tavle1.png", "tavle2.png" }, Uploaded("Tavlebilleder", 2).Select(m => m.DownloadUrl.Substring(m.DownloadUrl.IndexOf('_') + 1)).OrderBy(n => n));
 		}
 
 		[Theory]

@@ -68,6 +68,27 @@ namespace BelteLor.Tests
 		}
 
 		[Fact]
+		public void StoppingDoesNotWaitForTheRunningUploadAndARestartGoesOnSending()
+		{
+			var dm = LoggedIn();
+			var big = Add(dm, "Stor2", MediaState.OfflinePendingBelteLorUpload, 16 << 20);
+			var sent = new List<string>();
+			DataManager.MediaFileUploadedDelegate handler = a => { lock (sent) sent.Add(a.Result.Title); };
+			dm.MediaFileUploaded += handler;
+			dm.StartUploadThread();
+			Assert.True(SpinWait.SpinUntil(() => { int id, counter; float progress; dm.GetMediaFileUploadProgress(out id, out progress, out counter); return id == big.MediaId && progress > 0; }, 10000));
+			dm.StopUploadThread();
+			lock (sent) Assert.Empty(sent);
+			dm.StartUploadThread();
+			// Once the stopped loop has sent its item and ended, the new one still sends what is queued.
+			Assert.True(SpinWait.SpinUntil(() => { lock (sent) return sent.Contains("Stor2"); }, 20000));
+			Thread.Sleep(2500);
+			Add(dm, "Lille", MediaState.OfflinePendingBelteLorUpload, 0);
+			Assert.True(SpinWait.SpinUntil(() => { lock (sent) return sent.Contains("Lille"); }, 10000));
+			dm.MediaFileUploaded -= handler;
+		}
+
+		[Fact]
 		public void ProgressRisesToOneForTheItemBeingSentAndIsClearedAfterIt()
 		{
 			var dm = LoggedIn();

@@ -27,7 +27,11 @@ namespace BelteLor.Adapters
             public TextView txtDescription;
             public ToggleButton btnSelected;
             public ToggleButton BtnDelete;
-
+            /// <summary>
+            /// Updated on every bind, so the delete handler set up once at inflate time acts on the
+            /// row's current channel.
+            /// </summary>
+            public int Position;
         }
 
         Android.Content.Context mContext;
@@ -92,6 +96,15 @@ namespace BelteLor.Adapters
                 // receiving item clicks.
                 holder.BtnDelete.Focusable = false;
 
+                // The toggle marks a channel for deletion only in delete mode.
+                holder.BtnDelete.Click += (object sender, EventArgs e) =>
+                {
+                    if (mCanDelete)
+                    {
+                        mItems[holder.Position].IsSelected = holder.BtnDelete.Checked;
+                    }
+                };
+
                 // The tag is keyed by the layout id, so the holder must be read back with that
                 // same key.
                 convertView.SetTag(Resource.Layout.channel_item, holder);
@@ -100,6 +113,8 @@ namespace BelteLor.Adapters
             {
                 holder = (ViewHolder)convertView.GetTag(Resource.Layout.channel_item);
             }
+
+            holder.Position = position;
 
             ChannelData channelItem = mItems[position];
             
@@ -173,15 +188,6 @@ namespace BelteLor.Adapters
                 {
                     holder.BtnDelete.Visibility = ViewStates.Gone;
                 }
-
-                // A new handler is added on every bind and none is removed, so a recycled row
-                // builds up several handlers, each holding the position it was bound with.
-                holder.BtnDelete.Click += (object sender, EventArgs e) =>
-                {
-
-                    mItems[position].IsSelected = holder.BtnDelete.Checked;
-
-                };
             }
 
             return convertView;

@@ -93,7 +93,7 @@ namespace BelteLor.Adapters
                                                                   null, 
                                                                   imageOrderBy + " DESC");
 
-                // The cursors are never closed here. A null cursor would throw at Count.
+                // Each cursor is closed once read. A null cursor would throw at Count.
                 for (var i = 0; i < imageCursor.Count; i++)
                 {
                     imageCursor.MoveToPosition(i);
@@ -121,6 +121,7 @@ namespace BelteLor.Adapters
                 }
 
                 imagesCount = imageCursor.Count;
+                imageCursor.Close();
             }
 
             if (mediaToLoad == GalleryMedia.All || mediaToLoad == GalleryMedia.Movies)
@@ -176,6 +177,7 @@ namespace BelteLor.Adapters
                 }
 
                 moviesCount = videoCursor.Count;
+                videoCursor.Close();
             }
 
 
@@ -189,9 +191,18 @@ namespace BelteLor.Adapters
             }
 
             // Sorts descending by Type (Video=2, Images=1), so videos come before images.
-            // Selections in the sparse array are stored by position and are not reset here, so
-            // they can end up pointing at different items.
+            // Selections in the sparse array are stored by position, so they are moved to the
+            // positions their files have in the new list.
+            var checkedPaths = GetCheckedItems().Select(m => m.Path).ToList();
             mList = data.OrderByDescending(t => t.Type).ToList();
+            mSparseBooleanArray.Clear();
+            for (var i = 0; i < mList.Count; i++)
+            {
+                if (checkedPaths.Contains(mList[i].Path))
+                {
+                    mSparseBooleanArray.Put(i, true);
+                }
+            }
 
             NotifyDataSetChanged();
         }

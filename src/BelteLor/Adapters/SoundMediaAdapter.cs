@@ -141,6 +141,11 @@ namespace BelteLor.Adapters
                         catch (Exception ex)
                         {
                             Log.Debug("SoundMediaAdapater", ex.Message + " - " + ex.StackTrace);
+                            // A clip that could not be started leaves its new player unused.
+                            if (!mIsPlaying)
+                            {
+                                mMediaPlayer?.Release();
+                            }
                         }
                     };
 
@@ -163,11 +168,8 @@ namespace BelteLor.Adapters
 
             holder.Img.SetImageResource(Resource.Drawable.sound_icon_play);
 
-            // Removes the text after the last dot from the name. Replace removes every occurrence,
-            // so "a.mp3.mp3" becomes "a". A name without a dot gets "." plus the whole name, which
-            // clears the title.
-            var fileType = "." + currentItem.File.Name.Split('.').LastOrDefault();
-            holder.Title.Text = currentItem.File.Name.Replace(fileType, string.Empty);
+            // Removes only the trailing extension from the name, so "a.mp3.mp3" becomes "a.mp3".
+            holder.Title.Text = System.IO.Path.GetFileNameWithoutExtension(currentItem.File.Name);
             holder.TxtDate.Text = MainApplication.TextManager.Get("BelteLor.App.SoundMediaLibraryActivity", "Date") + currentItem.DateModified.ToString("dd-MM-yyyy");
 
             holder.BtnDelete.TextOn = string.Empty;
@@ -188,8 +190,8 @@ namespace BelteLor.Adapters
         }
 
         /// <summary>
-        /// Also called on a tap while playing. A recycled or null holder throws, and the catch
-        /// swallows it, which can leave mIsPlaying set to true.
+        /// Also called on a tap while playing. An error in stopping is swallowed, and playback
+        /// counts as ended either way, so the next tap can play a clip again.
         /// </summary>
         public void OnCompletion(MediaPlayer mp)
         {
@@ -198,14 +200,16 @@ namespace BelteLor.Adapters
                 mMediaPlayer.Stop();
                 mMediaPlayer.Release();
                 mCurrentHolder.Img.SetImageResource(Resource.Drawable.sound_icon_play);
-
-                mIsPlaying = false;
-
-                mCurrentHolder = null;
             }
             catch (Exception)
             {
    
+            }
+            finally
+            {
+                mIsPlaying = false;
+
+                mCurrentHolder = null;
             }
         }
 

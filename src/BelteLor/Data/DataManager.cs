@@ -203,7 +203,7 @@ namespace BelteLor.Data
 			List<string> variableString = new List<string>();
 			foreach (KeyValuePair<string, string> kvp in variables)
 			{
-				variableString.Add(kvp.Key + "=" + kvp.Value);
+				variableString.Add(kvp.Key + "=" + WebUtility.UrlEncode(kvp.Value));
 			}
 
 			string content = String.Join("&", variableString);
@@ -257,7 +257,7 @@ namespace BelteLor.Data
 			List<string> variableString = new List<string>();
 			foreach (KeyValuePair<string, string> kvp in variables)
 			{
-				variableString.Add(kvp.Key + "=" + kvp.Value);
+				variableString.Add(kvp.Key + "=" + WebUtility.UrlEncode(kvp.Value));
 			}
 
 
@@ -332,7 +332,7 @@ namespace BelteLor.Data
 					string file = String.Empty;
 					file = fileUrl ;
 
-					FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
+					using FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
 					MemoryStream requestStream1 = new MemoryStream();
 					foreach (KeyValuePair<string, string> kvp in variables)
 					{
@@ -358,7 +358,7 @@ namespace BelteLor.Data
 					long fileStreamLength = (fileStream != null ? fileStream.Length : 0);
 					request.ContentLength = requestStream1.Length + requestStream2.Length + fileStreamLength;
 
-					Stream rs = request.GetRequestStream();
+					using Stream rs = request.GetRequestStream();
 
 					rs.Write(requestStream1.GetBuffer(), 0, (int)requestStream1.Length);
 
@@ -1465,9 +1465,9 @@ namespace BelteLor.Data
 				throw new Exception("RequestMediaFileEdit should only be called for already uploaded media files.");
 			}
 
-			this.UpdateMediaFile(uploadData);
+			MediaFileUploadResult result = this.UpdateMediaFile(uploadData);
 
-			return true;
+			return result != null && !result.IsError;
 		}
 
 		public FileExtension ParseFileExtension(string fileExtension) {
@@ -1744,11 +1744,7 @@ namespace BelteLor.Data
 				{
 					request.AllowWriteStreamBuffering = false;
 
-					FileStream fileStream = null;
-					if (!uploadData.IsUploaded)
-					{
-						fileStream = new FileStream(uploadData.Filename, FileMode.Open, FileAccess.Read);
-					}
+					using FileStream fileStream = uploadData.IsUploaded ? null : new FileStream(uploadData.Filename, FileMode.Open, FileAccess.Read);
 					MemoryStream requestStream1 = new MemoryStream();
 					foreach (KeyValuePair<string, string> kvp in variables)
 					{
@@ -1773,7 +1769,7 @@ namespace BelteLor.Data
 					long fileStreamLength = (fileStream != null ? fileStream.Length : 0);
 					request.ContentLength = requestStream1.Length + requestStream2.Length + fileStreamLength;
 
-					Stream rs = request.GetRequestStream();
+					using Stream rs = request.GetRequestStream();
 					byte[] buffer = new Byte[16 * 1024];
 					rs.Write(requestStream1.GetBuffer(), 0, (int)requestStream1.Length);
 
@@ -1878,7 +1874,7 @@ namespace BelteLor.Data
 
 					request.ContentLength = requestStream1.Length + requestStream2.Length;
 
-					Stream rs = request.GetRequestStream();
+					using Stream rs = request.GetRequestStream();
 
 					rs.Write(requestStream1.GetBuffer(), 0, (int)requestStream1.Length);
 
@@ -1979,7 +1975,6 @@ namespace BelteLor.Data
 
 		int mUploadThreadAliveId;
 		bool mUploadThreadMoreFlag;
-		bool mUploadThreadAbort;
 		bool mUploadRequestAbort;
 
 		int mUploadCurrentMediaId;
@@ -1995,13 +1990,14 @@ namespace BelteLor.Data
 			{
 				this.IsUploadThreadStarted = true;
 				this.mUploadThreadMoreFlag = true;
-				this.mUploadThreadAbort = false;
 
 				int aliveId = this.mUploadThreadAliveId;
 
 				ThreadPool.QueueUserWorkItem((state) =>
 				{
 					DebugMessage("DataManager.UploadThread started, id=" + aliveId);
+					// This worker's own flag: a worker that was stopped must not end one started after it.
+					bool threadAbort = false;
 
 					try
 					{
@@ -2011,7 +2007,7 @@ namespace BelteLor.Data
 							{
 								if (aliveId != this.mUploadThreadAliveId)
 								{
-									this.mUploadThreadAbort = true;
+									threadAbort = true;
 									this.mUploadRequestAbort = true;
 								}
 								else if (this.mUploadThreadMoreFlag)
@@ -2020,7 +2016,7 @@ namespace BelteLor.Data
 								}
 							}
 
-							if (this.mUploadThreadAbort)
+							if (threadAbort)
 							{
 								break;
 							}
@@ -2043,10 +2039,8 @@ namespace BelteLor.Data
 			if (this.IsUploadThreadStarted)
 			{
 				this.IsUploadThreadStarted = false;
-				lock (this.mUploadThreadLock)
-				{
-					this.mUploadThreadAliveId++;
-				}
+				// Not under mUploadThreadLock, which the worker holds for a whole upload.
+				Interlocked.Increment(ref this.mUploadThreadAliveId);
 			}
 		}
 

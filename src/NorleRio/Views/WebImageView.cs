@@ -337,7 +337,7 @@ namespace NorleRio.Views
                                 // Download bytes off web
                                 try
                                 {
-                                    System.Net.WebClient web = new System.Net.WebClient();
+                                    using System.Net.WebClient web = new System.Net.WebClient();
                                     imageBytes = web.DownloadData(item.Url);
 
                                     // The download is still shown even when caching is off; only
@@ -389,9 +389,10 @@ namespace NorleRio.Views
                                         // Set image in view
                                         activity.RunOnUiThread(() =>
                                         {
-                                            // Disposed is checked again on the UI thread, since it
-                                            // may change between posting and running the lambda.
-                                            if (!item.View.IsDisposed)
+                                            // Disposed and the URL are checked again on the UI thread,
+                                            // since the view may be disposed or bound to another image
+                                            // between posting and running the lambda.
+                                            if (!item.View.IsDisposed && item.View.ImageUrl == item.Url)
                                             {
                                                 try
                                                 {
@@ -513,7 +514,8 @@ namespace NorleRio.Views
             try
             {
                 Java.Net.URL imgUrl = new Java.Net.URL(imageUrl);
-                Bitmap imageBitmap = BitmapFactory.DecodeStream(imgUrl.OpenStream());
+                using System.IO.Stream stream = imgUrl.OpenStream();
+                Bitmap imageBitmap = BitmapFactory.DecodeStream(stream);
                 SetBitmap(imageBitmap);
             }
             catch (System.Exception ex)
@@ -627,11 +629,12 @@ namespace NorleRio.Views
         protected override void OnDetachedFromWindow()
         {
             // Only aborts when a load is pending, so a detached view does not keep a slot in the
-            // queue.
+            // queue. The URL is forgotten with it, so binding the view to it again loads it anew.
             if (WaitingOnLoadAsync)
             {
                 WebImageLoader.Instance.Abort(this);
                 WaitingOnLoadAsync = false;
+                ImageUrl = null;
             }
 
             base.OnDetachedFromWindow();
