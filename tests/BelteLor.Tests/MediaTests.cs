@@ -75,6 +75,21 @@ namespace BelteLor.Tests
 		}
 
 		[Fact]
+		public void MyMediaShowsAWaitingItemWithoutNetworkAndDropsItWhenThePortalRefusesIt()
+		{
+			var phone = Open(mPortal, "mette", 0);
+			UploadQueueTests.Hold();
+			string file = PublishTests.Drop(phone, "Pictures/venter.png", PublishTests.Png);
+			DataManager.Instance.AddNewOfflineMediaFile(new MediaFileData { Title = "Venter på nettet", Filename = file, MediaType = MediaType.Image, MediaState = MediaState.OfflinePendingBelteLorUpload, AddTime = DateTime.Now });
+			string row = "txtTopicTitle TextView \"Venter på nettet\"";
+			Offline(() => Assert.Contains(row, phone.Do("menu menuUpdate")));
+			DataManager.Instance.CurrentLogin.Token = "udløbet";
+			DataManager.Instance.StartUploadThread();
+			string screen = Until(phone, Portal.Text("BelteLor.App.Alerts", "UploadError"));
+			Assert.DoesNotContain(row, screen);
+		}
+
+		[Fact]
 		public void ScrollingToTheEndLoadsPagesUntilTheLastAndASortStartsAgain()
 		{
 			int asked = Requests(mPortal, "user/media");
@@ -207,9 +222,11 @@ namespace BelteLor.Tests
 			Assert.False(((MediaController.IMediaPlayerControl)phone.Current).IsPlaying);
 			Assert.Contains("player=\"" + url + "\" playing", phone.Do("tap btnLeft"));
 
-			phone.Do("menu delete");
+			// The download ends while the screen is covered; the screen is done with it when it comes back.
+			mPortal.Stalled(() => phone.Do("menu delete"), () => phone.Do("start AboutActivity"));
 			string file = Path.Combine(phone.Dir, "sdcard/BelteLor/2_seed.wav");
 			Assert.True(SpinWait.SpinUntil(() => File.Exists(file) && new FileInfo(file).Length == 1644, 5000));
+			Assert.DoesNotContain("progress dialog", phone.Do("back"));
 			phone.Do("menu copy_all");
 			Assert.Equal(url, phone.Clipboard);
 			phone.Do("dialog 0");

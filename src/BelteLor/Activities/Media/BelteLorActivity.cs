@@ -285,13 +285,19 @@ namespace BelteLor.Activities.Media
 
 		void LoadMoreFiles ()
 		{
+			// A reload meanwhile replaces mMediaFiles; the page then goes to the list it belongs to
+			// and is not shown.
+			var mediaFiles = mMediaFiles;
 			ThreadPool.QueueUserWorkItem (delegate {
 
 				// Later pages are appended to the current list, so the adapter receives the whole
 				// list each time.
-				mMediaFiles.AddRange (DataManager.Instance.RequestGlobalMediaFileList (mSearchString, mCurrentPage, FILES_PER_PAGE, mSortOrder, out mTotalPages));
+				mediaFiles.AddRange (DataManager.Instance.RequestGlobalMediaFileList (mSearchString, mCurrentPage, FILES_PER_PAGE, mSortOrder, out mTotalPages));
 				
 				RunOnUiThread (delegate {
+					if (mediaFiles != mMediaFiles) {
+						return;
+					}
 					mAdapter.SetMediaFileDatas (mMediaFiles);
 					// The flag is cleared only after the new page is shown, which stops OnScroll
 					// from requesting the next page until then.

@@ -152,6 +152,16 @@ namespace BelteLor.Activities.Media
 			#endregion
 
 			mWebClient = new WebClient ();
+			// The client's handlers stay for the activity's life, so a download that ends while the
+			// screen is paused is still finished, and a second download adds no more handlers.
+			mWebClient.DownloadFileCompleted += OnWebClientDownloadFileCompleted;
+			mWebClient.DownloadProgressChanged += (object sender, DownloadProgressChangedEventArgs e) => {
+				// WebClient raises progress off the UI thread, so the dialog update is marshalled
+				// back.
+				RunOnUiThread(() => {
+					mProgressDialog.Progress = e.ProgressPercentage;
+				});
+			};
 		}
 
 		protected override void OnResume ()
@@ -171,8 +181,6 @@ namespace BelteLor.Activities.Media
 			mBtnLeft.Click += OnSwipeLeft;
 			mBtnRight.Click += OnSwipeRight;
 
-			mWebClient.DownloadFileCompleted += OnWebClientDownloadFileCompleted;
-
 			UpdateMediaData ();
 
 			SetLeftRightButtons ();
@@ -184,7 +192,6 @@ namespace BelteLor.Activities.Media
 			base.OnPause ();
 
 			mBtnFullscreen.Click -= OnBtnFullscreenClick;
-			mWebClient.DownloadFileCompleted -= OnWebClientDownloadFileCompleted;
 			mBtnOpenFile.Click -= OnBtnFullscreenClick;
 			mBtnLeft.Click -= OnSwipeLeft;
 			mBtnRight.Click -= OnSwipeRight;
@@ -198,12 +205,16 @@ namespace BelteLor.Activities.Media
 					mPlayer.Error -= OnMediaPlayerHandleError;
 					mPlayer.Prepared -= OnMediaPlayerHandlePrepared;
 					mPlayer.BufferingUpdate-= OnMediaPlayerHandleBufferingUpdate;
+					mAnchorView.Touch -= OnAnchorClicked;
 					mPlayer.Pause();
 				}
 				catch (System.Exception)
 				{
 
 				}
+				// The player is released here; OnResume shows the item again with a new one.
+				mPlayer.Release();
+				mPlayer = null;
 			}
 		}
 
@@ -355,16 +366,6 @@ namespace BelteLor.Activities.Media
 					Log(e);
 				}
 			};
-			// Each call adds another progress handler to the shared WebClient without removing
-			// earlier ones, so repeated downloads stack handlers that all write to the current
-			// dialog.
-			mWebClient.DownloadProgressChanged += (object sender, DownloadProgressChangedEventArgs e) => {
-				// WebClient raises progress off the UI thread, so the dialog update is marshalled
-				// back.
-				RunOnUiThread(() => {
-					mProgressDialog.Progress = e.ProgressPercentage;
-				});
-			};
 			mWebClient.DownloadFileAsync (new System.Uri (mContainer.mData.DownloadUrl), mDownloadFile.AbsolutePath);
 		}
 
@@ -412,9 +413,19 @@ namespace BelteLor.Activities.Media
 
 		void OnWebClientDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
 		{
-			// Runs for finished, failed and cancelled downloads alike; the scan makes the file
-			// visible to other apps through the media store.
+			// Runs for finished, failed and cancelled downloads alike; only a finished file is
+			// scanned, which makes it visible to other apps through the media store.
 			mProgressDialog.Dismiss ();
+			if (e.Cancelled)
+			{
+				return;
+			}
+			if (e.Error != null)
+			{
+				System.IO.File.Delete (mDownloadFile.Path);
+				ShowAlertDialog (MainApplication.TextManager.Get ("BelteLor.App.General", "AlertError"), "Kunne ikke downloade mediet. Prøv igen senere.");
+				return;
+			}
 			MediaScannerConnection.ScanFile (this, new string[] { mDownloadFile.Path }, null, null);
 		}
 

@@ -591,7 +591,7 @@ namespace BelteLor.Activities.Media
 						
 						if (offlineMediasFiles != null)
 						{
-							StartUploadProgressTimer();
+							RunOnUiThread(StartUploadProgressTimer);
 						}
 					}
 
@@ -599,9 +599,8 @@ namespace BelteLor.Activities.Media
 					// upload progress timer relies on when it stops at the first uploaded item.
 					List<MediaFileData> onlineMediaFiles = DataManager.Instance.RequestMediaFileListByUser(DataManager.Instance.CurrentLogin.UserId, mSearchString, 1, 20, mSortOrder, MediaListType.All, out mTotalPages);
 
-					// When the online request returns null, mMediaFiles keeps its previous
-					// contents and the offline list is dropped, so an empty search result can
-					// leave the old list on screen.
+					// When the online request fails (null), the offline files are shown alone; with
+					// none, mMediaFiles keeps its previous contents.
 					if (onlineMediaFiles != null)
 					{
 						if (offlineMediasFiles != null)
@@ -613,6 +612,10 @@ namespace BelteLor.Activities.Media
 						{
 							mMediaFiles = onlineMediaFiles;
 						}
+					}
+					else if (offlineMediasFiles != null)
+					{
+						mMediaFiles = offlineMediasFiles;
 					}
 				}
 
@@ -646,6 +649,8 @@ namespace BelteLor.Activities.Media
 		// Loads more files when scrolling
 		private void LoadMoreFiles()
 		{
+			// A reload meanwhile replaces mMediaFiles; the page then goes to the list it belongs to.
+			var mediaFiles = mMediaFiles;
 			System.Threading.ThreadPool.QueueUserWorkItem(delegate
 			{
 				try
@@ -655,14 +660,13 @@ namespace BelteLor.Activities.Media
 						// The page number is read here on the worker thread after OnScroll has
 						// already incremented it, and mTotalPages is refreshed by the same call.
 						mMediaFileResultByChannel = DataManager.Instance.RequestMediaFileListByChannel(mChannel.Id, -1, mCurrentPage, 20, mSortOrder, MediaListType.All, out mTotalPages);
-						mMediaFiles.AddRange(mMediaFileResultByChannel.Result.MediaFiles);
+						mediaFiles.AddRange(mMediaFileResultByChannel.Result.MediaFiles);
 					}
 					else
 					{
-						// Search results are paged the same way as the first request, so the
-						// current mSearchString must match the one ReloadList used or pages from
-						// two different queries get mixed.
-						mMediaFiles.AddRange(DataManager.Instance.RequestMediaFileListByUser(DataManager.Instance.CurrentLogin.UserId, mSearchString, mCurrentPage, 20, mSortOrder, MediaListType.All, out mTotalPages));
+						// Search results are paged the same way as the first request; a page asked
+						// for after a new search or sort goes to the replaced list and is not shown.
+						mediaFiles.AddRange(DataManager.Instance.RequestMediaFileListByUser(DataManager.Instance.CurrentLogin.UserId, mSearchString, mCurrentPage, 20, mSortOrder, MediaListType.All, out mTotalPages));
 					}
 				}
 				catch (Exception e)
@@ -672,6 +676,10 @@ namespace BelteLor.Activities.Media
 
 				RunOnUiThread(delegate
 				{
+					if (mediaFiles != mMediaFiles)
+					{
+						return;
+					}
 					mAdapter.SetMediaFileDatas(mMediaFiles);
 					mGettingMoreFiles = false;
 				});
@@ -848,10 +856,12 @@ namespace BelteLor.Activities.Media
 								// A null result for a known offline id removes the entry without
 								// any message.
 								mMediaFiles.RemoveAt(i);
+								mAdapter.SetMediaFileDatas(mMediaFiles);
 							}
 							else if (args.Result.IsError)
 							{
 								mMediaFiles.RemoveAt(i);
+								mAdapter.SetMediaFileDatas(mMediaFiles);
 								ShowAlertDialog(MainApplication.TextManager.Get("BelteLor.App.Alerts", "UploadError"), string.Format(MainApplication.TextManager.Get("BelteLor.App.Alerts", "AlertUploadFailed"), fileData.Title));
 							}
 							else
@@ -893,8 +903,8 @@ namespace BelteLor.Activities.Media
 		}
 
 		/// <summary>
-		/// Safe to call repeatedly: a second timer is never created while one exists, which matters
-		/// because ReloadList can call this from a worker thread as well as ReloadPage.
+		/// Safe to call repeatedly: a second timer is never created while one exists. It runs on the
+		/// UI thread only (ReloadList posts it there), so two callers cannot both create one.
 		/// </summary>
 		private void StartUploadProgressTimer()
 		{

@@ -150,8 +150,13 @@ namespace BelteLor.Activities.Media
 					MainApplication.TextManager.Get ("BelteLor.App.General", "btnAbort"),
 					delegate {
 
-						// Abort uploading
-						mUploadThread.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+						// Abort uploading. The flag also stops the worker that may still be queuing
+						// files, and keeps it from starting the timer; the timer may not exist yet.
+						lock (mUploadLock) 
+						{
+							mCheckTimeout = false;
+						}
+						mUploadThread?.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 
 						// Every offline request still listed is aborted and its cached file
 						// removed, so nothing queued survives the cancel.
@@ -190,6 +195,10 @@ namespace BelteLor.Activities.Media
 					{
 						lock (mUploadLock) 
 						{
+							if (!mCheckTimeout) 
+							{
+								break;
+							}
 							MediaFileData data = new MediaFileData ();
 
 							data.Title = MainApplication.TextManager.Get ("BelteLor.App.MovieCut", "WaitUpload");
@@ -210,7 +219,10 @@ namespace BelteLor.Activities.Media
 
 					RunOnUiThread (delegate {
 						// The timer is created once and restarted with Change on later uploads,
-						// polling every 100 ms after a 100 ms delay.
+						// polling every 100 ms after a 100 ms delay. An aborted upload starts none.
+						if (!mCheckTimeout) {
+							return;
+						}
 						if (mUploadThread == null) { 
 							mUploadThread = new Timer (TimerCallback, null, 100, 100);
 						} else { 
@@ -272,6 +284,7 @@ namespace BelteLor.Activities.Media
 					if (finishedUpload) 
 					{
 						mCheckTimeout = false;
+						mUploadThread.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 						mDialog.Dismiss ();
 						mGalleryAdapter.UncheckAllItems ();
 						ShowAlertDialog (MainApplication.TextManager.Get ("BelteLor.App.MovieCut", "TitleUpload"), MainApplication.TextManager.Get ("BelteLor.App.Alerts", "MoviecutAlertSuccess"));
