@@ -110,6 +110,9 @@ namespace BelteLor.Tests
 		{
 			var phone = mPortal.LoggedIn("mette", "mette123");
 			phone.Do("menu menu_downloadmedia");
+			// Without network a folder opens empty.
+			Offline(() => Assert.DoesNotContain("crash:", phone.Do("item listView 0")));
+			phone.Do("back");
 			Assert.Contains("listView ListView 21 rows", phone.Do("item listView 0"));
 			string screen = phone.Do("back");
 			Assert.Contains("\"Mine medier\"", screen);
@@ -204,6 +207,17 @@ namespace BelteLor.Tests
 			Assert.Contains("Gammel sang", screen);
 			phone.Do("type MenuSearch Tur");
 			Assert.Contains("ListView ListView 25 rows", phone.Do("scroll ListView 20"));
+		}
+
+		[Fact]
+		public void WithoutNetworkTheDetailsNextPageAddsNothingAndItsProgressDialogCloses()
+		{
+			var phone = Open(mPortal, "emma", 3);
+			phone.Do("item ListView 1");
+			for (int i = 0; i < 18; i++)
+				phone.Do("tap btnRight");
+			Offline(() => Assert.DoesNotContain("progress dialog", phone.Do("tap btnRight")));
+			Assert.Contains("btnRight ImageButton invisible", phone.Screen());
 		}
 
 		[Fact]

@@ -292,7 +292,8 @@ namespace BelteLor.Activities.Media
 
 				// Later pages are appended to the current list, so the adapter receives the whole
 				// list each time.
-				mediaFiles.AddRange (DataManager.Instance.RequestGlobalMediaFileList (mSearchString, mCurrentPage, FILES_PER_PAGE, mSortOrder, out mTotalPages));
+				// A failed request (null) adds nothing.
+				mediaFiles.AddRange (DataManager.Instance.RequestGlobalMediaFileList (mSearchString, mCurrentPage, FILES_PER_PAGE, mSortOrder, out mTotalPages) ?? new List<MediaFileData> ());
 				
 				RunOnUiThread (delegate {
 					if (mediaFiles != mMediaFiles) {

@@ -664,7 +664,8 @@ namespace BelteLor.Activities.Media
 					var mediaFiles = RequestNextMediaListPage();
 
 					mContainer.mLoadedPages++;
-					mContainer.mMediaFiles.AddRange(mediaFiles);
+					// A failed request (null) adds nothing.
+					mContainer.mMediaFiles.AddRange(mediaFiles ?? new List<MediaFileData>());
 
 					RunOnUiThread(() => {
 						mProgressDialog.Dismiss ();

@@ -579,7 +579,7 @@ namespace BelteLor.Activities.Pick
         if (mShare.CurrentChannel == null)
         {
           mediaFileList = DataManager.Instance.RequestMediaFileListByUser(DataManager.Instance.CurrentLogin.UserId,
-            string.Empty, page, noOfRows, sortOrder, type, out totalPages);
+            string.Empty, page, noOfRows, sortOrder, type, out totalPages) ?? new List<MediaFileData>();
         }
         else
         {
