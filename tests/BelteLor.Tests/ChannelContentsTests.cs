@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using BelteLor.Data;
 using BelteLor.Data.Channel;
@@ -113,22 +111,16 @@ namespace BelteLor.Tests
 			phone.Do("item listView 0");
 			Mark(phone, "listView", "Oplæsning af digt");
 			phone.Do("menu itemPickForImport");
-			var proxy = WebRequest.DefaultWebProxy;
-			using (var release = new ManualResetEvent(false))
-				try
-				{
-					WebRequest.DefaultWebProxy = Stalling(mPortal.Port, release, 400);
-					Assert.Contains("Downloader medier - 1/1", phone.Do("dialog 0"));
-					string file = Path.Combine(phone.Dir, "sdcard/BelteLor/2_seed.wav");
-					Assert.True(File.Exists(file));
-					Assert.DoesNotContain("progress dialog", phone.Do("back"));
-					Assert.False(File.Exists(file));
-				}
-				finally
-				{
-					WebRequest.DefaultWebProxy = proxy;
-					release.Set();
-				}
+			string file = Path.Combine(phone.Dir, "sdcard/BelteLor/2_seed.wav");
+			mPortal.Stalled(() =>
+			{
+				Assert.Contains("Downloader medier - 1/1", phone.Do("dialog 0"));
+				Assert.True(File.Exists(file));
+			}, () =>
+			{
+				Assert.DoesNotContain("progress dialog", phone.Do("back"));
+				Assert.False(File.Exists(file));
+			}, 400);
 		}
 
 		[Theory]

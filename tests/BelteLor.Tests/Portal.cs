@@ -104,7 +104,7 @@ namespace BelteLor.Tests
 
 		// A proxy in front of the portal that passes on each request but holds its answer back after the first
 		// `pass` bytes until `release` is set (or ten seconds have passed), as a stalled network does.
-		public static WebProxy Stalling(int port, WaitHandle release, int pass = 0)
+		static WebProxy Stalling(int port, WaitHandle release, int pass)
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -135,15 +135,15 @@ namespace BelteLor.Tests
 			return new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
 		}
 
-		// Runs `held` with the portal's answers held back, then `meanwhile` with new requests going straight to
-		// the portal while the held answers still wait, and then lets them through.
-		public void Stalled(Action held, Action meanwhile = null)
+		// Runs `held` with the portal's answers held back (after their first `pass` bytes), then `meanwhile` with
+		// new requests going straight to the portal while the held answers still wait, and then lets them through.
+		public void Stalled(Action held, Action meanwhile = null, int pass = 0)
 		{
 			var proxy = WebRequest.DefaultWebProxy;
 			var release = new ManualResetEvent(false);
 			try
 			{
-				WebRequest.DefaultWebProxy = Stalling(Port, release);
+				WebRequest.DefaultWebProxy = Stalling(Port, release, pass);
 				held();
 				WebRequest.DefaultWebProxy = proxy;
 				meanwhile?.Invoke();
