@@ -172,7 +172,7 @@ namespace BelteLor.Adapters
 					person = mShare.PersonnelSearch[position];
 
 				holder.txtTitle.Text = person.Name;
-				holder.btnSelected.Checked = mShare.ContainsPersonnel(person) != -1 ? true : false;
+				holder.btnSelected.Checked = mShare.ContainsPersonnel(person) != -1;
 				break;
 				
 			case Activities.Channel.ImportToChannelMode.Institutions:
@@ -197,7 +197,7 @@ namespace BelteLor.Adapters
 					currentClass = mShare.ClassesSearch[position];
 
 				holder.txtTitle.Text = currentClass.Name;
-				holder.btnSelected.Checked = mShare.ContainsClass(currentClass) != -1 ? true : false;
+				holder.btnSelected.Checked = mShare.ContainsClass(currentClass) != -1;
 				break;
 				
 			case Activities.Channel.ImportToChannelMode.Pupils:
@@ -210,7 +210,7 @@ namespace BelteLor.Adapters
 				if (position == 0 && !mShare.IsDoingSearch)
 				{
 					holder.txtTitle.Text = "Tilføj alle";
-					holder.btnSelected.Checked = mShare.ContainsClass(mShare.CurrentClass) != -1 ? true : false;
+					holder.btnSelected.Checked = mShare.ContainsClass(mShare.CurrentClass) != -1;
 				}
 				else
 				{
@@ -222,7 +222,7 @@ namespace BelteLor.Adapters
 						pupil = mShare.PupilsSearch[position];
 
 					holder.txtTitle.Text = pupil.Name;
-					holder.btnSelected.Checked = mShare.ContainsPupil(pupil) != -1 ? true : false;
+					holder.btnSelected.Checked = mShare.ContainsPupil(pupil) != -1;
 				}
 				break;
 
@@ -238,7 +238,6 @@ namespace BelteLor.Adapters
 				int		iClasses = mShare.ClassesSelected.Count;
 				int		iPersonnel = mShare.PersonnelSelected.Count;
 				int		iPupils = mShare.PupilsSelected.Count;
-				int		iFoundUsers = mShare.FoundUsers.Count;
 
 				// With 2 classes, 3 staff and 1 pupil, positions 0-1 are classes, 2-4 staff, 5 the
 				// pupil and 6 onward found users; a header shows only on the first row of each
@@ -320,7 +319,6 @@ namespace BelteLor.Adapters
 				int		iClasses = mShare.ClassesSelected.Count;
 				int		iPersonnel = mShare.PersonnelSelected.Count;
 				int		iPupils = mShare.PupilsSelected.Count;
-				int		iFoundUsers = mShare.FoundUsers.Count;
 
 				if (position <= iClasses - 1)
 				{

@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography.X509Certificates;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Java.Lang;
 using NorleRio.Views;
-using Orientation = Android.Widget.Orientation;
 using BelteLor.Data;
 using BelteLor.Data.Media;
-using Process = System.Diagnostics.Process;
-using String = System.String;
 
 namespace BelteLor.Adapters
 {

@@ -29,7 +29,7 @@ namespace BelteLor.Adapters
     {
       this.mContext = context;
       this.mShare = share;
-      this.mInflater = (LayoutInflater)this.mContext.GetSystemService("layout_inflater");
+      this.mInflater = (LayoutInflater)this.mContext.GetSystemService(Context.LayoutInflaterService);
     }
 
     public override int Count
@@ -165,10 +165,10 @@ namespace BelteLor.Adapters
         {
           if (mShare.Selected.Count + 1 > 5)
           {
-            var removeFile = mShare.CurrentMediaFiles[position];
-            if (mShare.ContainsMediaFile(removeFile) > -1)
+            var mediaFile = mShare.CurrentMediaFiles[position];
+            if (mShare.ContainsMediaFile(mediaFile) > -1)
             {
-              mShare.RemoveMediaFile(removeFile);
+              mShare.RemoveMediaFile(mediaFile);
             }
             else
             {
@@ -181,16 +181,16 @@ namespace BelteLor.Adapters
           }
           else
           {
-            OnBtnPickForImportClickedAction(position);
+            OnBtnSelectedClickedAction(position);
           }
         }
         else
         {
-          OnBtnPickForImportClickedAction(position);
+          OnBtnSelectedClickedAction(position);
         }
       }
 
-      private void OnBtnPickForImportClickedAction(int position)
+      private void OnBtnSelectedClickedAction(int position)
       {
         var mediaFile = mShare.CurrentMediaFiles[position];
 

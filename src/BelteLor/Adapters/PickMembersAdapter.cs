@@ -89,9 +89,7 @@ namespace BelteLor.Adapters
 
 			// Row state is read from the dictionary each bind, so recycled rows show the right
 			// tick.
-			bool	selected = mDictionary[item];
-			
-			holder.btnSelected.Checked = selected;
+			holder.btnSelected.Checked = mDictionary[item];
 			
 			holder.btnSelected.Tag = position;
 			holder.btnSelected.SetOnClickListener(new SelectButtonClickListener(mItems, mDictionary, this));
@@ -128,12 +126,10 @@ namespace BelteLor.Adapters
 			
 			public void OnClick(View v)
 			{
-				int		position = (int)v.Tag;
-
-				OnBtnPickForImportClickedAction(position);
+				OnBtnSelectedClickedAction((int)v.Tag);
 			}
 			
-			private void OnBtnPickForImportClickedAction(int position)
+			private void OnBtnSelectedClickedAction(int position)
 			{
 				// Flips the tick for the tapped row; the button has already changed its own
 				// checked state, so no redraw is needed.
