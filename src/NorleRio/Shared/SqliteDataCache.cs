@@ -191,8 +191,7 @@ namespace NorleRio.Shared {
 				mCommand.Parameters.AddWithValue("@accessdate", DateTime.UtcNow);
 				mCommand.Parameters.AddWithValue("@date", date);
 				mCommand.Parameters.AddWithValue("@bytes", bytes);
-				int count = mCommand.ExecuteNonQuery();
-				if (count > 0) {
+				if (mCommand.ExecuteNonQuery() > 0) {
 					return true;
 				}
 			}

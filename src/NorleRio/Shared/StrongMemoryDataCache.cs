@@ -41,7 +41,7 @@ namespace NorleRio.Shared
         {
             // The first value for an id wins; Put with an existing id is ignored rather than
             // replacing it.
-            if (!(this.mDict.ContainsKey(id)))
+            if (!this.mDict.ContainsKey(id))
             {
                 this.mDict.Add(id, bytes);
             }

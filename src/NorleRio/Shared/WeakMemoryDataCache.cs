@@ -49,7 +49,7 @@ namespace NorleRio.Shared
         {
             // An id whose target was collected is stored again.
             WeakReference wref;
-            if (!(this.mDict.TryGetValue(id, out wref)) || wref.Target == null)
+            if (!this.mDict.TryGetValue(id, out wref) || wref.Target == null)
             {
                 this.mDict[id] = new WeakReference(bytes);
             }

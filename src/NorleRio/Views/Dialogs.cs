@@ -17,11 +17,9 @@ namespace NorleRio.Views
         #endregion
 
         #region public functions
-        // negative btn only
+        // neutral btn only
         public static AlertDialog ShowAlertDialog(Context context, string title, string message, string buttonText)
         {
-            // The single button goes in the neutral slot, despite the overload's note, because the
-            // fifth argument is neutralBtnText.
             return ShowAlertDialog(context, title, message, null, buttonText, null, null, null, null);
         }
 
@@ -48,26 +46,24 @@ namespace NorleRio.Views
             builder.SetCancelable(false);
 
             // positive btn
-            if (!(string.IsNullOrEmpty(positiveBtnText)))
+            if (!string.IsNullOrEmpty(positiveBtnText))
             {
                 builder.SetPositiveButton(positiveBtnText, positiveHandler);
             }
 
             // neutral btn
-            if (!(string.IsNullOrEmpty(neutralBtnText)))
+            if (!string.IsNullOrEmpty(neutralBtnText))
             {
                 builder.SetNeutralButton(neutralBtnText, neutralHandler);
             }
 
             // negative btn
-            if (!(string.IsNullOrEmpty(negativeBtnText)))
+            if (!string.IsNullOrEmpty(negativeBtnText))
             {
                 builder.SetNegativeButton(negativeBtnText, negativeHandler);
             }
 
-            AlertDialog dlg = builder.Create();
-
-            return dlg;
+            return builder.Create();
         }
         #endregion
     }

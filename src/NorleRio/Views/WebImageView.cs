@@ -347,8 +347,7 @@ namespace NorleRio.Views
                                         // Cache image
                                         lock (mDiskCache)
                                         {
-                                            DateTime timestamp = DateTime.UtcNow;
-                                            mDiskCache.Put(item.Url, timestamp, imageBytes);
+                                            mDiskCache.Put(item.Url, DateTime.UtcNow, imageBytes);
                                         }
                                     }
                                 }
@@ -515,8 +514,7 @@ namespace NorleRio.Views
             {
                 Java.Net.URL imgUrl = new Java.Net.URL(imageUrl);
                 using System.IO.Stream stream = imgUrl.OpenStream();
-                Bitmap imageBitmap = BitmapFactory.DecodeStream(stream);
-                SetBitmap(imageBitmap);
+                SetBitmap(BitmapFactory.DecodeStream(stream));
             }
             catch (System.Exception ex)
             {
@@ -538,7 +536,7 @@ namespace NorleRio.Views
 
                 // A null or empty URL leaves the spinner showing with WaitingOnLoadAsync still
                 // true.
-                if (!(string.IsNullOrEmpty(this.ImageUrl)))
+                if (!string.IsNullOrEmpty(this.ImageUrl))
                 {
                     WebImageLoader.Instance.Start(this, this.ImageUrl, putInCache);
                 }
@@ -560,7 +558,7 @@ namespace NorleRio.Views
 
                 WaitingOnLoadAsync = true;
 
-                if (!(string.IsNullOrEmpty(this.ImageUrl)))
+                if (!string.IsNullOrEmpty(this.ImageUrl))
                 {
                     WebImageLoader.Instance.Start(this, this.ImageUrl, putInCache);
                 }
