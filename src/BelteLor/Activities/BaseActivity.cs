@@ -422,10 +422,10 @@ namespace BelteLor.Activities
 
 		protected void ShowSoundOptions()
 		{
-			AlertDialog.Builder builde = new AlertDialog.Builder(this);
+			AlertDialog.Builder builder = new AlertDialog.Builder(this);
 			ArrayAdapter<string> arrAdapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleListItem1, new string[] { MainApplication.TextManager.Get("BelteLor.App.Menu", "btnPickSound"), MainApplication.TextManager.Get("BelteLor.App.Menu", "btnRecordSound") });
-			builde.SetAdapter(arrAdapter, ShowSoundOptionsClick);
-			mAlertDialog = builde.Create();
+			builder.SetAdapter(arrAdapter, ShowSoundOptionsClick);
+			mAlertDialog = builder.Create();
 			mAlertDialog.Show();
 		}
 

@@ -95,16 +95,10 @@ namespace BelteLor.Activities
 						this.mUniLoginStatus.Visibility = ViewStates.Visible;
 					}
 					var packageInfo = PackageManager.GetPackageInfo(PackageName, 0);
-					var currentPackageName = packageInfo.PackageName;
-					var currentVersion = packageInfo.VersionName;
-					Version currentVersionT = new Version(currentVersion);
+					Version currentVersion = new Version(packageInfo.VersionName);
 					Version serviceVersion = new Version(checkService.AppAndroidVersion);
-					// update 
-					int result = currentVersionT.CompareTo(serviceVersion);
-					if (result > 0) {
-					} else if (result < 0) {
-						string appStoreUrl = string.Empty;
-						appStoreUrl = "market://details?id=dk.melrotia.beltelor";
+					if (currentVersion.CompareTo(serviceVersion) < 0) {
+						string appStoreUrl = "market://details?id=dk.melrotia.beltelor";
 						AlertDialog alertDialog = Dialogs.ShowAlertDialog(this, string.Empty, "Der er ny version af app'en tilgængelig. Vil du opdatere nu eller senere?\n\n(Vi anbefaler at I opdaterer snarest)", "Senere", "Opdatér", null,
 							delegate(object sender, DialogClickEventArgs e) {
 							var intent = new Intent(Intent.ActionView);
@@ -112,7 +106,6 @@ namespace BelteLor.Activities
 							this.StartActivity(intent);
 						});
 						alertDialog.Show();
-					} else {
 					}
 				}
 			} catch {

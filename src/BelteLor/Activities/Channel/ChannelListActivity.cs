@@ -222,15 +222,15 @@ namespace BelteLor.Activities.Channel
 
 		private void OnDeleteChannels()
 		{
-			bool atLeastThingSelected = false;
+			bool atLeastOneSelected = false;
 			// mListChannels is null until the list has loaded; nothing is marked then.
 			foreach (ChannelData data in this.mListChannels ?? new List<ChannelData>()) {
 				if (data.IsSelected) {
-					atLeastThingSelected = true;
+					atLeastOneSelected = true;
 					break;
 				}
 			}
-			if (atLeastThingSelected) {
+			if (atLeastOneSelected) {
 				mDialog = Dialogs.ShowAlertDialog(this, "Slet kanaler", "Er du sikker på at du vil slette de valgte kanaler?", 
 				                                          MainApplication.TextManager.Get("BelteLor.App.General", "btnYes"), 
 				                                          MainApplication.TextManager.Get("BelteLor.App.General", "btnNo"),
@@ -249,19 +249,17 @@ namespace BelteLor.Activities.Channel
 			mProgressDialog.Show();
 
 			ThreadPool.QueueUserWorkItem(delegate(object state) {
-				bool allFilesGotDeleted = true;
+				bool allChannelsDeleted = true;
 				foreach (ChannelData data in this.mListChannels) {
 					if (data.IsSelected) {
-						bool result = true;
-						result = DataManager.Instance.RequestDeleteChannel(data.Id);
-						if (!result) {
-							allFilesGotDeleted = false;
+						if (!DataManager.Instance.RequestDeleteChannel(data.Id)) {
+							allChannelsDeleted = false;
 						}
 					}
 				}
 				this.RunOnUiThread(() => {
 					this.mProgressDialog.Dismiss();
-					if (!allFilesGotDeleted) {
+					if (!allChannelsDeleted) {
 						ShowAlertDialog(MainApplication.TextManager.Get("BelteLor.App.General", "AlertError"), "Kunne ikke slette alle kanaler. Prøv igen senere.");
 					}
 					this.ReloadList();

@@ -232,12 +232,10 @@ namespace BelteLor.Activities.Channel
 
 						#region Selected classes
 						// Only entries still flagged Selected are imported, matching what
-						// GetNumberOfSelected counted. The AddResult of each request is not
-						// inspected, so a failed add still advances the progress.
+						// GetNumberOfSelected counted. A failed add still advances the progress.
 						foreach (var c in mShare.ClassesSelected) {
 							if (c.Selected) {
-								AddResult result = new AddResult();
-								result = DataManager.Instance.RequestAddClass(mChannel.Id, c.Name, c.Institution.Id);
+								DataManager.Instance.RequestAddClass(mChannel.Id, c.Name, c.Institution.Id);
 								
 								if (current < totalToImport) {
 									current++;
@@ -251,8 +249,7 @@ namespace BelteLor.Activities.Channel
 
 						foreach(var p in mShare.PersonnelSelected) {
 							if (p.Selected) {
-								AddResult result = new AddResult();
-								result = DataManager.Instance.RequestAddPersonnel(mChannel.Id, p.UserId);
+								DataManager.Instance.RequestAddPersonnel(mChannel.Id, p.UserId);
 
 								if (current < totalToImport) {
 									current++;
@@ -267,8 +264,7 @@ namespace BelteLor.Activities.Channel
 
 						foreach (var p in mShare.PupilsSelected) {
 							if (p.Selected) {
-								AddResult result = new AddResult();
-								result = DataManager.Instance.RequestAddPupil(mChannel.Id, p.UserId);
+								DataManager.Instance.RequestAddPupil(mChannel.Id, p.UserId);
 
 								if (current < totalToImport) {
 									current++;
@@ -285,8 +281,7 @@ namespace BelteLor.Activities.Channel
 						// call as class pupils.
 						foreach (var p in mShare.FoundUsers) {
 							if (p.Selected) {
-								AddResult result = new AddResult();
-								result = DataManager.Instance.RequestAddPupil(mChannel.Id, p.UserId);
+								DataManager.Instance.RequestAddPupil(mChannel.Id, p.UserId);
 
 								if (current < totalToImport) {
 									current++;

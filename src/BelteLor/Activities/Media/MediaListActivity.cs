@@ -19,7 +19,7 @@ using NorleRio.Views;
 
 namespace BelteLor.Activities.Media
 {
-	[ActivityAttribute(Label="BelteLor", ScreenOrientation = ScreenOrientation.Portrait)]
+	[Activity(Label="BelteLor", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class MediaListActivity : BaseActivity, ActionMode.ICallback, SearchView.IOnQueryTextListener, Android.Widget.AbsListView.IOnScrollListener, SearchView.IOnCloseListener
 	{
 		TextView mTxtNoMedia = null;
@@ -370,18 +370,18 @@ namespace BelteLor.Activities.Media
 				{
 					if (mediaData.IsSelected)
 					{
-						bool cached = true;
+						bool removed = true;
 
 						// Items not yet uploaded exist only locally, so they count as removed and
 						// just have their cached copy deleted.
 						if (mediaData.IsUploaded)
 						{
-							cached = DataManager.Instance.RequestMediaFileRemove(mediaData.MediaId);
+							removed = DataManager.Instance.RequestMediaFileRemove(mediaData.MediaId);
 						}
 
 						// The local copy is kept when the server refuses the removal, so the item
 						// stays listed after the reload.
-						if (cached)
+						if (removed)
 						{
 							DataManager.Instance.DeleteCachedMediaFile(mediaData, true);
 						}
@@ -467,8 +467,7 @@ namespace BelteLor.Activities.Media
 
 		private void OnBtnCopyChannelUrl()
 		{
-			string message = string.Empty;
-			message = "Dette link er kanalens internetadresse. Kun brugere med et Beltelorlogin eller brugere der har fået oplyst kanalens password (hvis valgt) kan åbne kanalen.";
+			string message = "Dette link er kanalens internetadresse. Kun brugere med et Beltelorlogin eller brugere der har fået oplyst kanalens password (hvis valgt) kan åbne kanalen.";
 
 			AlertDialog.Builder builder = new AlertDialog.Builder(this);
 			builder.SetTitle("Link til kanalens webadresse");
@@ -581,15 +580,15 @@ namespace BelteLor.Activities.Media
 				}
 				else
 				{
-					List<MediaFileData> offlineMediasFiles = null;
+					List<MediaFileData> offlineMediaFiles = null;
 
 					// Offline (not yet uploaded) files are only listed when there is no search, so
 					// a search shows online results only.
 					if (string.IsNullOrEmpty(mSearchString))
 					{
-						offlineMediasFiles = DataManager.Instance.GetOfflineMediaFileList(mSortOrder, false);
+						offlineMediaFiles = DataManager.Instance.GetOfflineMediaFileList(mSortOrder, false);
 						
-						if (offlineMediasFiles != null)
+						if (offlineMediaFiles != null)
 						{
 							RunOnUiThread(StartUploadProgressTimer);
 						}
@@ -603,19 +602,19 @@ namespace BelteLor.Activities.Media
 					// none, mMediaFiles keeps its previous contents.
 					if (onlineMediaFiles != null)
 					{
-						if (offlineMediasFiles != null)
+						if (offlineMediaFiles != null)
 						{
-							offlineMediasFiles.AddRange(onlineMediaFiles);
-							mMediaFiles = offlineMediasFiles;
+							offlineMediaFiles.AddRange(onlineMediaFiles);
+							mMediaFiles = offlineMediaFiles;
 						}
 						else
 						{
 							mMediaFiles = onlineMediaFiles;
 						}
 					}
-					else if (offlineMediasFiles != null)
+					else if (offlineMediaFiles != null)
 					{
-						mMediaFiles = offlineMediasFiles;
+						mMediaFiles = offlineMediaFiles;
 					}
 				}
 

@@ -139,13 +139,13 @@ namespace BelteLor.Activities.Media
 
 		void OnMenuUpload ()
 		{
-			List<GalleryAdapter.MediaDetails> listOdSelectedMedia = mGalleryAdapter.GetCheckedItems ();
+			List<GalleryAdapter.MediaDetails> selectedMedia = mGalleryAdapter.GetCheckedItems ();
 
-			if (listOdSelectedMedia.Count > 0) 
+			if (selectedMedia.Count > 0) 
 			{				
 				mDialog = NorleRio.Views.Dialogs.ShowAlertDialog (
 					this, 
-					string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "TitleUploading"), 0, listOdSelectedMedia.Count), 
+					string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "TitleUploading"), 0, selectedMedia.Count), 
 					string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "MessageUploading"), "0"), 
 					MainApplication.TextManager.Get ("BelteLor.App.General", "btnAbort"),
 					delegate {
@@ -181,7 +181,7 @@ namespace BelteLor.Activities.Media
 				);
 				mDialog.Show ();
 
-				mTotalUploads = listOdSelectedMedia.Count;
+				mTotalUploads = selectedMedia.Count;
 				mCurrentUploadNumber = 0;
 				mLastUploadNumber = 0;
 				mTotalSize = 0;
@@ -191,7 +191,7 @@ namespace BelteLor.Activities.Media
 				mLastUploadCounter = 0;
 
 				ThreadPool.QueueUserWorkItem (delegate {
-					foreach (GalleryAdapter.MediaDetails media in listOdSelectedMedia) 
+					foreach (GalleryAdapter.MediaDetails media in selectedMedia) 
 					{
 						lock (mUploadLock) 
 						{
