@@ -341,8 +341,8 @@ namespace BelteLor.Activities
 		protected void RemoveBottomBar()
 		{
 			// Assumes the layout contains layoutMenu; if it is missing, the lookup returns null.
-			RelativeLayout LayoutMenu = FindViewById<RelativeLayout>(Resource.Id.layoutMenu);
-			LayoutMenu.Visibility = ViewStates.Gone;
+			RelativeLayout layoutMenu = FindViewById<RelativeLayout>(Resource.Id.layoutMenu);
+			layoutMenu.Visibility = ViewStates.Gone;
 		}
 
 		void OnMenuItemClicked(object sender, AdapterView.ItemClickEventArgs e)
@@ -472,10 +472,10 @@ namespace BelteLor.Activities
 			menu.Inflate(Resource.Menu.PickMediaMenu);
 			// Both choices share PICK_MEDIA_REQUEST_CODE, so OnActivityResult handles images and
 			// videos the same way.
-			menu.MenuItemClick += (s1, arg1) =>
+			menu.MenuItemClick += (sender, e) =>
 			{
 				Intent intent = new Intent(Intent.ActionPick);
-				switch (arg1.Item.ItemId)
+				switch (e.Item.ItemId)
 				{
 					case Resource.Id.pickImage:
 						intent.SetType("image/*");
@@ -491,10 +491,6 @@ namespace BelteLor.Activities
 						break;
 				}
 			};
-			menu.DismissEvent += (s2, arg2) =>
-			{
-			};
-
 			menu.Show();
 		}
 

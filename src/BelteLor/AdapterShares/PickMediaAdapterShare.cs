@@ -12,7 +12,7 @@ namespace BelteLor.AdapterShares
   public class PickMediaAdapterShare
   {
     /// <summary>
-    /// Public field so it can be passed as an out argument when requesting a page.
+    /// The number of pages of the open folder, as the last page request reported it.
     /// </summary>
     public int mTotalPages;
 
@@ -53,18 +53,18 @@ namespace BelteLor.AdapterShares
     /// </summary>
     public int ContainsMediaFile(MediaFileData mediaFile)
     {
-      var retVal = -1;
+      var index = -1;
 
-      for (int d = 0; d < Selected.Count; d++)
+      for (int i = 0; i < Selected.Count; i++)
       {
-        if (mediaFile.MediaId == Selected[d].MediaId)
+        if (mediaFile.MediaId == Selected[i].MediaId)
         {
-          retVal = d;
+          index = i;
           break;
         }
       }
 
-      return retVal;
+      return index;
     }
 
     /// <summary>

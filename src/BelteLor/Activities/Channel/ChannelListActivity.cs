@@ -89,8 +89,8 @@ namespace BelteLor.Activities.Channel
 				ActionBar.SetDisplayHomeAsUpEnabled(false);
 
 				if (mMediaFileData.ChannelIds != null) {
-					foreach (int i in mMediaFileData.ChannelIds) {
-						this.mCheckedIds.Add(i);
+					foreach (int channelId in mMediaFileData.ChannelIds) {
+						this.mCheckedIds.Add(channelId);
 					}
 				}
 			}

@@ -257,50 +257,49 @@ namespace BelteLor.Activities.Channel
 
 			// One list is reused for every label array. Clear must come before each group, or
 			// labels from the previous group would shift the indexes.
-			List<string> cache = new List<string>();
+			List<string> labels = new List<string>();
 
-			cache.Clear();
 			// Index order must match the GroupType cases in UpdateGroupTypeButtonTitle and the
 			// popup item ids in OnBtnGroupType: 0 Public, 1 PrivateOwnerApproval, 2
 			// PrivateOwnerInvite.
-			cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "GroupTypeName1"));
-      		cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "GroupTypeName2"));
-      		cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "GroupTypeName3"));	
-			mGroupTypeNames = cache.ToArray();
+			labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "GroupTypeName1"));
+      		labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "GroupTypeName2"));
+      		labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "GroupTypeName3"));	
+			mGroupTypeNames = labels.ToArray();
 
-			cache.Clear();
+			labels.Clear();
 			// Index order must match UpdateVideoUploadTypeButtonTitle and OnBtnVideoUploadType: 0
 			// Immediate, 1 OwnerApprove, 2 OwnerOnly.
-			cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "VideoUploadTypeName1"));
-			cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "VideoUploadTypeName2"));
-			cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "VideoUploadTypeName3"));
-			mVideoUploadTypeNames = cache.ToArray();
+			labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "VideoUploadTypeName1"));
+			labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "VideoUploadTypeName2"));
+			labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "VideoUploadTypeName3"));
+			mVideoUploadTypeNames = labels.ToArray();
 
-			cache.Clear();
+			labels.Clear();
 			// Index order must match the forum cases: 0 Immediate, 1 OwnerOnly.
-			cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "ForumUploadTypeName1"));
-			cache.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "ForumUploadTypeName2"));
-			mForumUploadTypeNames = cache.ToArray();
+			labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "ForumUploadTypeName1"));
+			labels.Add(TextManager.Current.Get("BelteLor.App.CreateChannel", "ForumUploadTypeName2"));
+			mForumUploadTypeNames = labels.ToArray();
 
-			cache.Clear();
+			labels.Clear();
 			// Index 0 means IsolateMember is false, so uploads are visible to all. Index 1 means
 			// it is true.
-			cache.Add("Synlige for alle");
-            cache.Add("Ikke synlige");
-			mIsolateMember = cache.ToArray();
+			labels.Add("Synlige for alle");
+            labels.Add("Ikke synlige");
+			mIsolateMember = labels.ToArray();
 
-			cache.Clear();
+			labels.Clear();
 			// Index 0 means ShowSharing is true, and index 1 means it is false.
-			cache.Add("Ja");
-            cache.Add("Nej");
-			mHideSharing = cache.ToArray();
+			labels.Add("Ja");
+            labels.Add("Nej");
+			mHideSharing = labels.ToArray();
 
-			cache.Clear();
+			labels.Clear();
 			// Index order must match HideMembersList: 0 Yes, 1 No, 2 JustAdminsCanSee.
-			cache.Add("Ja");
-            cache.Add("Nej");
-			cache.Add("Kun admin kan se");
-			mHideMembersList = cache.ToArray();
+			labels.Add("Ja");
+            labels.Add("Nej");
+			labels.Add("Kun admin kan se");
+			mHideMembersList = labels.ToArray();
 		}
 
 		protected override void OnResume()
@@ -577,9 +576,9 @@ namespace BelteLor.Activities.Channel
 
 			// A new popup and handler are created on each click, so handlers never pile up on one
 			// menu.
-			popup.MenuItemClick += (s1, arg1) => 
+			popup.MenuItemClick += (sender, e) => 
 			{
-				switch (arg1.Item.ItemId)
+				switch (e.Item.ItemId)
 				{
 				case 0:
 					mChannel.GroupType = BelteLor.Data.Channel.GroupType.Public;
@@ -604,9 +603,9 @@ namespace BelteLor.Activities.Channel
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mIsolateMember[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mIsolateMember[1]));			
 
-			popup.MenuItemClick += (s1, arg1) => 
+			popup.MenuItemClick += (sender, e) => 
 			{
-				switch (arg1.Item.ItemId)
+				switch (e.Item.ItemId)
 				{
 				case 0:
 					mChannel.IsolateMember = false;
@@ -629,9 +628,9 @@ namespace BelteLor.Activities.Channel
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mVideoUploadTypeNames[1]));
 			popup.Menu.Add(0, 2, 0, new Java.Lang.String(mVideoUploadTypeNames[2]));
 
-			popup.MenuItemClick += (s1, arg1) => 
+			popup.MenuItemClick += (sender, e) => 
 			{
-				switch (arg1.Item.ItemId)
+				switch (e.Item.ItemId)
 				{
 				case 0:
 					mChannel.VideoUploadType = BelteLor.Data.Channel.VideoUploadType.Immediate;
@@ -657,9 +656,9 @@ namespace BelteLor.Activities.Channel
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mHideMembersList[1]));
 			popup.Menu.Add(0, 2, 0, new Java.Lang.String(mHideMembersList[2]));
 			
-			popup.MenuItemClick += (s1, arg1) => 
+			popup.MenuItemClick += (sender, e) => 
 			{
-				switch (arg1.Item.ItemId)
+				switch (e.Item.ItemId)
 				{
 				case 0:
 					mChannel.HideMembersList = HideMembersList.Yes;
@@ -684,9 +683,9 @@ namespace BelteLor.Activities.Channel
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mHideSharing[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mHideSharing[1]));
 		
-			popup.MenuItemClick += (s1, arg1) => 
+			popup.MenuItemClick += (sender, e) => 
 			{
-				switch (arg1.Item.ItemId)
+				switch (e.Item.ItemId)
 				{
 				case 0:
 					mChannel.ShowSharing = true;
@@ -708,9 +707,9 @@ namespace BelteLor.Activities.Channel
 			popup.Menu.Add(0, 0, 0, new Java.Lang.String(mForumUploadTypeNames[0]));
 			popup.Menu.Add(0, 1, 0, new Java.Lang.String(mForumUploadTypeNames[1]));
 
-			popup.MenuItemClick += (s1, arg1) => 
+			popup.MenuItemClick += (sender, e) => 
 			{
-				switch (arg1.Item.ItemId)
+				switch (e.Item.ItemId)
 				{
 				case 0:
 					mChannel.ForumUploadType = BelteLor.Data.Channel.ForumUploadType.Immediate;

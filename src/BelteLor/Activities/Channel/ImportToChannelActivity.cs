@@ -400,12 +400,12 @@ namespace BelteLor.Activities.Channel
 						RunOnUiThread(() =>
 						{
 							if (String.IsNullOrEmpty (person.UserId) && String.IsNullOrEmpty (person.Name)) {
-								var db = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Kunne ikke finde nogen bruger med brugernavn: " + userName, "OK");
-								db.Show ();
+								var alertDialog = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Kunne ikke finde nogen bruger med brugernavn: " + userName, "OK");
+								alertDialog.Show ();
 							}
 							else {
-								var db = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Bruger fundet og tilføjet til importlisten", "OK");
-								db.Show ();
+								var alertDialog = Dialogs.ShowAlertDialog (this, "Tilføj bruger", "Bruger fundet og tilføjet til importlisten", "OK");
+								alertDialog.Show ();
 
 								// A found user is flagged Selected and added to FoundUsers without a
 								// duplicate check, so adding the same username twice queues and imports

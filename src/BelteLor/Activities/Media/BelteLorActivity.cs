@@ -129,12 +129,12 @@ namespace BelteLor.Activities.Media
 			menu.FindItem (Resource.Id.MenuUpdate).SetTitle (MainApplication.TextManager.Get ("BelteLor.App.MediaListActivity", "PullDownToUpdate"));
 			menu.FindItem (Resource.Id.MenuUpdate).SetIcon (Resource.Drawable.icontext_refresh_big);
 	
-			SearchView mSearchView = new SearchView (this.ActionBar.ThemedContext);
+			SearchView searchView = new SearchView (this.ActionBar.ThemedContext);
 
-			mSearchView.SetQueryHint (MainApplication.TextManager.Get ("BelteLor.App.MediaListActivity", "hintSearchQuery"));
-			mSearchView.SetOnQueryTextListener (this);
-			mSearchView.SetOnCloseListener (this);
-			menu.FindItem (Resource.Id.MenuSearch).SetActionView (mSearchView);
+			searchView.SetQueryHint (MainApplication.TextManager.Get ("BelteLor.App.MediaListActivity", "hintSearchQuery"));
+			searchView.SetOnQueryTextListener (this);
+			searchView.SetOnCloseListener (this);
+			menu.FindItem (Resource.Id.MenuSearch).SetActionView (searchView);
 			menu.FindItem (Resource.Id.MenuSearch).SetTitle ("Søg");
 	
 

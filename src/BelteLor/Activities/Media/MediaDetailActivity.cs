@@ -32,8 +32,8 @@ namespace BelteLor.Activities.Media
 	{
 		const int REQUEST_CODE_GET_CHANNEL_IDS = 200;
 		const int REQUEST_CODE_FULLSCREEN = 600;
-		float x1;
-		float x2;
+		float mTouchDownX;
+		float mTouchUpX;
 		const int MIN_DISTANCE = 150;
 		MediaDetailContainer mContainer;
 		public class MyMediaController: MediaController
@@ -248,17 +248,17 @@ namespace BelteLor.Activities.Media
 			switch (e.Action)
 			{
 			case MotionEventActions.Down:
-				x1 = e.GetX ();
+				mTouchDownX = e.GetX ();
 				break;
 			case MotionEventActions.Up:
-				x2 = e.GetX ();
-				float deltaX = x2 - x1;
+				mTouchUpX = e.GetX ();
+				float deltaX = mTouchUpX - mTouchDownX;
 				// Only horizontal moves longer than MIN_DISTANCE px between down and up count as
 				// swipes; shorter ones are ignored.
 				if (System.Math.Abs(deltaX) > MIN_DISTANCE)
 				{
 					// Left to Right swipe action
-					if (x2 > x1)
+					if (mTouchUpX > mTouchDownX)
 					{
                         OnSwipeLeft(null, null);
 					}
@@ -266,9 +266,6 @@ namespace BelteLor.Activities.Media
 					{
                         OnSwipeRight(null, null);
 					}
-				}
-				else
-				{
 				}
 				break;
 			}
@@ -610,20 +607,20 @@ namespace BelteLor.Activities.Media
 
 		void OnSwipeLeft(object sender, EventArgs e)
 		{
-		    OnSwipeRight(false);
+		    ShowPreviousMedia(false);
 		}
 
 	    void OnSwipeRight(object sender, EventArgs e)
 		{
-		    OnSwipeLeft(false);
+		    ShowNextMedia(false);
 		}
 
-		void OnSwipeLeft(bool animate)
+		void ShowNextMedia(bool animate)
 		{
 			ShowMediaAt (mContainer.mMediaFilesIndex + 1);
 		}
 
-		void OnSwipeRight(bool animate)
+		void ShowPreviousMedia(bool animate)
 		{
 			ShowMediaAt (mContainer.mMediaFilesIndex - 1);
 		}

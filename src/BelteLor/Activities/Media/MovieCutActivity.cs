@@ -28,8 +28,8 @@ namespace BelteLor.Activities.Media
 		GridView mGridView;
 		GalleryAdapter mGalleryAdapter;
 		Dialog mDialog;
-		Timer mUploadThread;
-		bool mCheckTimeout;
+		Timer mUploadTimer;
+		bool mUploading;
 		Object mUploadLock = new Object();
 		float mCurrentMediaProgress;
 		int mLastUploadCounter;
@@ -154,17 +154,17 @@ namespace BelteLor.Activities.Media
 						// files, and keeps it from starting the timer; the timer may not exist yet.
 						lock (mUploadLock) 
 						{
-							mCheckTimeout = false;
+							mUploading = false;
 						}
-						mUploadThread?.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+						mUploadTimer?.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 
 						// Every offline request still listed is aborted and its cached file
 						// removed, so nothing queued survives the cancel.
-						List<MediaFileData> uploadRequest = DataManager.Instance.GetOfflineMediaFileList (MediaSortOrder.ByAddTime, true, 0);
+						List<MediaFileData> pendingUploads = DataManager.Instance.GetOfflineMediaFileList (MediaSortOrder.ByAddTime, true, 0);
 
-						if (uploadRequest != null) 
+						if (pendingUploads != null) 
 						{
-							foreach (MediaFileData media in uploadRequest) 
+							foreach (MediaFileData media in pendingUploads) 
 							{
 								DataManager.Instance.AbortMediaFileUpload (media.MediaId);
 								DataManager.Instance.DeleteCachedMediaFile (media, true);
@@ -187,7 +187,7 @@ namespace BelteLor.Activities.Media
 				mTotalSize = 0;
 				// The timer callback polls only while this is true; it is cleared once no offline
 				// upload requests remain.
-				mCheckTimeout = true;
+				mUploading = true;
 				mLastUploadCounter = 0;
 
 				ThreadPool.QueueUserWorkItem (delegate {
@@ -195,7 +195,7 @@ namespace BelteLor.Activities.Media
 					{
 						lock (mUploadLock) 
 						{
-							if (!mCheckTimeout) 
+							if (!mUploading) 
 							{
 								break;
 							}
@@ -220,13 +220,13 @@ namespace BelteLor.Activities.Media
 					RunOnUiThread (delegate {
 						// The timer is created once and restarted with Change on later uploads,
 						// polling every 100 ms after a 100 ms delay. An aborted upload starts none.
-						if (!mCheckTimeout) {
+						if (!mUploading) {
 							return;
 						}
-						if (mUploadThread == null) { 
-							mUploadThread = new Timer (TimerCallback, null, 100, 100);
+						if (mUploadTimer == null) { 
+							mUploadTimer = new Timer (TimerCallback, null, 100, 100);
 						} else { 
-							mUploadThread.Change (100, 100);
+							mUploadTimer.Change (100, 100);
 						}
 					});
 				});
@@ -239,7 +239,7 @@ namespace BelteLor.Activities.Media
 
 		void TimerCallback (Object state) 
 		{
-			if (mCheckTimeout) 
+			if (mUploading) 
 			{
 				// Find out how far the uploading is on the current upload
 				int blockCounter;
@@ -256,10 +256,10 @@ namespace BelteLor.Activities.Media
 
 					lock (mUploadLock) 
 					{							
-						List<MediaFileData> uploadRequest = DataManager.Instance.GetOfflineMediaFileList (MediaSortOrder.ByAddTime, true, 0);
+						List<MediaFileData> pendingUploads = DataManager.Instance.GetOfflineMediaFileList (MediaSortOrder.ByAddTime, true, 0);
 
 						// A null or empty queue means every upload is done.
-						if (uploadRequest == null || uploadRequest.Count == 0) 
+						if (pendingUploads == null || pendingUploads.Count == 0) 
 						{ 
 							finishedUpload = true;
 						}
@@ -270,9 +270,9 @@ namespace BelteLor.Activities.Media
 							// and 3 still queued this gives 5 + 1 - 3 = 3.
 							mCurrentUploadNumber = mTotalUploads + 1;
 
-							if (uploadRequest != null) 
+							if (pendingUploads != null) 
 							{
-								mCurrentUploadNumber -= uploadRequest.Count;
+								mCurrentUploadNumber -= pendingUploads.Count;
 							}
 						}
 					}
@@ -283,8 +283,8 @@ namespace BelteLor.Activities.Media
 				RunOnUiThread (delegate {
 					if (finishedUpload) 
 					{
-						mCheckTimeout = false;
-						mUploadThread.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+						mUploading = false;
+						mUploadTimer.Change (System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 						mDialog.Dismiss ();
 						mGalleryAdapter.UncheckAllItems ();
 						ShowAlertDialog (MainApplication.TextManager.Get ("BelteLor.App.MovieCut", "TitleUpload"), MainApplication.TextManager.Get ("BelteLor.App.Alerts", "MoviecutAlertSuccess"));

@@ -197,7 +197,7 @@ namespace BelteLor.Activities.Pick
     }
 
     /// <summary>
-    /// Takes a snapshot of the selection and restarts at index 0; DownLoadMedia then walks the list
+    /// Takes a snapshot of the selection and restarts at index 0; DownloadMedia then walks the list
     /// one file at a time.
     /// </summary>
     private void OnBtnDownloadMedia()
@@ -214,7 +214,7 @@ namespace BelteLor.Activities.Pick
           MainApplication.TextManager.Get("BelteLor.App.General", "btnOK"),
           (sender, e) =>
           {
-            DownLoadMedia();
+            DownloadMedia();
           });
         alert.SetNegativeButton(
           MainApplication.TextManager.Get("BelteLor.App.General", "btnCancel"),
@@ -235,7 +235,7 @@ namespace BelteLor.Activities.Pick
     /// Index 0 creates the client and progress dialog; later calls only update the "n/total" text,
     /// e.g. "Downloader medier - 2/5".
     /// </summary>
-    private void DownLoadMedia()
+    private void DownloadMedia()
     {
       // Show Progress Dialog
       if (mSelectedIndex == 0)
@@ -338,7 +338,7 @@ namespace BelteLor.Activities.Pick
       }
       else
       {
-        DownLoadMedia();
+        DownloadMedia();
       }
     }
 
