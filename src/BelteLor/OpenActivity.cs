@@ -123,13 +123,9 @@ namespace BelteLor
         {
             // e.Position indexes mButtons directly, so the order of the Add calls in LoadOpenPages
             // is the order of the grid.
-            OpenAdapter.OpenPageButton btn = mButtons[e.Position];
-           
-            Subpage subpage = btn.Subpage;
-
             Intent intent = new Intent();
 
-			switch(subpage)
+			switch(mButtons[e.Position].Subpage)
             {
                 case Subpage.Pinnacle:
                     break;

@@ -15,9 +15,6 @@ namespace BelteLor {
 	[Activity(Label = "BelteLor", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class PushNotificationsActivity : BaseActivity {
 
-		public PushNotificationsActivity() : base() {
-		}
-
 		protected override void OnCreate(Bundle bundle) {
 			base.OnCreate(bundle);
 			// The value is set again in OnResume, so it is correct whenever the user returns to

@@ -18,11 +18,6 @@ namespace BelteLor.Activities
 	{
 		TextView mHeadTxt;
 
-		public AboutActivity ()
-		{
-
-		}
-
 
 
 		/// <summary>

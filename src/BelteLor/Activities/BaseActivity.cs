@@ -80,9 +80,9 @@ namespace BelteLor.Activities
 			{
 				// Only the size bits of ScreenLayout are kept, so large and extra-large screens
 				// both count as tablets.
-				var layout = ((Int32)Resources.Configuration.ScreenLayout & (Int32)ScreenLayout.SizeMask);
+				var layout = Resources.Configuration.ScreenLayout & ScreenLayout.SizeMask;
 
-				return layout >= (Int32)ScreenLayout.SizeLarge;
+				return layout >= ScreenLayout.SizeLarge;
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace BelteLor.Activities
 		protected override void OnResume()
 		{
 			base.OnResume();
-			this.mBtnLogin.Click += new EventHandler(this.OnBtnLoginClick);
+			this.mBtnLogin.Click += this.OnBtnLoginClick;
 
 
 			if (SharedPreferencesManager.GetGlobalPrefsBool(this, "GlobalPreferenceFile", "KeyAutoLoginEnabled", false)) {
@@ -78,7 +78,7 @@ namespace BelteLor.Activities
 		protected override void OnPause()
 		{
 			base.OnPause();
-			this.mBtnLogin.Click -= new EventHandler(this.OnBtnLoginClick);
+			this.mBtnLogin.Click -= this.OnBtnLoginClick;
 		}
 
 		public override void OnBackPressed()

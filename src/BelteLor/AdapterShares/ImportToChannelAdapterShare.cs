@@ -61,10 +61,8 @@ namespace BelteLor.AdapterShares
 		{
 			int returnValue = -1;
 
-			List<Class> tmpClass = ClassesSelected;
-
-			for (int i = 0; i < tmpClass.Count; i++) {
-				if (cls.Institution.Id == tmpClass [i].Institution.Id && cls.Name == tmpClass [i].Name) {
+			for (int i = 0; i < ClassesSelected.Count; i++) {
+				if (cls.Institution.Id == ClassesSelected [i].Institution.Id && cls.Name == ClassesSelected [i].Name) {
 					returnValue = i;
 					break;
 				}
@@ -81,10 +79,8 @@ namespace BelteLor.AdapterShares
 		{
 			int returnValue = -1;
 
-			List<Person> tmpPersons = PupilsSelected;
-
-			for (int i = 0; i < tmpPersons.Count; i++) {
-				if (pupil.UserId == tmpPersons [i].UserId) {
+			for (int i = 0; i < PupilsSelected.Count; i++) {
+				if (pupil.UserId == PupilsSelected [i].UserId) {
 					returnValue = i;
 					break;
 				}
@@ -97,10 +93,8 @@ namespace BelteLor.AdapterShares
 		{
 			int returnValue = -1;
 
-			List<Person> tmpPersons = PersonnelSelected;
-
-			for (int i = 0; i < tmpPersons.Count; i++) {
-				if (personnel.UserId == tmpPersons [i].UserId) {
+			for (int i = 0; i < PersonnelSelected.Count; i++) {
+				if (personnel.UserId == PersonnelSelected [i].UserId) {
 					returnValue = i;
 					break;
 				}

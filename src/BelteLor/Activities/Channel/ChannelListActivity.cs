@@ -101,8 +101,8 @@ namespace BelteLor.Activities.Channel
 			base.OnResume();
 			this.mCurrentActivity = CurrentActivity.ChannelListActivity;
 
-			this.mListView.ItemClick += new EventHandler<AdapterView.ItemClickEventArgs>(this.OnListItemClicked);
-			this.mBtnSortList.Click += new EventHandler(this.OnBtnSortListClick);
+			this.mListView.ItemClick += this.OnListItemClicked;
+			this.mBtnSortList.Click += this.OnBtnSortListClick;
 			this.ReloadList();
 
 			if (mMediaFileData == null) {
@@ -115,8 +115,8 @@ namespace BelteLor.Activities.Channel
 		protected override void OnPause()
 		{
 			base.OnPause();
-			this.mListView.ItemClick -= new EventHandler<AdapterView.ItemClickEventArgs>(this.OnListItemClicked);
-			this.mBtnSortList.Click -= new EventHandler(this.OnBtnSortListClick);
+			this.mListView.ItemClick -= this.OnListItemClicked;
+			this.mBtnSortList.Click -= this.OnBtnSortListClick;
 		}
 
 		public override void OnBackPressed()

@@ -93,10 +93,9 @@ namespace BelteLor.Activities.Channel
                 Title = "Rediger kanal";
 			}
 				
-			// When the extra is missing, the raw value 2 is cast to ChannelType. No default case
-			// exists in the switch below, so an unmatched value leaves mChannel's option fields at
-			// their defaults.
-			mChannelType = (ChannelType)Intent.GetIntExtra("ChannelTypeKey", 2);
+			// A missing extra means Private. No default case exists in the switch below, so an
+			// unmatched value leaves mChannel's option fields at their defaults.
+			mChannelType = (ChannelType)Intent.GetIntExtra("ChannelTypeKey", (int)ChannelType.Private);
             
 			mTxtChannelName = FindViewById<TextView>(Resource.Id.txt_create_channel_name);
             mTxtChannelName.Text = "Indtast kanalens navn";

@@ -161,8 +161,7 @@ namespace BelteLor.Activities.Channel
 
 		public override bool OnOptionsItemSelected (IMenuItem item)
 		{
-			var id = item.ItemId;
-			if (id == Resource.Id.edit) {
+			if (item.ItemId == Resource.Id.edit) {
 				// A null event marks a call from the menu rather than a touch, and OnBtnImport
 				// treats null as "run now" and skips the touch-phase check.
 				OnBtnImport (null, null);

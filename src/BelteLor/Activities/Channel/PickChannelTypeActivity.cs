@@ -39,12 +39,6 @@ namespace BelteLor.Activities.Channel
 
         ImageButton mBtnHintAssignment;
 
-        public PickChannelTypeActivity()
-            : base()
-        {
-        }
-
-
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
@@ -107,11 +101,6 @@ namespace BelteLor.Activities.Channel
             {
                 OnBtnHint(Hint.Assignment);
             };
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
         }
 
         private void OnBtnChannelType(ChannelType type)

@@ -231,9 +231,6 @@ namespace BelteLor.Activities.Media
 					DataManager.Instance.RequestMediaFileEdit(mContainer.mData);
 				}
 			}
-			else if (requestCode == REQUEST_CODE_FULLSCREEN)
-			{
-			}
 		}
 
 		public override void OnBackPressed ()
@@ -879,7 +876,7 @@ namespace BelteLor.Activities.Media
 				// scaled to the existing height.
 				if (videoWidth > videoHeight)
 				{
-					lp.Height = (int)(((float)videoHeight / (float)videoWidth) * (size.X - 15));
+					lp.Height = (int)(((float)videoHeight / videoWidth) * (size.X - 15));
 				}
 				else
 				{

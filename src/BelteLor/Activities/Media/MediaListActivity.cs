@@ -872,7 +872,6 @@ namespace BelteLor.Activities.Media
 								mMediaFiles[i].ThumbnailUrl = args.Result.ThumbnailUrl;
 								mMediaFiles[i].ImageUrl = args.Result.ImageUrl;
 								mMediaFiles[i].VideoUrl = args.Result.VideoUrl;
-								mMediaFiles[i].MediaState = MediaState.UploadedPendingConvert;
 
 								// Picture
 								if (mMediaFiles[i].MediaType == MediaType.Image)

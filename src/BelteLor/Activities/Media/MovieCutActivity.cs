@@ -242,9 +242,8 @@ namespace BelteLor.Activities.Media
 			if (mUploading) 
 			{
 				// Find out how far the uploading is on the current upload
-				int blockCounter;
 				int uploadCounter;
-				DataManager.Instance.GetMediaFileUploadProgress (out blockCounter, out mCurrentMediaProgress, out uploadCounter);
+				DataManager.Instance.GetMediaFileUploadProgress (out _, out mCurrentMediaProgress, out uploadCounter);
 
 				// If the latest upload was finished let's prepare the needed data for the next one
 				bool finishedUpload = false;
@@ -300,7 +299,7 @@ namespace BelteLor.Activities.Media
 							mDialog.SetTitle (string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "TitleUploading"), mLastUploadNumber, mTotalUploads));
 						}
 
-						((AlertDialog)mDialog).SetMessage (mTotalSizeText + string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "MessageUploading"), string.Empty+((int)(mCurrentMediaProgress*100))));
+						((AlertDialog)mDialog).SetMessage (mTotalSizeText + string.Format (MainApplication.TextManager.Get ("BelteLor.App.Dialog", "MessageUploading"), (int)(mCurrentMediaProgress*100)));
 					}
 				});
 			}

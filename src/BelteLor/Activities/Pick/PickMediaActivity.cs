@@ -52,9 +52,7 @@ namespace BelteLor.Activities.Pick
 
       this.mShare = new PickMediaAdapterShare();
       // A missing extra falls back to import mode.
-      mPick =
-        (Pick)
-          Intent.GetIntExtra("PickActivityKey", (int)Pick.PickImportMedia);
+      mPick = (Pick)Intent.GetIntExtra("PickActivityKey", (int)Pick.PickImportMedia);
       this.mShare.DownloadMode = mPick == Pick.PickDownloadMedia;
       this.mShare.ChannelData = ChannelData.DeserializeChannelData(Intent.GetStringExtra("PickChannelData"));
 
@@ -460,12 +458,10 @@ namespace BelteLor.Activities.Pick
     {
       // In folder mode, row 0 is "Mine medier" and row n is the channel at n - 1; taps in file
       // mode do nothing, since selection is made with the row's toggle.
-      var row = e.Position;
-
       switch (mShare.MediaMode)
       {
         case PickMediaMode.Folders:
-          SetTableWithFilesFromFolder(row);
+          SetTableWithFilesFromFolder(e.Position);
           break;
         case PickMediaMode.Files:
 
@@ -588,7 +584,6 @@ namespace BelteLor.Activities.Pick
           mediaFileList = result.Result.MediaFiles;
         }
 
-        // ui
         RunOnUiThread(() =>
         {
           if (page != 1 + mShare.LoadedPages || sortOrder != mShare.SortOrder)
@@ -597,10 +592,8 @@ namespace BelteLor.Activities.Pick
           }
           mShare.mTotalPages = totalPages;
 
-          // deps
           mShare.LoadedPages++;
 
-          // handle
           if (mShare.CurrentMediaFiles != null)
           {
             mShare.CurrentMediaFiles.AddRange(mediaFileList);

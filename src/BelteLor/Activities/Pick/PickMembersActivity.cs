@@ -28,9 +28,9 @@ namespace BelteLor.Activities.Pick
 		{
 			base.OnCreate (bundle);
 
-			// The pick kind arrives as an int and is cast to the Pick enum; 0 is used when it is
-			// missing.
-			mPick = (Pick)Intent.GetIntExtra("PickActivityKey", 0);
+			// The pick kind arrives as an int and is cast to the Pick enum; PickChannel is used
+			// when it is missing.
+			mPick = (Pick)Intent.GetIntExtra("PickActivityKey", (int)Pick.PickChannel);
 			mMembers = MediaFileResultByChannel.DeserializeMembers(Intent.GetStringExtra("PickMembersListKey"));
 			// -1 is used when no channel id was passed.
 			mChannelId = Intent.GetIntExtra("PickChannelId", -1);
@@ -41,11 +41,6 @@ namespace BelteLor.Activities.Pick
 
 			mListView.Adapter = mAdapter;
 			ShowList();
-		}
-		
-		protected override void OnResume ()
-		{
-			base.OnResume ();
 		}
 		
 		#region Menu Handling
@@ -61,9 +56,7 @@ namespace BelteLor.Activities.Pick
 
 		public override bool OnOptionsItemSelected (IMenuItem item)
 		{
-			int	idItem = item.ItemId;
-			
-			switch(idItem)
+			switch(item.ItemId)
 			{
 			case Resource.Id.menuItemPick:		// Fjern valgte
 				OnBtnPickMembers();
