@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Common;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -165,10 +164,7 @@ namespace BelteLor.Data
 			request.Method = method;
 			request.ContentType = contentType;
 			request.KeepAlive = true;
-			if (string.IsNullOrEmpty(content))
-			{
-			}
-			else
+			if (!string.IsNullOrEmpty(content))
 			{
 				//Encode Parameters
 				byte[] formData = UTF8Encoding.UTF8.GetBytes(content);
@@ -186,11 +182,11 @@ namespace BelteLor.Data
 			return request;
 		}
 
-		HttpWebRequest CreateSpeshulWebRequest(string requestUri, SortedDictionary<string, string> variables)
+		HttpWebRequest CreateSpecialWebRequest(string requestUri, SortedDictionary<string, string> variables)
 		{
 			if (!variables.ContainsKey("shared_key"))
 			{
-				this.AddSpeshulKeyVariable(variables, false);
+				this.AddSpecialKeyVariable(variables, false);
 			}
 
 			string shared_key = string.Empty;
@@ -215,7 +211,7 @@ namespace BelteLor.Data
 				content);
 		}
 
-		void AddSpeshulKeyVariable(SortedDictionary<string, string> variables, bool morethanone)
+		void AddSpecialKeyVariable(SortedDictionary<string, string> variables, bool morethanone)
 		{
 			if (!variables.ContainsKey("mode"))
 			{
@@ -302,11 +298,10 @@ namespace BelteLor.Data
 			}
 		}
 
-		public Response<string> UploadMediaFileFromUrl(string fileUrl, ref bool abortFlag)
+		public Response<string> UploadMediaFileFromUrl(string filePath, ref bool abortFlag)
 		{
 			Response<string> uploadResult = new Response<string>();
-			string filename;
-			filename = fileUrl.Substring(fileUrl.LastIndexOf("/") + 1);
+			string filename = filePath.Substring(filePath.LastIndexOf("/") + 1);
 			SortedDictionary<string, string> variables = new SortedDictionary<string, string>();
 			variables.Add("method", "upload");
 			variables.Add("user_id", this.CurrentLogin.UserId.ToString());
@@ -320,7 +315,7 @@ namespace BelteLor.Data
 				HttpWebRequest request = this.CreateWebRequest(uploadUrl,
 											  "POST",
 											  "multipart/form-data; boundary=" + boundary,
-											  null) as HttpWebRequest;
+											  null);
 
 				request.Timeout = DataManager.WebRequestTimeoutMilliseconds;
 				request.ReadWriteTimeout = DataManager.WebRequestTimeoutMilliseconds;
@@ -329,43 +324,40 @@ namespace BelteLor.Data
 				{
 					request.AllowWriteStreamBuffering = false;
 
-					string file = String.Empty;
-					file = fileUrl ;
-
-					using FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
-					MemoryStream requestStream1 = new MemoryStream();
+					using FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+					MemoryStream headStream = new MemoryStream();
 					foreach (KeyValuePair<string, string> kvp in variables)
 					{
-						requestStream1.Write(boundarybytes, 0, boundarybytes.Length);
+						headStream.Write(boundarybytes, 0, boundarybytes.Length);
 						string header = string.Format("Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}",
 																kvp.Key, kvp.Value);
 						byte[] headerbytes = System.Text.Encoding.UTF8.GetBytes(header);
-						requestStream1.Write(headerbytes, 0, headerbytes.Length);
+						headStream.Write(headerbytes, 0, headerbytes.Length);
 					}
 					if (fileStream != null)
 					{
-						requestStream1.Write(boundarybytes, 0, boundarybytes.Length);
+						headStream.Write(boundarybytes, 0, boundarybytes.Length);
 						string header = string.Format("Content-Disposition: form-data; name=\"mediaupload\"; filename=\"{0}\"\r\nContent-Type: application/octet-stream\r\n\r\n",
 						                              filename);
 						byte[] headerbytes = System.Text.Encoding.UTF8.GetBytes(header);
-						requestStream1.Write(headerbytes, 0, headerbytes.Length);
+						headStream.Write(headerbytes, 0, headerbytes.Length);
 					}
 
-					MemoryStream requestStream2 = new MemoryStream();
+					MemoryStream tailStream = new MemoryStream();
 					byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
-					requestStream2.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
+					tailStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
 
 					long fileStreamLength = (fileStream != null ? fileStream.Length : 0);
-					request.ContentLength = requestStream1.Length + requestStream2.Length + fileStreamLength;
+					request.ContentLength = headStream.Length + tailStream.Length + fileStreamLength;
 
 					using Stream rs = request.GetRequestStream();
 
-					rs.Write(requestStream1.GetBuffer(), 0, (int)requestStream1.Length);
+					rs.Write(headStream.GetBuffer(), 0, (int)headStream.Length);
 
 					if (fileStream != null)
 					{
 						byte[] buffer = new Byte[16 * 1024];
-						long fileLength = 0;
+						long bytesSent = 0;
 						int bytesRead = 0;
 
 						while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
@@ -374,11 +366,11 @@ namespace BelteLor.Data
 							{
 								break;
 							}
-							fileLength += bytesRead;
+							bytesSent += bytesRead;
 							rs.Write(buffer, 0, bytesRead);
 							lock (this.mUploadProgressLock)
 							{
-								this.mUploadCurrentProgressValue = (float)((double)fileLength / fileStreamLength);
+								this.mUploadCurrentProgressValue = (float)((double)bytesSent / fileStreamLength);
 								if (this.MediaFileUploadProgress != null)
 								{
 									this.MediaFileUploadProgress((int)(this.mUploadCurrentProgressValue * 100));
@@ -399,7 +391,7 @@ namespace BelteLor.Data
 					else
 					{
 
-						rs.Write(requestStream2.GetBuffer(), 0, (int)requestStream2.Length);
+						rs.Write(tailStream.GetBuffer(), 0, (int)tailStream.Length);
 						rs.Close();
 
 						using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -453,8 +445,7 @@ namespace BelteLor.Data
 		static string EncodeToBase64(string input)
 		{
 			var bytes = System.Text.Encoding.UTF8.GetBytes(input);
-			var base64 = System.Convert.ToBase64String(bytes);
-			return base64;
+			return System.Convert.ToBase64String(bytes);
 		}
 
 
@@ -478,8 +469,7 @@ namespace BelteLor.Data
 
 			try
 			{
-				string uri = string.Empty;
-				uri = DataManager.WebServiceBaseUrl + "checkservice";
+				string uri = DataManager.WebServiceBaseUrl + "checkservice";
 
 				HttpWebRequest request = WebRequest.Create(uri) as HttpWebRequest;
 				request.Timeout = DataManager.WebRequestTimeoutMilliseconds;
@@ -494,14 +484,13 @@ namespace BelteLor.Data
 							using (StreamReader reader = new StreamReader(response.GetResponseStream()))
 							{
 								var jsonResult = Json.JsonValue.Load(reader);
-								this.DebugMessage("RequestCheckUniLogin - " + jsonResult.ToString());
+								this.DebugMessage("RequestCheckService - " + jsonResult.ToString());
 								if (jsonResult != null && jsonResult.JsonType == Json.JsonType.Object)
 								{
 									// Check whether we have an error or not
 									checkService.Error = false;
 
-									var unicStatus = jsonResult["unic_status"];
-									if (((string)unicStatus) == "online")
+									if ((string)jsonResult["unic_status"] == "online")
 									{
 										checkService.IsWorking = true;
 									}
@@ -510,11 +499,9 @@ namespace BelteLor.Data
 										checkService.IsWorking = false;
 									}
 
-									var appiOSVersion = jsonResult["app_ios_version"];
-									checkService.AppiOSVersion = (string)appiOSVersion;
+									checkService.AppiOSVersion = (string)jsonResult["app_ios_version"];
 
-									var appAndroidVersion = jsonResult["app_android_version"];
-									checkService.AppAndroidVersion = (string)appAndroidVersion;
+									checkService.AppAndroidVersion = (string)jsonResult["app_android_version"];
 								}
 							}
 						}
@@ -538,7 +525,6 @@ namespace BelteLor.Data
 			{
 				SortedDictionary<string, string> variables = new SortedDictionary<string, string>();
 
-				// add JSON Object
 				this.AddKeyVariable(variables, false);
 				variables.Add("val", exception.Message);
 				String exceptionJson = JsonConvert.SerializeObject(exception, Formatting.Indented, new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.Objects });
@@ -581,7 +567,6 @@ namespace BelteLor.Data
 
 			SortedDictionary<string, string> variables = new SortedDictionary<string, string>();
 
-			// add JSON Object
 			this.AddKeyVariable(variables, false);
 			variables.Add("val", message);
 			variables.Add("text", message);
@@ -625,15 +610,15 @@ namespace BelteLor.Data
 			SortedDictionary<string, string> variables = new SortedDictionary<string, string>();
 			variables.Add("username", username);
 			variables.Add("password", password);
-			string key = string.Empty;
+			string deviceToken = string.Empty;
 
-			variables.Add("device_token", key);
+			variables.Add("device_token", deviceToken);
 
-			this.DebugMessage("device token - " + key);
+			this.DebugMessage("device token - " + deviceToken);
 
 			try
 			{
-				HttpWebRequest request = this.CreateSpeshulWebRequest(
+				HttpWebRequest request = this.CreateSpecialWebRequest(
 					WebServiceBaseUrl + "login/",
 					variables);
 				if (request != null)
@@ -907,7 +892,7 @@ namespace BelteLor.Data
 				return this.RequestMediaFileList("list/category/", variables, pageNumber, resultsPerPage, order, MediaListType.All, out totalPages);
 			}
 
-			variables.Add("search", searchText ?? string.Empty);
+			variables.Add("search", searchText);
 			variables.Add("searchon", "all");
 			return this.RequestMediaFileList("search/", variables, pageNumber, resultsPerPage, order, MediaListType.All, out totalPages);
 		}
@@ -923,7 +908,7 @@ namespace BelteLor.Data
 				return this.RequestMediaFileList("user/media/", variables, pageNumber, resultsPerPage, order, mediaListType, out totalPages);
 			}
 
-			variables.Add("search", searchText ?? string.Empty);
+			variables.Add("search", searchText);
 			variables.Add("searchon", "mymedia");
 			return this.RequestMediaFileList("search/", variables, pageNumber, resultsPerPage, order, MediaListType.All, out totalPages);
 		}
@@ -994,9 +979,8 @@ namespace BelteLor.Data
 			try
 			{
 				Random rand = new Random(DateTime.Now.Second);
-				int num = rand.Next(1, int.MaxValue);
 				HttpWebRequest request = this.CreateWebRequest(
-					"http://www.videoportal.example/api/list/group?rand=" + num,
+					"http://www.videoportal.example/api/list/group?rand=" + rand.Next(1, int.MaxValue),
 					variables);
 				if (request != null)
 				{
@@ -1211,8 +1195,7 @@ namespace BelteLor.Data
 				}
 			}
 			mediafile.ChannelIds = null;
-			var visibility = jentry["type"];
-			mediafile.IsPublic = (string)visibility == "public";
+			mediafile.IsPublic = (string)jentry["type"] == "public";
 			Json.JsonValue json;
 
 			mediafile.MediaState = jentry.TryGetValue("converted", out json) && json != null && (int)json != 1 ? MediaState.UploadedPendingConvert : MediaState.Uploaded;
@@ -1562,53 +1545,53 @@ namespace BelteLor.Data
 			this.mUploadThreadMoreFlag = false;
 			this.mUploadRequestAbort = false;
 
-			MediaFileData closest = null;
+			MediaFileData nextUpload = null;
 
 			List<MediaFileData> listOffline = Instance.GetOfflineMediaFileList(MediaSortOrder.ByAddTime, true, 1);
 			if (listOffline != null && listOffline.Count > 0)
 			{
-				closest = listOffline[0];
-				Console.WriteLine("Uploading item with MediaId {0}", closest.MediaId);
+				nextUpload = listOffline[0];
+				Console.WriteLine("Uploading item with MediaId {0}", nextUpload.MediaId);
 			}
 
 			lock (this.mUploadProgressLock)
 			{
-				this.mUploadCurrentMediaId = (closest != null ? closest.MediaId : 0);
+				this.mUploadCurrentMediaId = (nextUpload != null ? nextUpload.MediaId : 0);
 				this.mUploadCurrentProgressValue = 0;
 				this.mUploadCounter++;
 			}
 
-			if (closest != null)
+			if (nextUpload != null)
 			{
 				this.mUploadThreadMoreFlag = true;
 			}
 
-			if (closest != null && !this.mUploadRequestAbort)
+			if (nextUpload != null && !this.mUploadRequestAbort)
 			{
-				bool firstUpload = false;
+				bool uploadFailed = false;
 				MediaFileUploadResult result = null;
 
-				if (File.Exists(closest.Filename))
+				if (File.Exists(nextUpload.Filename))
 				{
-					result = this.RequestMediaFileUpload(closest, ref this.mUploadRequestAbort);
+					result = this.RequestMediaFileUpload(nextUpload, ref this.mUploadRequestAbort);
 
 					if (result == null)
 					{
-						firstUpload = true;
+						uploadFailed = true;
 					}
 					else
 					{
-						firstUpload = false;
+						uploadFailed = false;
 					}
 				}
 
-				if (!firstUpload)
+				if (!uploadFailed)
 				{
 					var eventArgs = new MediaFileUploadedEventArgs();
 					eventArgs.OfflineMediaId = this.mUploadCurrentMediaId;
 					eventArgs.Result = result;
 
-					this.DeleteCachedMediaFile(closest, false);
+					this.DeleteCachedMediaFile(nextUpload, false);
 
 					if (this.MediaFileUploaded != null)
 					{
@@ -1701,10 +1684,10 @@ namespace BelteLor.Data
 
 			this.AddKeyVariable(variables, morethanone);
 
-			foreach (var o in variables)
+			foreach (var kvp in variables)
 			{
-				bool isSecret = o.Key == "token" || o.Key == "token_secret" || o.Key == "key";
-				Console.WriteLine("{0}:{1}", o.Key, isSecret ? "***" : o.Value);
+				bool isSecret = kvp.Key == "token" || kvp.Key == "token_secret" || kvp.Key == "key";
+				Console.WriteLine("{0}:{1}", kvp.Key, isSecret ? "***" : kvp.Value);
 			}
 
 			return variables;
@@ -1745,38 +1728,38 @@ namespace BelteLor.Data
 					request.AllowWriteStreamBuffering = false;
 
 					using FileStream fileStream = uploadData.IsUploaded ? null : new FileStream(uploadData.Filename, FileMode.Open, FileAccess.Read);
-					MemoryStream requestStream1 = new MemoryStream();
+					MemoryStream headStream = new MemoryStream();
 					foreach (KeyValuePair<string, string> kvp in variables)
 					{
-						requestStream1.Write(boundarybytes, 0, boundarybytes.Length);
+						headStream.Write(boundarybytes, 0, boundarybytes.Length);
 						string header = string.Format("Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}",
 																kvp.Key, kvp.Value);
 						byte[] headerbytes = System.Text.Encoding.UTF8.GetBytes(header);
-						requestStream1.Write(headerbytes, 0, headerbytes.Length);
+						headStream.Write(headerbytes, 0, headerbytes.Length);
 					}
 					if (fileStream != null)
 					{
-						requestStream1.Write(boundarybytes, 0, boundarybytes.Length);
+						headStream.Write(boundarybytes, 0, boundarybytes.Length);
 						string header = string.Format("Content-Disposition: form-data; name=\"videoupload\"; filename=\"{0}\"\r\nContent-Type: application/octet-stream\r\n\r\n",
 													  filename);
 						byte[] headerbytes = System.Text.Encoding.UTF8.GetBytes(header);
-						requestStream1.Write(headerbytes, 0, headerbytes.Length);
+						headStream.Write(headerbytes, 0, headerbytes.Length);
 					}
 
-					MemoryStream requestStream2 = new MemoryStream();
+					MemoryStream tailStream = new MemoryStream();
 					byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
-					requestStream2.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
+					tailStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
 					long fileStreamLength = (fileStream != null ? fileStream.Length : 0);
-					request.ContentLength = requestStream1.Length + requestStream2.Length + fileStreamLength;
+					request.ContentLength = headStream.Length + tailStream.Length + fileStreamLength;
 
 					using Stream rs = request.GetRequestStream();
 					byte[] buffer = new Byte[16 * 1024];
-					rs.Write(requestStream1.GetBuffer(), 0, (int)requestStream1.Length);
+					rs.Write(headStream.GetBuffer(), 0, (int)headStream.Length);
 
 					if (fileStream != null)
 					{
 						
-						long fileLength = 0;
+						long bytesSent = 0;
 						int bytesRead = 0;
 
 						while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
@@ -1785,11 +1768,11 @@ namespace BelteLor.Data
 							{
 								break;
 							}
-							fileLength += bytesRead;
+							bytesSent += bytesRead;
 							rs.Write(buffer, 0, bytesRead);
 							lock (this.mUploadProgressLock)
 							{
-								this.mUploadCurrentProgressValue = (float)((double)fileLength / fileStreamLength);
+								this.mUploadCurrentProgressValue = (float)((double)bytesSent / fileStreamLength);
 							}
 						}
 						fileStream.Close();
@@ -1802,7 +1785,7 @@ namespace BelteLor.Data
 					else
 					{
 
-						rs.Write(requestStream2.GetBuffer(), 0, (int)requestStream2.Length);
+						rs.Write(tailStream.GetBuffer(), 0, (int)tailStream.Length);
 						rs.Close();
 
 						using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -1858,27 +1841,27 @@ namespace BelteLor.Data
 				{
 					request.AllowWriteStreamBuffering = false;
 
-					MemoryStream requestStream1 = new MemoryStream();
+					MemoryStream headStream = new MemoryStream();
 					foreach (KeyValuePair<string, string> kvp in variables)
 					{
-						requestStream1.Write(boundarybytes, 0, boundarybytes.Length);
+						headStream.Write(boundarybytes, 0, boundarybytes.Length);
 						string header = string.Format("Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}",
 																kvp.Key, kvp.Value);
 						byte[] headerbytes = System.Text.Encoding.UTF8.GetBytes(header);
-						requestStream1.Write(headerbytes, 0, headerbytes.Length);
+						headStream.Write(headerbytes, 0, headerbytes.Length);
 					}
 
-					MemoryStream requestStream2 = new MemoryStream();
+					MemoryStream tailStream = new MemoryStream();
 					byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
-					requestStream2.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
+					tailStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
 
-					request.ContentLength = requestStream1.Length + requestStream2.Length;
+					request.ContentLength = headStream.Length + tailStream.Length;
 
 					using Stream rs = request.GetRequestStream();
 
-					rs.Write(requestStream1.GetBuffer(), 0, (int)requestStream1.Length);
+					rs.Write(headStream.GetBuffer(), 0, (int)headStream.Length);
 
-					rs.Write(requestStream2.GetBuffer(), 0, (int)requestStream2.Length);
+					rs.Write(tailStream.GetBuffer(), 0, (int)tailStream.Length);
 					rs.Close();
 
 					using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -2127,8 +2110,7 @@ namespace BelteLor.Data
 			List<bool> returnResult = new List<bool>();
 			foreach (var notification in notifications)
 			{
-				bool Result = AddNotification(notification);
-				returnResult.Add(Result);
+				returnResult.Add(AddNotification(notification));
 			}
 			return returnResult;
 		}
@@ -2219,9 +2201,8 @@ namespace BelteLor.Data
 			try
 			{
 				Random rand = new Random(DateTime.Now.Second);
-				int num = rand.Next(1, int.MaxValue);
 				HttpWebRequest request = this.CreateWebRequest(
-					"http://www.videoportal.example/api/user/latestfromgroups?rand=" + num,
+					"http://www.videoportal.example/api/user/latestfromgroups?rand=" + rand.Next(1, int.MaxValue),
 					variables);
 				using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
 				{
@@ -2254,20 +2235,20 @@ namespace BelteLor.Data
 										int count = 0;
 										foreach (var jentry in (Json.JsonArray)dataValue)
 										{
-											int userId = (int)((Json.JsonObject)jentry)["user_id"];
+											int userId = (int)jentry["user_id"];
 											if (userId == this.CurrentLogin.UserId)
 											{
 												continue;
 											}
 											Notification notification = new Notification();
-											notification.MediaID = (int)((Json.JsonObject)jentry)["VID"];
+											notification.MediaID = (int)jentry["VID"];
 
-											var group = ((Json.JsonObject)jentry)["group"];
+											var group = jentry["group"];
 											notification.GroupID = (int)group["id"];
 
 											try
 											{
-												notification.GroupAddTicks = (float)((Json.JsonObject)jentry)["gaddtime"];
+												notification.GroupAddTicks = (float)jentry["gaddtime"];
 												notification.GroupAdd = DateUtils.UnixTimeStampToDateTime(notification.GroupAddTicks);
 											}
 											catch
@@ -2302,11 +2283,11 @@ namespace BelteLor.Data
 		{
 			this.mListOfNotifications = this.GetLocalNotificationsForUser();
 
-			NotificationResult aReturnResult = new NotificationResult();
+			NotificationResult notificationResult = new NotificationResult();
 
 			if (this.mListOfNotifications.Count == 0)
 			{
-				aReturnResult = this.RequestLatestFromGroups(-1);
+				notificationResult = this.RequestLatestFromGroups(-1);
 			}
 			else
 			{
@@ -2338,17 +2319,16 @@ namespace BelteLor.Data
 					}
 				}
 
-				aReturnResult.Page = page;
-				aReturnResult.TotalPages = total;
-				aReturnResult.Notifications = finalList;
+				notificationResult.Page = page;
+				notificationResult.TotalPages = total;
+				notificationResult.Notifications = finalList;
 			}
 
-			return aReturnResult;
+			return notificationResult;
 		}
 
 		public bool SetAllNotificationsToSeen(int groupId = -1)
 		{
-			bool Result = true;
 			foreach (var notification in this.CurrentNotifications.Notifications)
 			{
 				if (groupId == -1 || groupId == notification.GroupID)
@@ -2356,7 +2336,7 @@ namespace BelteLor.Data
 					ModifyNotification(notification);
 				}
 			}
-			return Result;
+			return true;
 		}
 
 		public bool ModifyNotification(Notification notification)
@@ -2395,50 +2375,49 @@ namespace BelteLor.Data
 			Instance.CurrentNotifications = Instance.GetNotificationsFromServer();
 			Instance.AddNotifications(Instance.CurrentNotifications.Notifications);
 
-			List<Notification> list = Instance.GetLocalNotificationsForUser(false);
-			Instance.CurrentNotifications.Notifications = list;
+			Instance.CurrentNotifications.Notifications = Instance.GetLocalNotificationsForUser(false);
 		}
 
 		public int GetNumberOfNotificationsForGroup(int groupId)
 		{
-			int i = 0;
+			int count = 0;
 			if (this.CurrentNotifications != null && this.CurrentNotifications.Notifications != null && this.CurrentNotifications.Notifications.Count > 0)
 			{
 				if (groupId > -1)
 				{
-					foreach (var noti in this.CurrentNotifications.Notifications)
+					foreach (var notification in this.CurrentNotifications.Notifications)
 					{
-						if (noti.GroupID == groupId)
+						if (notification.GroupID == groupId)
 						{
-							i++;
+							count++;
 						}
 					}
 				}
 				else
 				{
-					i = this.CurrentNotifications.Notifications.Count;
+					count = this.CurrentNotifications.Notifications.Count;
 				}
 			}
-			return i;
+			return count;
 		}
 
 		//Check whether the notification has media id & group action
 		//if yes, means the media is new:)
 		public bool GetIsMediaNew(int mediaId, int groupId)
 		{
-			bool i = false;
+			bool isNew = false;
 			if (this.CurrentNotifications != null && this.CurrentNotifications.Notifications != null && this.CurrentNotifications.Notifications.Count > 0)
 			{
-				foreach (var noti in this.CurrentNotifications.Notifications)
+				foreach (var notification in this.CurrentNotifications.Notifications)
 				{
-					if (noti.MediaID == mediaId && noti.GroupID == groupId)
+					if (notification.MediaID == mediaId && notification.GroupID == groupId)
 					{
-						i = true;
+						isNew = true;
 						break;
 					}
 				}
 			}
-			return i;
+			return isNew;
 		}
 
 		public List<Notification> GetLocalNotificationsForUser()
@@ -2490,9 +2469,8 @@ namespace BelteLor.Data
 			try
 			{
 				Random rand = new Random(DateTime.Now.Second);
-				int num = rand.Next(1, int.MaxValue);
 				HttpWebRequest request = this.CreateWebRequest(
-					"http://www.videoportal.example/api/list/group?rand=" + num,
+					"http://www.videoportal.example/api/list/group?rand=" + rand.Next(1, int.MaxValue),
 					variables);
 				if (request != null)
 				{
@@ -2506,8 +2484,8 @@ namespace BelteLor.Data
 						{
 							using (StreamReader reader = new StreamReader(response.GetResponseStream()))
 							{
-								string text = reader.ReadToEnd();
-								var jsonResult = Json.JsonValue.Parse(text);
+								string responseText = reader.ReadToEnd();
+								var jsonResult = Json.JsonValue.Parse(responseText);
 								this.DebugMessage("RequestChannelList - " + jsonResult.ToString());
 
 								if (jsonResult.ContainsKey("group_list"))
@@ -2515,11 +2493,11 @@ namespace BelteLor.Data
 									var groupList = jsonResult["group_list"];
 									if (groupList != null)
 									{
-										var groupss = groupList["groups"];
-										if (groupss != null) lock (this)
+										var groups = groupList["groups"];
+										if (groups != null) lock (this)
 										{
 											this.CurrentLogin.ChannelList = new List<ChannelData>();
-											foreach (var group in (Json.JsonObject)groupss)
+											foreach (var group in (Json.JsonObject)groups)
 											{
 												ChannelData channel = new ChannelData();
 												channel.Id = int.Parse(group.Key);
@@ -2686,7 +2664,7 @@ namespace BelteLor.Data
 												this.CurrentLogin.ChannelList.Add(channel);
 											}
 											// System.Json orders the groups by key; show them in the order the portal sent them.
-											var sent = ((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.Linq.JObject.Parse(text)["group_list"]["groups"]).Properties().Select(p => int.Parse(p.Name)).ToList();
+											var sent = ((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.Linq.JObject.Parse(responseText)["group_list"]["groups"]).Properties().Select(p => int.Parse(p.Name)).ToList();
 											this.CurrentLogin.ChannelList = this.CurrentLogin.ChannelList.OrderBy(c => sent.IndexOf(c.Id)).ToList();
 										}
 									}
@@ -2996,11 +2974,11 @@ namespace BelteLor.Data
 									var groupList = jsonResult["group_list"];
 									if (groupList != null)
 									{
-										var groupss = groupList["groups"];
-										if (groupss != null)
+										var groups = groupList["groups"];
+										if (groups != null)
 										{
 											this.CurrentLogin.ChannelList = new List<ChannelData>();
-											foreach (var group in (Json.JsonObject)groupss)
+											foreach (var group in (Json.JsonObject)groups)
 											{
 												ChannelData channel = new ChannelData();
 												channel.Id = int.Parse(group.Key);
@@ -3111,7 +3089,7 @@ namespace BelteLor.Data
 				uids = uids.Remove(uids.LastIndexOf(","));
 			}
 
-			variables.Add("memlist", string.Empty + uids);
+			variables.Add("memlist", uids);
 
 			this.AddKeyVariable(variables, false);
 			try
@@ -3138,11 +3116,11 @@ namespace BelteLor.Data
 									var groupList = jsonResult["group_list"];
 									if (groupList != null)
 									{
-										var groupss = groupList["groups"];
-										if (groupss != null)
+										var groups = groupList["groups"];
+										if (groups != null)
 										{
 											this.CurrentLogin.ChannelList = new List<ChannelData>();
-											foreach (var group in (Json.JsonObject)groupss)
+											foreach (var group in (Json.JsonObject)groups)
 											{
 												ChannelData channel = new ChannelData();
 												channel.Id = int.Parse(group.Key);
@@ -3243,8 +3221,7 @@ namespace BelteLor.Data
 			List<bool> returnResult = new List<bool>();
 			foreach (var comment in comments)
 			{
-				bool Result = AddComment(comment);
-				returnResult.Add(Result);
+				returnResult.Add(AddComment(comment));
 			}
 			return returnResult;
 		}
@@ -3343,21 +3320,20 @@ namespace BelteLor.Data
 			try
 			{
 				Random rand = new Random(DateTime.Now.Second);
-				int num = rand.Next(1, int.MaxValue);
 				HttpWebRequest request = this.CreateWebRequest(
-					"http://www.videoportal.example/api/comments?rand=" + num,
+					"http://www.videoportal.example/api/comments?rand=" + rand.Next(1, int.MaxValue),
 					variables);
 				if (request != null)
 				{
-					using (HttpWebResponse response1 = request.GetResponse() as HttpWebResponse)
+					using (HttpWebResponse webResponse = request.GetResponse() as HttpWebResponse)
 					{
-						if (response1 == null)
+						if (webResponse == null)
 						{
 							Console.WriteLine("### Response == NULL");
 						}
-						if (response1.StatusCode == HttpStatusCode.OK)
+						if (webResponse.StatusCode == HttpStatusCode.OK)
 						{
-							using (StreamReader reader = new StreamReader(response1.GetResponseStream()))
+							using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
 							{
 								var jsonResult = Json.JsonValue.Load(reader);
 								this.DebugMessage("RequestGetNewComments - " + jsonResult.ToString());
@@ -3444,7 +3420,6 @@ namespace BelteLor.Data
 
 		public bool SetAllCommentsToSeen(int groupId = -1)
 		{
-			bool Result = true;
 			foreach (var comment in this.CurrentComments)
 			{
 				if (groupId == -1 || groupId == comment.GroupId)
@@ -3452,12 +3427,11 @@ namespace BelteLor.Data
 					ModifyComment(comment);
 				}
 			}
-			return Result;
+			return true;
 		}
 
 		public bool SetCommentsToSeenForMedia(int mediaId)
 		{
-			bool Result = true;
 			foreach (var comment in this.CurrentComments)
 			{
 				if (mediaId == -1 || mediaId == comment.MediaId)
@@ -3465,7 +3439,7 @@ namespace BelteLor.Data
 					ModifyComment(comment);
 				}
 			}
-			return Result;
+			return true;
 		}
 
 		public bool ModifyComment(Comment comment)
@@ -3504,13 +3478,12 @@ namespace BelteLor.Data
 			Instance.CurrentComments = Instance.GetCommentsFromServer();
 			Instance.AddComments(Instance.CurrentComments);
 
-			List<Comment> list = Instance.GetLocalCommentsForUser(false);
-			Instance.CurrentComments = list;
+			Instance.CurrentComments = Instance.GetLocalCommentsForUser(false);
 		}
 
 		public int GetNumberOfCommentsForGroup(int groupId)
 		{
-			int i = 0;
+			int count = 0;
 			if (this.CurrentComments != null && this.CurrentComments.Count > 0)
 			{
 				if (groupId > -1)
@@ -3519,21 +3492,21 @@ namespace BelteLor.Data
 					{
 						if (comment.GroupId == groupId)
 						{
-							i++;
+							count++;
 						}
 					}
 				}
 				else
 				{
-					i = this.CurrentComments.Count;
+					count = this.CurrentComments.Count;
 				}
 			}
-			return i;
+			return count;
 		}
 
 		public int GetNumberOfCommentsForMedia(int mediaId)
 		{
-			int i = 0;
+			int count = 0;
 			if (this.CurrentComments != null && this.CurrentComments.Count > 0)
 			{
 				if (mediaId > -1)
@@ -3542,35 +3515,35 @@ namespace BelteLor.Data
 					{
 						if (comment.MediaId == mediaId)
 						{
-							i++;
+							count++;
 						}
 					}
 				}
 				else
 				{
-					i = this.CurrentComments.Count;
+					count = this.CurrentComments.Count;
 				}
 			}
-			return i;
+			return count;
 		}
 
 		//Check whether the comment is new or not
 		//if yes, means the comment is new:)
 		public bool GetIsCommentNew(int commentId)
 		{
-			bool i = false;
+			bool isNew = false;
 			if (this.CurrentComments != null && this.CurrentComments.Count > 0)
 			{
 				foreach (var comment in this.CurrentComments)
 				{
 					if (comment.CommentId == commentId)
 					{
-						i = true;
+						isNew = true;
 						break;
 					}
 				}
 			}
-			return i;
+			return isNew;
 		}
 
 		public List<Comment> GetLocalCommentsForUser()
@@ -3603,15 +3576,15 @@ namespace BelteLor.Data
 					variables);
 				if (request != null)
 				{
-					using (HttpWebResponse response1 = request.GetResponse() as HttpWebResponse)
+					using (HttpWebResponse webResponse = request.GetResponse() as HttpWebResponse)
 					{
-						if (response1 == null)
+						if (webResponse == null)
 						{
 							Console.WriteLine("### Response == NULL");
 						}
-						if (response1.StatusCode == HttpStatusCode.OK)
+						if (webResponse.StatusCode == HttpStatusCode.OK)
 						{
-							using (StreamReader reader = new StreamReader(response1.GetResponseStream()))
+							using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
 							{
 								var jsonResult = Json.JsonValue.Load(reader);
 								this.DebugMessage(jsonResult.ToString());
@@ -3846,17 +3819,14 @@ namespace BelteLor.Data
                             if (errors == null)
                             {
                                 var output = jsonResult["output"];
-                                Json.JsonValue peopleValue = null;
 
 								switch (people)
 								{
 									case People.Personnel:
-										peopleValue = output["personel"];
-										result.People = this.ParsePersons(peopleValue);
+										result.People = this.ParsePersons(output["personel"]);
 										break;
 									case People.Pupils:
-										peopleValue = output["pupils"];
-										result.People = this.ParsePersons(peopleValue);
+										result.People = this.ParsePersons(output["pupils"]);
 										break;
 								}
                             }
@@ -4082,7 +4052,7 @@ namespace BelteLor.Data
 
 		public Person RequestUserNameExists(string userName)
 		{
-			Person usr = new Person();
+			Person person = new Person();
 			try
 			{
 				using (var reader = System.Xml.XmlReader.Create("http://www.videoportal.example/api_unilogin.php?getinfo=1&username=" + userName))
@@ -4098,7 +4068,7 @@ namespace BelteLor.Data
 								if (reader.Read())
 								{
 									this.DebugMessage("  UNILOGIN node: " + reader.Value.Trim());
-									usr.UserId = reader.Value.Trim();
+									person.UserId = reader.Value.Trim();
 								}
 								break;
 							case "Navn":
@@ -4106,7 +4076,7 @@ namespace BelteLor.Data
 								if (reader.Read())
 								{
 									this.DebugMessage("  Navn node: " + reader.Value.Trim());
-									usr.Name = reader.Value.Trim();
+									person.Name = reader.Value.Trim();
 								}
 								break;
 							case "Brugerid":
@@ -4114,7 +4084,7 @@ namespace BelteLor.Data
 								if (reader.Read())
 								{
 									this.DebugMessage("  Brugerid node: " + reader.Value.Trim());
-									usr.UserId = reader.Value.Trim();
+									person.UserId = reader.Value.Trim();
 								}
 								break;
 						}
@@ -4125,10 +4095,10 @@ namespace BelteLor.Data
 			catch (Exception ex)
 			{
 				this.HandleException(ex);
-				usr = new Person();
+				person = new Person();
 			}
 
-			return usr;
+			return person;
 		}
 
 		#endregion
@@ -4183,11 +4153,11 @@ namespace BelteLor.Data
 					variables);
 				if (request != null)
 				{
-					using (HttpWebResponse response1 = request.GetResponse() as HttpWebResponse)
+					using (HttpWebResponse webResponse = request.GetResponse() as HttpWebResponse)
 					{
-						if (response1.StatusCode == HttpStatusCode.OK)
+						if (webResponse.StatusCode == HttpStatusCode.OK)
 						{
-							using (StreamReader reader = new StreamReader(response1.GetResponseStream()))
+							using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
 							{
 								var jsonResult = Json.JsonValue.Load(reader);
 								this.DebugMessage("RequestPushNotifications - " + jsonResult.ToString());
@@ -4203,11 +4173,11 @@ namespace BelteLor.Data
 
 										if (notifications.ContainsKey("data"))
 										{
-											var datas = notifications["data"];
-											if (datas != null
-												&& datas.JsonType == Json.JsonType.Array)
+											var dataValue = notifications["data"];
+											if (dataValue != null
+												&& dataValue.JsonType == Json.JsonType.Array)
 											{
-												foreach (var jentry in (Json.JsonArray)datas)
+												foreach (var jentry in (Json.JsonArray)dataValue)
 												{
 													var notification = new PushNotification();
 													notification.Id = (int)jentry["nid"];
@@ -4320,29 +4290,29 @@ namespace BelteLor.Data
 					variables);
 				if (request != null)
 				{
-					using (HttpWebResponse response1 = request.GetResponse() as HttpWebResponse)
+					using (HttpWebResponse webResponse = request.GetResponse() as HttpWebResponse)
 					{
-						if (response1 == null)
+						if (webResponse == null)
 						{
 							Console.WriteLine("### Response == NULL");
 						}
-						if (response1.StatusCode == HttpStatusCode.OK)
+						if (webResponse.StatusCode == HttpStatusCode.OK)
 						{
-							using (StreamReader reader = new StreamReader(response1.GetResponseStream()))
+							using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
 							{
 								var jsonResult = Json.JsonValue.Load(reader);
 								this.DebugMessage(jsonResult.ToString());
 								if (jsonResult.ContainsKey("notifications"))
 								{
-									var datas = jsonResult["notifications"];
-									if (datas != null 
-										&& datas.ContainsKey("data"))
+									var notifications = jsonResult["notifications"];
+									if (notifications != null 
+										&& notifications.ContainsKey("data"))
 									{
-										var uis = datas["data"];
-										if (uis != null
-											&& uis.JsonType == Json.JsonType.Array)
+										var dataValue = notifications["data"];
+										if (dataValue != null
+											&& dataValue.JsonType == Json.JsonType.Array)
 										{
-											foreach (var jentry in (Json.JsonArray)uis)
+											foreach (var jentry in (Json.JsonArray)dataValue)
 											{
 												var noti = new PushNotification();
 												noti.Id = (int)jentry["nid"];
@@ -4587,9 +4557,9 @@ namespace BelteLor.Data
 		{
 			bool success = true;
 			SortedDictionary<string, string> variables = new SortedDictionary<string, string>();
-			string key = Prefs.GetString("DeviceToken", String.Empty);
+			string deviceToken = Prefs.GetString("DeviceToken", String.Empty);
 
-			variables.Add("device_token", key);
+			variables.Add("device_token", deviceToken);
 
 			this.AddKeyVariable(variables, false);
 
