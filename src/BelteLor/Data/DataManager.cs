@@ -922,7 +922,7 @@ namespace BelteLor.Data
 
 			if (pageNumber < 1)
 			{
-				throw new Exception("RequestMediaFileListByUser: Page numbers start at 1!");
+				throw new Exception("RequestMediaFileListByChannel: Page numbers start at 1!");
 			}
 			totalPages = 0;
 
