@@ -1,18 +1,3 @@
-using System;
-
-using Android.Graphics;
-using Android.Media;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-
-using Java.IO;
-
-using NorleRio.Views;
-
-using BelteLor.Views;
-
 namespace BelteLor.Adapters
 {
     public partial class GalleryAdapter
@@ -23,10 +8,6 @@ namespace BelteLor.Adapters
         /// </summary>
         public class MediaDetails
         {
-            public MediaDetails()
-            {
-            }
-
             public int Id { get; set; } 
             public string Path { get; set; }
             public string ThumbPath { get; set; }
